@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ChartViewer.Components.CommonTimeAxis
+{
+    public abstract class CommonAxis : Control
+    {
+        protected CommonAxis()
+        {
+       
+        }
+    }
+}

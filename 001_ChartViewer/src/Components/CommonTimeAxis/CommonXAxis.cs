@@ -1,0 +1,38 @@
+using System.Windows;
+using System.Windows.Media;
+
+namespace ChartViewer.Components.CommonTimeAxis
+{
+    public class CommonXAxis : CommonAxis
+    {
+        Size _arranged;
+
+        static CommonXAxis()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(CommonXAxis), new FrameworkPropertyMetadata(typeof(CommonXAxis)));
+        }
+
+        public CommonXAxis()
+        {
+            Background = Brushes.Plum;
+        }
+
+        protected override Size MeasureOverride(Size constraint)
+        {
+            base.MeasureOverride(constraint);
+
+            return constraint;
+        }
+
+        protected override Size ArrangeOverride(Size arrangeBounds)
+        {
+            base.ArrangeOverride(arrangeBounds);
+
+            _arranged = arrangeBounds;
+
+            return arrangeBounds;
+        }
+
+    }
+
+}

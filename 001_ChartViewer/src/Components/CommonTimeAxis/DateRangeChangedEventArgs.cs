@@ -1,0 +1,19 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ChartViewer.Components.CommonTimeAxis
+{
+    public class DateRangeChangedEventArgs : RoutedEventArgs
+    {
+        public DateRangeChangedEventArgs(DateTime newStart, DateTime newEnd)
+            : base(DateRangeSelectionBar.DateRangeChangedEvent)
+        {
+            NewStartDate = newStart;
+            NewEndDate = newEnd;
+        }
+
+        public DateTime NewStartDate { get; set; }
+        public DateTime NewEndDate { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ChartViewer.Components.CommonTimeAxis
+{
+    public class DateSelectionChangedEventArgs : RoutedEventArgs
+    {
+        public DateSelectionChangedEventArgs(DateTime newStart, DateTime newEnd)
+            : base(DateRangeSelectionBar.DateSelectionChangedEvent)
+        {
+            NewStartDate = newStart;
+            NewEndDate = newEnd;
+        }
+        public DateTime NewStartDate { get; set; }
+        public DateTime NewEndDate { get; set; }
+    }
+}

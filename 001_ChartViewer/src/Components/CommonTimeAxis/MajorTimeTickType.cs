@@ -1,0 +1,13 @@
+namespace ChartViewer.Components.CommonTimeAxis
+{
+    public enum MajorTimeTickType
+    {
+        Decade,
+
+        Year,
+
+        Month,
+        Day,
+       
+    }
+}

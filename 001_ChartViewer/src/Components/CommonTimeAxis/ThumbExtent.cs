@@ -1,0 +1,8 @@
+namespace ChartViewer.Components.CommonTimeAxis
+{
+    public enum ThumbExtent
+    {
+        Upper,
+        Lower
+    }
+}

@@ -1,0 +1,8 @@
+namespace ChartViewer.Components.DependentAxis
+{
+    public enum AxisAlignment
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,5 @@
+namespace ChartViewer.Components.DependentAxis;
+
+public class MinorNumericTick : BaseNumericTick
+{
+}

@@ -1,0 +1,9 @@
+namespace ChartViewer.Components.DependentAxis
+{
+    public enum TickOrientation
+    {
+        None,
+        LeftTicks,
+        RightTicks
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Dalveno.EcoConnect2.Module.FwSys.TableViewer.Model;
+
+public class TableProductRequest
+{
+    public string Username { get; set; }
+    public string Password { get; set; }
+    public long ProductId { get; set; }
+    public DateTime ValidityTime { get; set; }
+}

@@ -1,0 +1,23 @@
+using DALVENO.EcoConnect2.Module.Image.ViewModels;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DALVENO.EcoConnect2.Module.Image.component
+{
+    public partial class ImageOverviewContainer : UserControl
+    {
+        public ImageOverviewContainer()
+        {
+            InitializeComponent();
+        }
+
+        private void OnImageClicked(object sender, ImageSelectedEventArgs e)
+        {
+            var imageViewModel = DataContext as ImageViewModel;
+            if (imageViewModel == null) return;
+
+            imageViewModel.CurrentView = new ImageViewContainer();
+            imageViewModel.SelectedItem = e.SelectedItem;
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace Dalveno.EcoConnect3.ECCatalogueViewer.DataStreamSelector;
+
+public delegate void SelectDataStreamEventHandler (object sender, SelectDataStreamEventArgs e);

@@ -1,0 +1,3 @@
+namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser;
+
+public delegate void ShowBasicSearchResultsEventHandler (object sender, ShowBasicSearchResultsEventArgs e);

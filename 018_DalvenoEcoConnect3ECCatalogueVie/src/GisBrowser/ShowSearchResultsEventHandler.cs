@@ -1,0 +1,3 @@
+namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser;
+
+public delegate void ShowSearchResultsEventHandler (object sender, ShowSearchResultsEventArgs e);

@@ -1,0 +1,8 @@
+namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
+{
+    public enum MouseMode
+    {
+        Browse,
+        Insert
+    }
+}

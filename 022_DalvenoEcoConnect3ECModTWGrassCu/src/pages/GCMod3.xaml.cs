@@ -1,0 +1,18 @@
+/*
+ * Code-behind for a page whose markup is an empty grid; it only loads that markup.
+ */
+using System.Windows.Controls;
+
+namespace Dalveno.EcoConnect3.ECModTWGrassCuring.pages
+{
+    /// <summary>
+    /// Interaction logic for GCMod3.xaml
+    /// </summary>
+    public partial class GCMod3
+    {
+        public GCMod3()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Globalization;
+using System.Windows.Data;
+
+namespace Dalveno.EcoConnect3.ECModReportManager.Converter;
+
+public class BitmapStringConverter : IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        return ConverterHelper.ConvertBase64StringToBitmapImage(value);
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        throw new NotImplementedException();
+    }
+}
