@@ -1,5 +1,4 @@
 using CommonElements;
-using CommonElements.Messaging.Command;
 using EcChartDefinition.Arguments;
 using EcChartDefinition.Caching;
 using EcChartDefinition.DataSource;

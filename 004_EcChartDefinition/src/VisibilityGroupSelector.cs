@@ -4,8 +4,6 @@ using EcChartDefinition.Resources;
 using System;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using CommonElements.Messaging.Command;
-using CommonElements.TypeConverters;
 
 namespace EcChartDefinition
 {

@@ -56,7 +56,7 @@ public class ServerSpecificationLoader
 	{
 		string serverUri = ConfigurationManager.AppSettings["DefaultServer"];
 		if (string.IsNullOrEmpty(serverUri)) serverUri = "{primary.example|prod|https://primary.example}";
-		DefaultServerEndpoint = BuildEndpoint(serverUri);
+		DefaultServerEndpoint = BuildEndpoint(serverUri.Trim('{', '}'));
 		CurrentServerEndpoint = DefaultServerEndpoint;
 		RestfulBaseUri = ConfigurationManager.AppSettings["RestfulBaseUrl"];
 	}

@@ -16,8 +16,6 @@ using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using CommonElements.UnitOfMeasure.Quantity;
 using CommonElements.UnitOfMeasure;
-using CommonElements.UnitOfMeasure.Fundamentals;
-using CommonElements.VectorFunctions;
 using ChartViewer.Components;
 using ChartViewer.Containers;
 using ChartViewer.Components.Plot;

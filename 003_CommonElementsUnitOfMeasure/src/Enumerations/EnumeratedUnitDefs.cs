@@ -20,6 +20,7 @@ namespace CommonElements.UnitOfMeasure.Enumerations
             EnumeratedUnitDefinition? existing = _defs.FirstOrDefault(p => p.RelatedUnit == definition.RelatedUnit);
             if (existing == null)
             {
+                definition.InitialiseMembers();
                 _defs.Add(definition);
             }
         }

@@ -15,7 +15,7 @@ namespace CommonElements.UnitOfMeasure.Quantity
         /// <summary>
         /// Initializes a new instance of the <see cref="RainfallRateQuantity"/> class.
         /// </summary>
-        public RainfallRateQuantity() : base(name: "RainfallRate", description: "Quantity representing an amount of rainfall rate ", descriptiveName: "Rainfall Rate")
+        public RainfallRateQuantity() : base(name: "RainfallRate", description: "Quantity representing an amount of rainfall rate ", measuredQtyDesc: "Rainfall Rate")
         {
             _alternativeUnits = new List<Unit<RainfallRateQuantity>>();
         }

@@ -1,4 +1,3 @@
-using CommonElements.Messaging.Command;
 using EcChartDefinition.Resources;
 using Dalveno.EcoConnect.EcoConnectFoundation;
 using System;

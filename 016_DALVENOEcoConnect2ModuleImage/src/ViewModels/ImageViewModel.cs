@@ -6,7 +6,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using CommonElements.Converters;
-using CommonElements.GeoSpatial.Helpers;
 using DALVENO.EcoConnect2.Module.Image.component;
 using DALVENO.EcoConnect2.Module.Image.Model2;
 using FirstFloor.ModernUI.Windows.Controls;

@@ -11,8 +11,6 @@ using EcChartDefinition.Band;
 using EcChartDefinition.Plot;
 using EcChartDefinition.Axis;
 using EcChartDefinition.Resources;
-using CommonElements.BaseViewModel;
-using CommonElements.TreeViewControls;
 using Dalveno.EcoConnect3.MyEcSys3.DataAccess.Plot;
 using Dalveno.EcoConnect3.ECModChartBuilder.EditorView;
 using Dalveno.EcoConnect3.ECModChartBuilder.Components.PlotCreation;

@@ -9,8 +9,6 @@
  */
 using System;
 using System.Collections.Generic;
-using CommonElements.BaseViewModel;
-using CommonElements.TreeViewControls;
 using EcChartDefinition;
 using EcChartDefinition.Axis;
 using EcChartDefinition.Band;

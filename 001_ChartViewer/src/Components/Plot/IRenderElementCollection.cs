@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using ChartViewer.Components.DependentAxis;
 using ChartViewer.Components.CommonTimeAxis;
-using CommonElements.Logger;
 
 namespace ChartViewer.Components.Plot
 {

@@ -5,37 +5,37 @@ using CommonElements.UnitOfMeasure.Unit;
 namespace CommonElements.UnitOfMeasure.Quantity
 {
     /// <summary>
-    /// Represents a quantity of length.
+    /// Represents a quantity of cloud cover.
     /// </summary>
-    public class LengthQuantity : Quantity
+    public class CloudCoverQuantity : Quantity
     {
-        internal List<Unit<LengthQuantity>> _alternativeUnits;
-        internal Unit<LengthQuantity> _defaultUnit { get; set; }
+        internal List<Unit<CloudCoverQuantity>> _alternativeUnits;
+        internal Unit<CloudCoverQuantity> _defaultUnit { get; set; }
 
-        internal LengthQuantity() :
-            base("Length", "Quantity representing a distance between two points.", "Length")
+        internal CloudCoverQuantity() :
+            base("CloudCover", "Quantity representing the fraction of the sky covered by cloud.", "Cloud Cover")
         {
             _alternativeUnits = [];
         }
 
         internal override void AddAlternativeUnit(object unit)
         {
-            if (unit is Unit<LengthQuantity>)
+            if (unit is Unit<CloudCoverQuantity>)
             {
-                _alternativeUnits.Add(unit as Unit<LengthQuantity>);
+                _alternativeUnits.Add(unit as Unit<CloudCoverQuantity>);
                 return;
             }
-            throw new ArgumentException($"{nameof(LengthQuantity)} units must be of type Unit<{nameof(LengthQuantity)}>.");
+            throw new ArgumentException($"{nameof(CloudCoverQuantity)} units must be of type Unit<{nameof(CloudCoverQuantity)}>.");
         }
 
         internal override void SetDefaultUnit(object unit)
         {
-            if (unit is Unit<LengthQuantity>)
+            if (unit is Unit<CloudCoverQuantity>)
             {
-                _defaultUnit = unit as Unit<LengthQuantity>;
+                _defaultUnit = unit as Unit<CloudCoverQuantity>;
                 return;
             }
-            throw new ArgumentException($"{nameof(LengthQuantity)} units must be of type Unit<{nameof(LengthQuantity)}>.");
+            throw new ArgumentException($"{nameof(CloudCoverQuantity)} units must be of type Unit<{nameof(CloudCoverQuantity)}>.");
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace CommonElements.UnitOfMeasure.Quantity
         /// Returns the list of alternative units for this quantity.
         /// </summary>
         public override IList<IUnit> AlternativeUnits =>
-            _alternativeUnits.ConvertAll(Quantity.ToIUnitConverter<LengthQuantity>);
+            _alternativeUnits.ConvertAll(Quantity.ToIUnitConverter<CloudCoverQuantity>);
 
         /// <summary>
         /// Returns the list of available units for this quantity.
@@ -67,7 +67,7 @@ namespace CommonElements.UnitOfMeasure.Quantity
         {
             get
             {
-                var result = _alternativeUnits.ConvertAll(Quantity.ToIUnitConverter<LengthQuantity>);
+                var result = _alternativeUnits.ConvertAll(Quantity.ToIUnitConverter<CloudCoverQuantity>);
                 result.Add(DefaultUnit);
                 return result;
             }

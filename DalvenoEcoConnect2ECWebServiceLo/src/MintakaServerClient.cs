@@ -1,0 +1,89 @@
+/*
+ * Base of every REST service client: the server URI, the credentials and token shared by all
+ * clients, the query-string helpers and the comms error path that tells listeners the connection
+ * to the server is broken.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Reflection;
+using System.ServiceModel;
+using System.Text;
+using Dalveno.EcoConnect2.ECCommonServices.Logging;
+using Dalveno.EcoConnect2.ECCommonServices.Model;
+using Microsoft.Practices.ServiceLocation;
+
+namespace Dalveno.EcoConnect2.ECWebServiceLocator
+{
+    public abstract class MintakaServerClient : IMintakaServerClient
+    {
+        public static string ServerUri { get; private set; }
+
+        public static string RestfulBaseUrl { get; private set; }
+
+        protected static string UserName { get; private set; }
+
+        protected static string Password { get; private set; }
+
+        protected static TokenInfo TokenInfo { get; private set; }
+
+        public static event EventHandler ConnectionBrokenNotify;
+
+        public virtual void SetServerUri(string uri, string restfulBaseUrl)
+        {
+            ServerUri = uri;
+            RestfulBaseUrl = restfulBaseUrl;
+        }
+
+        public static void SetCredentials(string userName, string password)
+        {
+            UserName = userName;
+            Password = password;
+        }
+
+        public static void SetToken(TokenInfo tokenInfo)
+        {
+            TokenInfo = tokenInfo;
+        }
+
+        protected static bool IsValidToken()
+        {
+            return !string.IsNullOrEmpty(TokenInfo?.Token) && TokenInfo.ExpiredOn > DateTime.Now;
+        }
+
+        protected static HttpClient ConstructHttpClient()
+        {
+            var reqClient = new HttpClient();
+            reqClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            reqClient.DefaultRequestHeaders.Authorization = IsValidToken()
+                ? new AuthenticationHeaderValue("Bearer", TokenInfo.Token)
+                : new AuthenticationHeaderValue("Basic",
+                    Convert.ToBase64String(Encoding.Default.GetBytes(UserName + ":" + Password)));
+            reqClient.DefaultRequestHeaders.Add("x-dalveno-app-id", "ECD " + Assembly.GetEntryAssembly()?.GetName().Version);
+            return reqClient;
+        }
+
+        protected static void HandleCommonCommsException<T>(CommunicationException ex)
+        {
+            ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(ex, $"{typeof(T).Name}: connection to the server failed");
+            ConnectionBrokenNotify?.Invoke(typeof(T), EventArgs.Empty);
+        }
+
+        protected static string GetFullUri(string baseUri, Dictionary<string, object> queryItems)
+        {
+            var query = queryItems.Where(item => item.Value != null)
+                .Select(item => item.Key + "=" + Uri.EscapeDataString(item.Value is DateTime time
+                    ? time.ToUniversalTime().ToString("o")
+                    : item.Value.ToString()));
+            string queryString = string.Join("&", query);
+            return queryString.Length == 0 ? baseUri : baseUri + "?" + queryString;
+        }
+
+        protected static string GetFullUriWithStartAndEndTime(string baseUri, DateTime? startDate, DateTime? endDate)
+        {
+            return GetFullUri(baseUri, new Dictionary<string, object> { { "startDate", startDate }, { "endDate", endDate } });
+        }
+    }
+}

@@ -1,0 +1,121 @@
+/*
+ * Client of the alert endpoints: the active events, one event, acknowledging (saving) an event,
+ * and the alert definitions with the recipients each one notifies (list, one, save, delete).
+ * Errors reach the callers, which log them or show them.
+ */
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Reflection;
+using System.ServiceModel;
+using System.Text;
+using System.Threading.Tasks;
+using Dalveno.EcoConnect.EcoConnectFoundation;
+using Dalveno.EcoConnect.EcoConnectFoundation.Models;
+using Dalveno.EcoConnect2.ECWebServiceLocator;
+using Dalveno.EcoConnect3.EcoConnectAlertSvc.Models;
+using Newtonsoft.Json;
+
+namespace Dalveno.EcoConnect3.EcoConnectAlertSvc
+{
+    public class EcoConnectAlertUserService : MintakaServerClient
+    {
+        private static string _uri;
+        private static string _version;
+
+        public override void SetServerUri(string uri, string restfulBaseUrl)
+        {
+            base.SetServerUri(uri, restfulBaseUrl);
+            _uri = uri + "/" + restfulBaseUrl + "/alerts";
+        }
+
+        public static Task<List<AlertEvent>> GetActiveAlertEvents()
+        {
+            return SendAsync<List<AlertEvent>>(HttpMethod.Get, _uri + "/events/active");
+        }
+
+        public static Task<AlertEvent> GetAlertEvent(long eventId)
+        {
+            return SendAsync<AlertEvent>(HttpMethod.Get, $"{_uri}/events/{eventId}");
+        }
+
+        public static Task SaveAlertEvent(AlertEvent alertEvent)
+        {
+            return SendAsync<object>(HttpMethod.Put, $"{_uri}/events/{alertEvent.EventId}", alertEvent);
+        }
+
+        public static Task<AlertDefinition> GetAlertDefinition(long id)
+        {
+            return SendAsync<AlertDefinition>(HttpMethod.Get, $"{_uri}/definitions/{id}");
+        }
+
+        /// <summary>
+        /// Each item holds a "definition" and its "recipients"; T is the caller's pairing of the two.
+        /// </summary>
+        public static Task<List<T>> GetAlertDefinitions<T>()
+        {
+            return SendAsync<List<T>>(HttpMethod.Get, _uri + "/definitions");
+        }
+
+        /// <summary>
+        /// Saves the definition with its recipients; an id of 0 creates it. Returns the saved id.
+        /// </summary>
+        public static Task<long?> SaveAlertDefinition(AlertDefinition definition, List<RecipientModel> recipients)
+        {
+            return SendAsync<long?>(HttpMethod.Post, _uri + "/definitions", new { definition, recipients });
+        }
+
+        public static Task DeleteAlertDefinition(long id)
+        {
+            return SendAsync<object>(HttpMethod.Delete, $"{_uri}/definitions/{id}");
+        }
+
+        private static async Task<T> SendAsync<T>(HttpMethod method, string requestUri, object body = null)
+        {
+            try
+            {
+                using (var reqClient = ConstructHttpClient())
+                {
+                    var request = new HttpRequestMessage(method, requestUri);
+                    if (body != null)
+                    {
+                        request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                    }
+                    var responseFromServer = await reqClient.SendAsync(request).ConfigureAwait(false);
+                    await responseFromServer.EnsureSuccessWithDetailAsync();
+
+                    var json = await responseFromServer.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings
+                    {
+                        MissingMemberHandling = MissingMemberHandling.Ignore
+                    });
+                }
+            }
+            catch (CommunicationException cex)
+            {
+                HandleCommonCommsException<EcoConnectAlertUserService>(cex);
+            }
+            return default;
+        }
+
+        private static HttpClient ConstructHttpClient()
+        {
+            var reqClient = new HttpClient();
+            reqClient.DefaultRequestHeaders.Authorization = IsValidToken()
+                ? new AuthenticationHeaderValue("Bearer", TokenInfo.Token)
+                : new AuthenticationHeaderValue(
+                    "Basic",
+                    Convert.ToBase64String(Encoding.Default.GetBytes(UserName + ":" + Password)));
+
+            reqClient.DefaultRequestHeaders.Add("Accept", "application/json");
+            if (string.IsNullOrEmpty(_version))
+            {
+                _version = $"ECD {Assembly.GetEntryAssembly()?.GetName().Version}";
+            }
+            reqClient.DefaultRequestHeaders.Add("x-dalveno-app-id", _version);
+
+            return reqClient;
+        }
+    }
+}
