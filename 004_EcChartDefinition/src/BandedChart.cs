@@ -1,6 +1,5 @@
 using CommonElements;
 using EcChartDefinition.Arguments;
-using EcChartDefinition.Caching;
 using EcChartDefinition.DataSource;
 using EcChartDefinition.Resources;
 using Dalveno.EcoConnect.EcoConnectFoundation;

@@ -16,6 +16,7 @@ using Dalveno.EcoConnect2.CatalogueService.Model;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using Dalveno.EcoConnect2.ECCommonServices.Catalogue;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
+using Location = Dalveno.EcoConnect2.ECCommonProduct.Model.Location;
 
 namespace Dalveno.EcoConnect2.CatalogueService
 {

@@ -440,7 +440,7 @@ namespace EcoConnectProductSvc
             return response;
         }
 
-        public static async Task<bool> SaveGrassCuring(long productId, double value, DateTime effectiveTime, bool isCommit)
+        public static async Task<bool> SaveGrassCuring(long productId, double value, DateTime effectiveTime, bool direct)
         {
             try
             {
@@ -457,7 +457,7 @@ namespace EcoConnectProductSvc
                         Value = value
                     });
                     StringContent content = new StringContent(JsonConvert.SerializeObject(postGrassCuring), Encoding.UTF8, "application/json");
-                    string urlQuery = isCommit ? "true" : "false";
+                    string urlQuery = direct ? "true" : "false";
                     var responseFromServer = await client.PostAsync(_grassCuringUri + "?commit=" + urlQuery, content).ConfigureAwait(false);
                     await responseFromServer.EnsureSuccessWithDetailAsync();
                     return true;

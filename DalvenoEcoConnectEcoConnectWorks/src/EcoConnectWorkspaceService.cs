@@ -5,8 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Reflection;
 using System.ServiceModel;
 using System.Text;
 using System.Threading.Tasks;
@@ -16,13 +14,17 @@ using Dalveno.EcoConnect.EcoConnectWorkspaceSvc.Models;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 namespace Dalveno.EcoConnect.EcoConnectWorkspaceSvc
 {
     public class EcoConnectWorkspaceService : MintakaServerClient
     {
+        private static readonly JsonSerializerSettings CamelCase = new JsonSerializerSettings
+        {
+            ContractResolver = new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy() }
+        };
         private static string _uri;
-        private static string _version;
 
         public override void SetServerUri(string uri, string restfulBaseUrl)
         {
@@ -75,7 +77,7 @@ namespace Dalveno.EcoConnect.EcoConnectWorkspaceSvc
                     var request = new HttpRequestMessage(method, requestUri);
                     if (body != null)
                     {
-                        request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                        request.Content = new StringContent(JsonConvert.SerializeObject(body, CamelCase), Encoding.UTF8, "application/json");
                     }
                     var responseFromServer = await reqClient.SendAsync(request).ConfigureAwait(false);
                     await responseFromServer.EnsureSuccessWithDetailAsync();
@@ -92,25 +94,6 @@ namespace Dalveno.EcoConnect.EcoConnectWorkspaceSvc
                 HandleCommonCommsException<EcoConnectWorkspaceService>(cex);
             }
             return default;
-        }
-
-        private static HttpClient ConstructHttpClient()
-        {
-            var reqClient = new HttpClient();
-            reqClient.DefaultRequestHeaders.Authorization = IsValidToken()
-                ? new AuthenticationHeaderValue("Bearer", TokenInfo.Token)
-                : new AuthenticationHeaderValue(
-                    "Basic",
-                    Convert.ToBase64String(Encoding.Default.GetBytes(UserName + ":" + Password)));
-
-            reqClient.DefaultRequestHeaders.Add("Accept", "application/json");
-            if (string.IsNullOrEmpty(_version))
-            {
-                _version = $"ECD {Assembly.GetEntryAssembly()?.GetName().Version}";
-            }
-            reqClient.DefaultRequestHeaders.Add("x-dalveno-app-id", _version);
-
-            return reqClient;
         }
     }
 }

@@ -2,15 +2,12 @@
  * Client of the catalogue endpoints: measures, locations, categories and forecast models for the
  * catalogue pack, the update check, and the forecasts available for one product. Follows the
  * other service clients: static calls, a static uri set by SetServerUri once the module is
- * registered, and its own http client with the shared credentials.
+ * registered, and the http client of the base with the shared credentials.
  */
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Reflection;
 using System.ServiceModel;
-using System.Text;
 using System.Threading.Tasks;
 using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
@@ -23,7 +20,6 @@ namespace EcoConnectCatSvc
     {
         private static string _uri;
         private static string _productsUri;
-        private static string _version;
 
         public override void SetServerUri(string uri, string restfulBaseUrl)
         {
@@ -92,25 +88,6 @@ namespace EcoConnectCatSvc
                 HandleCommonCommsException<EcoConnectCatalogueService>(cex);
             }
             return default;
-        }
-
-        private static HttpClient ConstructHttpClient()
-        {
-            var reqClient = new HttpClient();
-            reqClient.DefaultRequestHeaders.Authorization = IsValidToken()
-                ? new AuthenticationHeaderValue("Bearer", TokenInfo.Token)
-                : new AuthenticationHeaderValue(
-                    "Basic",
-                    Convert.ToBase64String(Encoding.Default.GetBytes(UserName + ":" + Password)));
-
-            reqClient.DefaultRequestHeaders.Add("Accept", "application/json");
-            if (string.IsNullOrEmpty(_version))
-            {
-                _version = $"ECD {Assembly.GetEntryAssembly()?.GetName().Version}";
-            }
-            reqClient.DefaultRequestHeaders.Add("x-dalveno-app-id", _version);
-
-            return reqClient;
         }
     }
 }

@@ -47,7 +47,10 @@ public sealed class ServerHost : IAsyncDisposable, IDisposable
         var store = new Store(
             Path.GetFullPath(dataDir ?? settings["DataDir"] ?? "MintakaData", AppContext.BaseDirectory),
             string.IsNullOrEmpty(settings["StateDir"]) ? null : Path.GetFullPath(settings["StateDir"], AppContext.BaseDirectory),
-            settings.GetSection("Users").Get<List<UserAccount>>() ?? new List<UserAccount>());
+            settings.GetSection("Users").Get<List<UserAccount>>() ?? new List<UserAccount>())
+        {
+            MaxPageSize = settings.GetValue("MaxPageSize", 1000)
+        };
         builder.Services.AddSingleton(store);
         builder.WebHost.UseUrls($"http://127.0.0.1:{port ?? settings.GetValue("Port", 5180)}");
 
@@ -71,6 +74,7 @@ public sealed class ServerHost : IAsyncDisposable, IDisposable
             }
             await next();
         });
+        app.UseRouting();
         MapEndpoints(app.MapGroup(basePath));
         app.MapVersionPage();
         app.StartAsync().GetAwaiter().GetResult();
@@ -87,6 +91,12 @@ public sealed class ServerHost : IAsyncDisposable, IDisposable
         api.MapUsers();
         api.MapNews();
         api.MapHealthCheck();
+        api.MapCatalogue();
+        api.MapAlerts();
+        api.MapWorkspaces();
+        api.MapMyEc();
+        api.MapReports();
+        api.MapBulkTasks();
     }
 
     public Task WaitForShutdownAsync() => _app.WaitForShutdownAsync();

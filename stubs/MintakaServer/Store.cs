@@ -39,6 +39,9 @@ public class Store
 
     public List<UserAccount> Users { get; }
 
+    /// <summary>The most items one page of a list holds, whatever limit the client asks for.</summary>
+    public int MaxPageSize { get; set; } = 1000;
+
     /// <summary>Lock this while reading or changing a collection.</summary>
     public object Sync { get; } = new();
 

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Media;
+using Dalveno.EcoConnect.EcoConnectFoundation;
 
 namespace EcChartDefinition.Axis
 {

@@ -320,7 +320,7 @@ namespace EcChartDefinition.DataSource
         private void SetAttribute<T>(string propertyName, object newAttributeValue, string fieldName) where T : Attribute
         {
             T attribute = (T)TypeDescriptor.GetProperties(GetType())[propertyName].Attributes[typeof(T)];
-            FieldInfo field = attribute.GetType().GetField(fieldName, BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo field = Array.Find(attribute.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance), f => f.Name.Contains(fieldName, StringComparison.OrdinalIgnoreCase));
             field?.SetValue(attribute, newAttributeValue);
         }
     }

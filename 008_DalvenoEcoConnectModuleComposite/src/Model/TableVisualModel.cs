@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using EcoConnectProductSvc.Models;
 using Dalveno.EcoConnect.EcoConnectFoundation;
-using Dalveno.EcoConnect.EcoConnectFoundation.Extension;
 using Dalveno.EcoConnect.EcoConnectFoundation.Notification;
 using Dalveno.EcoConnect.Module.CompositeTableSys.Model;
 

@@ -8,7 +8,6 @@ using ChartViewer.Preprocessor;
 using EcoConnectProductSvc;
 using EcoConnectProductSvc.Models;
 using Microsoft.Practices.ServiceLocation;
-using Dalveno.EcoConnect.EcoConnectFoundation.Helper;
 using Dalveno.EcoConnect.EcoConnectFoundation.Notification;
 using Dalveno.EcoConnect.Module.CompositeTableSys.BusinessLogic;
 using Dalveno.EcoConnect.Module.CompositeTableSys.Model;
@@ -22,7 +21,6 @@ using Color = System.Drawing.Color;
 using System.Linq;
 using System.Threading.Tasks;
 using CommonElements.UnitOfMeasure;
-using Dalveno.EcoConnect.EcoConnectFoundation.UnitOfMeasureHelper;
 using Dalveno.EcoConnect2.ECCommonServices.ProductUnits;
 
 namespace Dalveno.EcoConnect.Module.CompositeTableSys.ViewModel;

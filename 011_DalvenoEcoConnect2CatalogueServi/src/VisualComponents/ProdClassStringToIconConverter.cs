@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Data;
 using System.Runtime.Serialization.Json;
-using Dalveno.EcoConnect3.EcoConnectProductSvc;
 using System.Windows.Controls;
 using Dalveno.EcoConnect2.CatalogueService.Model;
 

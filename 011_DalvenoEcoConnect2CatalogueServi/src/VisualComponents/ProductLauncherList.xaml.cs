@@ -336,4 +336,36 @@ namespace Dalveno.EcoConnect2.CatalogueService.VisualComponents
         #endregion
 
     }
+
+    #region  EventHandlingClasses (kept from the older ProductLauncherList.2.xaml.cs, which is left out of the build)
+    /// <summary>
+    /// For events from the CatalogueList
+    /// </summary>
+    public class LaunchProductEventArgs : RoutedEventArgs
+    {
+        public LaunchProductEventArgs(ProductSummary productSummary, string hint)
+            : base(ProductLauncherList.LaunchProductEvent)        {
+            LaunchHint = hint;
+            ProductSummary = productSummary;
+        }
+        public ProductSummary ProductSummary { get; set; }
+        public string LaunchHint { get; set; }
+    }
+    public class ViewProductInfoEventArgs : RoutedEventArgs
+    {
+        public ViewProductInfoEventArgs(ProductSummary productSummary)
+            : base(ProductLauncherList.ViewProductInfoEvent)        {
+            ProductSummary = productSummary;
+        }
+        public ProductSummary ProductSummary { get; set; }
+    }
+    public class AddProdToMyEcEventArgs : RoutedEventArgs
+    {
+        public AddProdToMyEcEventArgs(ProductSummary productSummary)
+            : base(ProductLauncherList.AddProdToMyEcEvent)        {
+            ProductSummary = productSummary;
+        }
+        public ProductSummary ProductSummary { get; set; }
+    }
+    #endregion
 }

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-using Dalveno.EcoConnect3.EcoConnectProductSvc;
 using System.Windows.Media.Animation;
 
 using Dalveno.EcoConnect2.ECCommonServices;

@@ -6,7 +6,6 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
-using Dalveno.EcoConnect.EcoConnectFoundation.Contracts;
 using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect3.ECCatalogueViewer.Contracts.ViewModel;
 using Dalveno.EcoConnect3.ECCatalogueViewer.Contracts.View;

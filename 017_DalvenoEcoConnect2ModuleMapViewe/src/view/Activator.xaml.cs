@@ -4,7 +4,6 @@
  * construction, because ActionPanel exists only once InitializeComponent has loaded the markup.
  */
 using ESRI.ArcGIS.Client.Tasks;
-using Dalveno.EcoConnect.EcoConnectFoundation.Misc;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,6 @@
  */
 using System.Windows.Controls;
 using System.Windows;
-using Dalveno.EcoConnect.EcoConnectFoundation.Misc;
 
 namespace Dalveno.EcoConnect2.Module.MapViewer.view
 {

@@ -9,7 +9,6 @@ using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using Dalveno.EcoConnect2.ECCommonServices.Catalogue;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
-using Dalveno.EcoConnect3.EcoConnectAlertSvc.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,7 +22,6 @@ using Point = System.Windows.Point;
 using Dalveno.EcoConnect.EcoConnectFoundation;
 using System.Data;
 using FirstFloor.ModernUI.Windows.Controls;
-using Dalveno.EcoConnect2.ECAlertManager.UiModel;
 
 // ReSharper disable once CheckNamespace
 namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser

@@ -18,7 +18,7 @@ using System.Xml.Serialization;
 using FirstFloor.ModernUI.Windows.Controls;
 using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect.EcoConnectFoundation.Command;
-using Dalveno.EcoConnect.EcoConnectFoundation.Extensions;
+using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect.EcoConnectFoundation.Notification;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using Dalveno.EcoConnect2.ECCommonServices.Catalogue;

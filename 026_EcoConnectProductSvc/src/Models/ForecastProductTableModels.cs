@@ -43,6 +43,27 @@ namespace EcoConnectProductSvc.Models
         TextCell,
         NumCell,
         NullCell,
+        String = TextCell,
+        Number = NumCell,
+        Int = NumCell,
+        Empty = NullCell,
+        Blank = NullCell,
+    }
+
+    [DataContract]
+    public class DataCell
+    {
+        [DataMember(Name = "rowIndex")]
+        public int RowIndex { get; set; }
+
+        [DataMember(Name = "columnIndex")]
+        public int ColumnIndex { get; set; }
+
+        [DataMember(Name = "cellType")]
+        public DataCellType CellType { get; set; }
+
+        [DataMember(Name = "value")]
+        public string Value { get; set; }
     }
    
 

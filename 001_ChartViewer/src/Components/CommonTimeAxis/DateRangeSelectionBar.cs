@@ -17,7 +17,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using ChartViewer.Events;
 using ChartViewer.Shared.Implementation;
-using Dalveno.EcoConnect.EcoConnectCommonComponents;
 using Dalveno.EcoConnect.EcoConnectCommonComponents.ViewModels;
 
 namespace ChartViewer.Components.CommonTimeAxis

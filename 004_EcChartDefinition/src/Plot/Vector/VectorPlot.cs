@@ -4,7 +4,6 @@ using EcChartDefinition;
 using System;
 using System.ComponentModel;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
-using ObjectListviewModels;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Windows.Media;

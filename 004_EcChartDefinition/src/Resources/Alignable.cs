@@ -1,0 +1,8 @@
+namespace EcChartDefinition.Resources
+{
+    public interface Alignable
+    {
+        HAlignmentType HAlignment { get; set; }
+        VAlignmentType VAlignment { get; set; }
+    }
+}

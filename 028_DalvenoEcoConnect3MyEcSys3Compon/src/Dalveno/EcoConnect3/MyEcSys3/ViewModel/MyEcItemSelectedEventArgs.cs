@@ -1,0 +1,8 @@
+using System;
+
+namespace Dalveno.EcoConnect3.MyEcSys3.ViewModel
+{
+    public class MyEcItemSelectedEventArgs : EventArgs
+    {
+    }
+}

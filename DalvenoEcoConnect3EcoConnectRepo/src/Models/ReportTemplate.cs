@@ -1,0 +1,17 @@
+/*
+ * One stored version of a report template: a template id may have a draft row (no
+ * PublishedDate) and a published row. Template holds the report document XML.
+ */
+namespace Dalveno.EcoConnect3.EcoConnectReportSvc.Models
+{
+    public class ReportTemplate
+    {
+        public long ReportTemplateId { get; set; }
+
+        public string TemplateName { get; set; }
+
+        public string Template { get; set; }
+
+        public string PublishedDate { get; set; }
+    }
+}

@@ -1,0 +1,55 @@
+// Stand-in for the REST server: the catalogue lists (measures.json, locations.json, categories.json,
+// forecastmodels.json), whether the catalogue changed since a time (its data files' write times),
+// and the forecasts of a product around an analysis time (productdata.json).
+using System.Text.Json.Nodes;
+
+namespace MintakaServer.Endpoints;
+
+public static class CatalogueEndpoints
+{
+    private static readonly string[] CatalogueFiles = { "products", "composites", "measures", "locations", "categories", "forecastmodels" };
+
+    public static void MapCatalogue(this RouteGroupBuilder api)
+    {
+        foreach (string name in new[] { "measures", "locations", "categories", "forecastmodels" })
+        {
+            api.MapGet("/catalogue/" + name, (Store store) =>
+            {
+                lock (store.Sync)
+                {
+                    return Results.Json(store.Collection(name).DeepClone());
+                }
+            });
+        }
+
+        api.MapGet("/catalogue/updated", (Store store, string since) =>
+        {
+            var changed = CatalogueFiles
+                .SelectMany(name => new[] { store.StateDir, store.DataDir }.Where(dir => dir != null).Select(dir => Path.Combine(dir, name + ".json")))
+                .Where(File.Exists).Select(File.GetLastWriteTimeUtc).DefaultIfEmpty(DateTime.MinValue).Max();
+            return Results.Json(changed > (Store.ParseTime(since) ?? DateTime.MinValue));
+        });
+
+        // Forecasts whose analysis time lies within daySpread days either side of analysisTime.
+        api.MapGet("/products/{productId:long}/forecasts", (Store store, long productId, string analysisTime, long? daySpread) =>
+        {
+            var centre = Store.ParseTime(analysisTime) ?? DateTime.UtcNow;
+            var spread = TimeSpan.FromDays(daySpread ?? 1);
+            lock (store.Sync)
+            {
+                var product = ProductEndpoints.FindById(store.Collection("productdata"), "productId", productId);
+                var forecasts = product?["data"].AsArray()
+                    .Where(f => Store.Time(f["analysisTime"]) is DateTime time && (time - centre).Duration() <= spread)
+                    .Select(f => new JsonObject
+                    {
+                        ["forecastId"] = f["forecastId"]?.DeepClone(),
+                        ["productClass"] = product["productClass"]?.DeepClone(),
+                        ["analysisTime"] = f["analysisTime"]?.DeepClone(),
+                        ["startTime"] = f["startTime"]?.DeepClone(),
+                        ["endTime"] = f["endTime"]?.DeepClone()
+                    });
+                return Results.Json(forecasts ?? Enumerable.Empty<JsonObject>());
+            }
+        });
+    }
+}

@@ -1,0 +1,54 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+using EcChartDefinition.Arguments;
+using EcChartDefinition.DataSource;
+using EcChartDefinition.Decorators;
+using EcChartDefinition.Resources;
+using Xunit;
+
+namespace EcoConnect.Tests.ChartDefinition;
+
+// Only the WPF-free part of the definition model loads here: BandedChart, the plots and
+// the axes hold System.Windows.Media colours.
+public class DefinitionModelTests
+{
+    [Fact]
+    public void TemplateParametersReadFromTheirSection()
+    {
+        const string xml = "<ParamSet><InputParams>"
+            + "<InputParam Key=\"ECP_product_id\" Type=\"Composite\" />"
+            + "<InputParam Key=\"LocationName\" Default=\"{null}\" Optional=\"true\" />"
+            + "</InputParams></ParamSet>";
+
+        var set = (ParamSet)new XmlSerializer(typeof(ParamSet)).Deserialize(new StringReader(xml));
+
+        Assert.Collection(set.InputParams,
+            p => { Assert.Equal("ECP_product_id", p.Key); Assert.Equal(ParameterType.Composite, p.Type); Assert.False(p.Optional); },
+            p => { Assert.Equal("LocationName", p.Key); Assert.Equal("{null}", p.Default); Assert.True(p.Optional); });
+    }
+
+    // The viewer names it DashDot, the definition DotDash: one value that reads back under either name.
+    [Fact]
+    public void EnumSpellingsOfOnePartReadBackInTheOthers()
+    {
+        var serializer = new XmlSerializer(typeof(NowMarker));
+        var writer = new StringWriter();
+        serializer.Serialize(writer, new NowMarker { LineType = LineStyleType.DashDot });
+
+        Assert.Contains("LineType=\"DotDash\"", writer.ToString());
+        var read = (NowMarker)serializer.Deserialize(new StringReader("<NowMarker LineType=\"DashDot\" />"));
+        Assert.Equal(LineStyleType.DotDash, read.LineType);
+    }
+
+    [Fact]
+    public void FixedDataRangeShowsViewportDatesInPropertyGrid()
+    {
+        var source = new MintakaDataSource();
+        var start = TypeDescriptor.GetProperties(typeof(MintakaDataSource))[nameof(MintakaDataSource.ViewportStartDate)];
+
+        source.UseDefault = false;
+        Assert.True(start.IsBrowsable);
+        source.UseDefault = true;
+        Assert.False(start.IsBrowsable);
+    }
+}
