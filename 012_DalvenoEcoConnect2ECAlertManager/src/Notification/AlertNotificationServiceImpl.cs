@@ -8,7 +8,7 @@ using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using Dalveno.EcoConnect3.EcoConnectAlertSvc;
 using Dalveno.EcoConnect3.EcoConnectAlertSvc.Models;
 using Microsoft.Practices.ServiceLocation;
-using Dalveno.EcoConnect3.EcoConnectUserSvc;
+using EcoConnectUserSvc;
 using System.Timers;
 using System.Windows.Threading;
 

@@ -10,7 +10,7 @@ using Dalveno.EcoConnect3.ECModAlertMgr.Components.Editor;
 using Dalveno.EcoConnect3.ECModAlertMgr.Models;
 using Dalveno.EcoConnect3.ECModAlertMgr.Service;
 using Dalveno.EcoConnect3.EcoConnectAlertSvc.Models;
-using Dalveno.EcoConnect3.EcoConnectUserSvc.Models;
+using EcoConnectUserSvc.Models;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -61,7 +61,7 @@ public static class GroupedTableEndpoints
                         .Select(c => new JsonObject
                         {
                             ["rowIndex"] = i, ["columnIndex"] = c["columnIndex"].GetValue<int>() + 1,
-                            ["cellType"] = c["cellType"].DeepClone(), ["value"] = c["value"].DeepClone()
+                            ["cellType"] = c["cellType"].DeepClone(), ["value"] = c["value"]?.DeepClone()
                         })
                         .Prepend(new JsonObject { ["rowIndex"] = i, ["columnIndex"] = 0, ["cellType"] = "TextCell", ["value"] = row.time.DeepClone() })).ToArray())
                 });
