@@ -4,7 +4,6 @@ using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect.EcoConnectFoundation.Notification;
 using Dalveno.EcoConnect.Module.CompositeTableSys.Model;
 using Dalveno.EcoConnect.Module.CompositeTableSys.ViewModel;
-using Dalveno.EcoConnect.Module.CompositeTableSys.Views;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using Dalveno.EcoConnect2.ECCommonServices.Catalogue;
@@ -49,7 +48,7 @@ public class CompositeTableModule : IModule, IProductViewerModule
 
     public string BuildReconstitudedInstanceState(ProductActionItem actionItem, string state)
     {
-        return null;
+        return state;
     }
 
     public IProductViewer BuildView(string contentClass, string contentState)

@@ -133,7 +133,7 @@ namespace Dalveno.EcoConnect2.Module.FwSys.TableViewer
 
             Cleanup();
 
-            BeginLoad(Model);
+            Model.LoadComplete += OnLoadModelCompleted;
 
             await Model.Refresh();
         }

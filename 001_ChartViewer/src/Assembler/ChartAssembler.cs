@@ -22,8 +22,6 @@ using ChartViewer.Components.Plot;
 using ChartViewer.Components.CommonTimeAxis;
 using ChartViewer.Components.DependentAxis;
 using ChartViewer.Model;
-using ChartViewer.Model.Product;
-using ChartViewer.Helper;
 using ChartViewer.Components.PlotKey;
 using EcChartDefinition.Axis;
 using EcChartDefinition.Band;
@@ -497,7 +495,7 @@ namespace ChartViewer.Assembler
             }
         }
 
-        private void ConfigureClimoComonAxis(CommonXAxis def, InteractiveCommonXTimeAxis commonAxis)
+        private void ConfigureClimoComonAxis(EcChartDefinition.Axis.CommonXAxis def, InteractiveCommonXTimeAxis commonAxis)
         {
             commonAxis.ClimatologyMode = true;
             commonAxis.ClimatologyIgnoreYear = def.IgnoreYear;

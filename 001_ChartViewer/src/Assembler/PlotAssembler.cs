@@ -1,7 +1,6 @@
 using ChartViewer.Components;
 using ChartViewer.Containers;
 using ChartViewer.Model;
-using EcChartDefinition.Common;
 using EcChartDefinition.Plot;
 using System.Windows;
 using System.Xml.Serialization;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Dalveno.EcoConnect2.ECCommonProduct.Common;
 
 namespace ChartViewer.Components
 {

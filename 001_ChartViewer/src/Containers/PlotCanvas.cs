@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using IInputElement = System.Windows.Input.IInputElement;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 
 namespace ChartViewer.Containers

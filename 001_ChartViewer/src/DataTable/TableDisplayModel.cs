@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using ChartViewer.Components;
 using ChartViewer.Model;
-using ChartViewer.Styles;
 using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using CommonElements.UnitOfMeasure;

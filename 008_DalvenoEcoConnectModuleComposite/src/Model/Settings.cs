@@ -18,8 +18,8 @@ public class Settings
     [XmlAttribute(AttributeName = "EndTime")]
     public int EndTime { get; set; }
 
-    [XmlAttribute(AttributeName = "TimeIntervalInHour")]
-    public int TimeIntervalInHours { get; set; }
+    [XmlAttribute(AttributeName = "TimeIntervalInHours")]
+    public int TimeIntervalInHours { get; set; } = 1;
 
     [XmlAttribute(AttributeName = "CheckingStartTime")]
     public int CheckingStartTime { get; set; }

@@ -9,9 +9,7 @@ using EcoConnectProductSvc;
 using EcoConnectProductSvc.Models;
 using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect.EcoConnectFoundation.Notification;
-using Dalveno.EcoConnect.Module.CompositeTableSys.BusinessLogic;
 using Dalveno.EcoConnect.Module.CompositeTableSys.Model;
-using Dalveno.EcoConnect.Module.CompositeTableSys.Views;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using Dalveno.EcoConnect2.ECCommonServices.Catalogue;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
@@ -21,7 +19,6 @@ using Color = System.Drawing.Color;
 using System.Linq;
 using System.Threading.Tasks;
 using CommonElements.UnitOfMeasure;
-using Dalveno.EcoConnect2.ECCommonServices.ProductUnits;
 
 namespace Dalveno.EcoConnect.Module.CompositeTableSys.ViewModel;
 
@@ -273,6 +270,8 @@ public class
 
         AvailableValidityDays = new(_visualModels.Keys);
         OnPropertyChanged(nameof(AvailableValidityDays));
+        _selectedDate = null;
+        SelectedDate = AvailableValidityDays.FirstOrDefault();
     }
 
     private List<DisplayData> GetContainedProductForDay(DateTime startTimeInDay,

@@ -200,6 +200,7 @@ namespace Dalveno.EcoConnect.Module.CompositeTableSys.Viewer
         public void OnLoaded()
         {
             _viewModel = (CompositeTableViewModel) DataContext;
+            _viewModel.ModelLoadCompleted -= LoadModelCompleted;
             _viewModel.ModelLoadCompleted += LoadModelCompleted;
         }
 

@@ -10,6 +10,13 @@ namespace Dalveno.EcoConnect2.ECCommonServices.ProductAction
         Select,
         AddShortcut,
         Subscribe,
-        Custom
+        Custom,
+        Launch,
+        More_Info,
+        OpenSummary,
+        OpenProduct,
+        ViewInformation,
+        ViewInViewerWindow,
+        ShowMyEcProductDetails
     }
 }

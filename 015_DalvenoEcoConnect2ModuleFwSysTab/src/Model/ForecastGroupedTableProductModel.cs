@@ -45,7 +45,7 @@ public class ForecastGroupedTableProductModel : DependencyObject, IProductModel
 
     public async Task LoadAsync()
     {
-        ModelState = State.Loaded;
+        ModelState = State.Loading;
         try
         {
             var productSrc = await EcoConnectProductGroupTableService.GetGroupedForecastProduct(ProductId, ValidityStartTime);

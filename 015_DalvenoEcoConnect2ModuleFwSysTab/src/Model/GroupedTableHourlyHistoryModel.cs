@@ -40,7 +40,7 @@ public class GroupedTableHourlyHistoryModel : DependencyObject
 
     public async void LoadAsync()
     {
-        ModelState = State.Loaded;
+        ModelState = State.Loading;
         try
         {
             GroupedTable productSrc = await EcoConnectProductGroupTableService.GetGroupedHourlyHistoryProduct(ProductId, RowId, ValidityTime);

@@ -44,7 +44,7 @@ public class GroupedTableProductModel : DependencyObject, IProductModel
 
     public async Task LoadAsync()
     {
-        ModelState = State.Loaded;
+        ModelState = State.Loading;
         try
         {
             GroupedTable productSrc = await EcoConnectProductGroupTableService.GetGroupedObservedProduct(ProductId, ValidityTime);

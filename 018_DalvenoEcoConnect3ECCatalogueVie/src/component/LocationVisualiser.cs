@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using Welbedor.CommonControls;
+using LatLong = Welbedor.CommonControls.LatLong;
 
 namespace Dalveno.EcoConnect3.ECCatalogueViewer.component;
 

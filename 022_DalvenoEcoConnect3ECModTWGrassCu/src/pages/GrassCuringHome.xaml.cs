@@ -1,10 +1,12 @@
 /*
- * Loads a tab host whose only tab, Update, opens the station curing editor page. ShowCommitPage
- * appends a further Commit changes tab to that same host at run time.
+ * Loads a tab host whose first tab, Update, opens the station curing editor page. For a user who
+ * may commit, ShowCommitPage appends a further Commit changes tab to that same host.
  */
 using System;
 using System.Windows.Controls;
 using FirstFloor.ModernUI.Presentation;
+using Microsoft.Practices.ServiceLocation;
+using Dalveno.EcoConnect2.ECCommonServices.Identity;
 
 namespace Dalveno.EcoConnect3.ECModTWGrassCuring.pages
 {
@@ -16,6 +18,11 @@ namespace Dalveno.EcoConnect3.ECModTWGrassCuring.pages
         public GrassCuringHome()
         {
             InitializeComponent();
+
+            if (ServiceLocator.Current.GetInstance<ICredentialManager>()?.HasCapability("FWSYS Allow Grass Curing Change Commit") == true)
+            {
+                ShowCommitPage();
+            }
         }
 
         private void ShowCommitPage()

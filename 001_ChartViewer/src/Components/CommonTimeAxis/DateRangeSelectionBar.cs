@@ -15,8 +15,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using ChartViewer.Events;
-using ChartViewer.Shared.Implementation;
 using Dalveno.EcoConnect.EcoConnectCommonComponents.ViewModels;
 
 namespace ChartViewer.Components.CommonTimeAxis

@@ -487,7 +487,7 @@ namespace ChartViewer.Components.CommonTimeAxis
                 return;
             }
 
-            MoveSelectionPreservingSize(e.HorizontalChange * ViewportUnitsPerScreenUnit);
+            MoveSelectionPreservingSize(e.Delta * ViewportUnitsPerScreenUnit);
         }
 
         private void ThumbExtentDragDelta(object source, ExtentDragDeltaEventArgs e)

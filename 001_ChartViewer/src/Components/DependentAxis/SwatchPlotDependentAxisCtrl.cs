@@ -121,7 +121,7 @@ namespace ChartViewer.Components.DependentAxis
 
             labelText.TextAlignment = TextAlignment.Left;
 
-            if (AxisAlignment == AxisOrientation.Left)
+            if (AxisAlignment == AxisAlignment.Left)
             {// need to right align to 3 PELS from labeled surface
                 labelText.TextAlignment = TextAlignment.Right;
             }

@@ -4,6 +4,11 @@ namespace ChartViewer.Components.DependentAxis
     {
         None,
         LeftTicks,
-        RightTicks
+        RightTicks,
+        NoTicks,
+        Incoming,
+        Inside = Incoming,
+        Outgoing,
+        Outside = Outgoing
     }
 }

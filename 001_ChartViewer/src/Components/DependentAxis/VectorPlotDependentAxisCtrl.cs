@@ -131,7 +131,7 @@ namespace ChartViewer.Components.DependentAxis
             unitsText.MaxTextWidth = Math.Max(0, ActualWidth - 6);
             unitsText.MaxTextHeight = Math.Max(1, ActualHeight - (1 + labelText.Height + 2));
 
-            unitsText.TextAlignment = labelText.TextAlignment = (AxisAlignment == AxisOrientation.Left) ? TextAlignment.Right : TextAlignment.Left;
+            unitsText.TextAlignment = labelText.TextAlignment = (AxisAlignment == AxisAlignment.Left) ? TextAlignment.Right : TextAlignment.Left;
 
             // now stack the units label BELOW the label proper
             var totalHeight = unitsText.Height + TextGapLength + labelText.Height;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
 using EcChartDefinition.Plot;
-using ChartViewer.Helpers.Extensions;
 using EcChartDefinition.Resources;
 using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
@@ -150,7 +149,7 @@ public class ColourSwatchPlotCtrl : BaseSwatchPlotCtrl
         return BucketList.GetBucketForValue(yValue, ValueDataSource.DatabaseUnitOfMeasure).Brush;
     }
 
-    public override void SetPlot(Plot plot)
+    public override void SetPlot(EcChartDefinition.Plot.Plot plot)
     {
         base.SetPlot(plot);
 

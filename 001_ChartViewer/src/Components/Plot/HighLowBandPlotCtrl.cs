@@ -1,15 +1,13 @@
-using ChartViewer.Components.Axis;
-using ChartViewer.Components.DataManagement.DalvenoCommonUtils;
-using ChartViewer.Components.DataManagement;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using EcChartDefinition.Resources;
 using Microsoft.Practices.ServiceLocation;
-using ModernUI.MessageBox;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using Dalveno.EcoConnect2.ECCommonServices;
 using System.Windows;
 using System.Windows.Media;
 using EcChartDefinition.Axis;
-using PlotRenderElementSeries = System.Collections.Generic.List<ChartViewer.Components.RenderRepresentations.BaseNumericRenderElement>;
 using EcChartDefinition.Plot;
 
 namespace ChartViewer.Components.Plot;

@@ -1,4 +1,3 @@
-using ChartViewer.Components.XAxis;
 using System.Windows;
 using System.Windows.Media;
 using EcChartDefinition.Plot;
@@ -40,7 +39,7 @@ namespace ChartViewer.Components.Plot
             RenderRefParams = new RenderReferenceParams(this);
         }
 
-        public override void SetPlot(Plot plot)
+        public override void SetPlot(EcChartDefinition.Plot.Plot plot)
         {
             base.SetPlot(plot);
             if (!(plot is LinePlot item)) return;

@@ -1,4 +1,5 @@
 using EcChartDefinition.Plot;
+using EcChartDefinition.Resources;
 using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using System;
@@ -212,7 +213,7 @@ namespace ChartViewer.Components.Plot
             DrawSpecimenComponent(dc, FillBrush);
         }
 
-        public override void SetPlot(Plot plot)
+        public override void SetPlot(EcChartDefinition.Plot.Plot plot)
         {
             base.SetPlot(plot);
             if (!(plot is OpacityPlot item)) return;

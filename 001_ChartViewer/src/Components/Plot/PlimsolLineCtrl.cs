@@ -1,4 +1,3 @@
-using ChartViewer.Components.XAxis;
 using System.Windows;
 using System.Windows.Media;
 using EcChartDefinition.Plot;
@@ -257,7 +256,7 @@ namespace ChartViewer.Components.Plot
             return elements[i].SingleVal;
         }
 
-        public override void SetPlot(Plot plot)
+        public override void SetPlot(EcChartDefinition.Plot.Plot plot)
         {
             base.SetPlot(plot);
             if (!(plot is PlimsolLine item)) return;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ChartViewer.Interfaces;
 using EcChartDefinition;
 using EcChartDefinition.Plot.Vector;
 using EcChartDefinition.Resources;

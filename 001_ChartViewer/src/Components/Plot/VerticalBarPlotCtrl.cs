@@ -1,11 +1,9 @@
-using EcChartDefinition.Base;
 using EcChartDefinition.Plot;
 using EcChartDefinition.Resources;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using System;
 using System.Windows;
 using System.Windows.Media;
-using EcChartDefinition.Scale;
 using Microsoft.Practices.ServiceLocation;
 
 namespace ChartViewer.Components.Plot

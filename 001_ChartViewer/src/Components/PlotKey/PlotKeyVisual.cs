@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ChartViewer.Model;
-using EcChartDefinition.Common;
 
 namespace ChartViewer.Components.PlotKey;
 

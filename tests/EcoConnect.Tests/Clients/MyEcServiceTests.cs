@@ -1,0 +1,62 @@
+using System.Net;
+using Dalveno.EcoConnect.EcoConnectFoundation.Models;
+using Dalveno.EcoConnect.EcoConnectMyEcSvc;
+using Dalveno.EcoConnect2.ECCommonProduct.Model;
+using EcoConnect.Tests.Support;
+using Xunit;
+
+namespace EcoConnect.Tests.Clients;
+
+[Collection(MintakaServerCollection.Name)]
+public class MyEcServiceTests
+{
+    public MyEcServiceTests(MintakaServerFixture fixture)
+    {
+        fixture.Connect<EcoConnectMyEcService>();
+    }
+
+    [Fact]
+    public async Task AppSettings_SavedThenReadBackByContext()
+    {
+        var saved = await EcoConnectMyEcService.SaveMyEcAppSettings(new MyEcAppSettings { AppSettingsId = 0, Context = "EcAppTest", SettingsData = "<Prefs/>" });
+        var again = await EcoConnectMyEcService.SaveMyEcAppSettings(new MyEcAppSettings { AppSettingsId = 0, Context = "EcAppTest", SettingsData = "<Prefs2/>" });
+
+        var read = await EcoConnectMyEcService.GetMyEcAppSettings("EcAppTest");
+
+        Assert.True(saved.AppSettingsId > 0);
+        Assert.Equal(saved.AppSettingsId, again.AppSettingsId);
+        Assert.Equal("<Prefs2/>", read.SettingsData);
+        Assert.Null(await EcoConnectMyEcService.GetMyEcAppSettings("NoSuchContext"));
+    }
+
+    [Fact]
+    public async Task GetMyEcProduct_AsOwner_AndAsAdminWithout_Rights_Gives403()
+    {
+        var product = await EcoConnectMyEcService.GetMyEcProductById(1);
+        var ex = await Assert.ThrowsAsync<HttpRequestException>(() => EcoConnectMyEcService.GetMyEcProductByIdAdmin(1));
+
+        Assert.Equal("Alpha temperature", product.Name);
+        Assert.Equal(1, product.SourceProductId);
+        Assert.Equal(HttpStatusCode.Forbidden, ex.StatusCode);
+    }
+
+    [Fact]
+    public async Task MyEcServiceImpl_AddSystemProduct_SavesItInTheDefaultFolderOnce()
+    {
+        var service = new MyEcServiceDefaultImpl();
+        var loaded = new TaskCompletionSource();
+        service.Updated += (s, e) => loaded.TrySetResult();
+        service.Initialise();
+        await loaded.Task;
+        var product = new ProductSummary { ProductId = 3, Name = "Rainfall forecast images", ProductClass = "ArealForecastImageStream" };
+
+        await service.AddSystemProduct(product);
+        await service.AddSystemProduct(product);
+        var saved = Assert.Single(service.GetFolderProducts(service.GetDefaultCategory().CategoryId), p => p.SourceProductId == 3);
+        await service.DeleteProduct(saved);
+
+        Assert.True(saved.MyEcProductId > 0);
+        Assert.Equal("My EcoConnect", service.GetDefaultCategory().Name);
+        Assert.False(service.ContainsSystemProduct(3));
+    }
+}
