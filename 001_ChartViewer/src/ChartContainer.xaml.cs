@@ -671,6 +671,7 @@ namespace ChartViewer
                     if (this.ProductId == 0)
                     {
                         this.InvokeError("Could not load product definition");
+                        return;
                     }
 
                     var core = SimpleIoc.Default.GetInstance<IProductCatalogueService>();

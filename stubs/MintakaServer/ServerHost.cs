@@ -97,6 +97,7 @@ public sealed class ServerHost : IAsyncDisposable, IDisposable
         api.MapMyEc();
         api.MapReports();
         api.MapBulkTasks();
+        api.MapDistributionLists();
     }
 
     public Task WaitForShutdownAsync() => _app.WaitForShutdownAsync();

@@ -510,6 +510,10 @@ namespace ChartViewer.Assembler
         {
             commonAxis.ClimatologyMode = false;
 
+            // A new or empty chart names no initialising sources: the axis keeps its default range.
+            if (Model.DataSourcesManager.ViewportStartInitialisingDataSource == null || Model.DataSourcesManager.ViewportEndInitialisingDataSource == null)
+                return;
+
             if (ValidityStart != null && ValidityEnd != null)
             {
                 Model.DataSourcesManager.ViewportStartInitialisingDataSource.InitialDefaultExtentLocal.Start = ValidityStart.Value;

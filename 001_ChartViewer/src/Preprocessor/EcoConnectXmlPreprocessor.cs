@@ -235,8 +235,12 @@ namespace ChartViewer.Preprocessor
                 XmlSerializer serializer = new XmlSerializer(typeof(ParamSet));
                 ParamSet contentXml = null;
 
-                int start = template.IndexOf("<InputParams>", StringComparison.Ordinal);
-                int endOfTag = template.LastIndexOf("</InputParams>", StringComparison.Ordinal) + ("</InputParams>".Length);
+                // A template saved from a chart definition holds its parameters as <InputParamList>.
+                string tag = template.Contains("<InputParams>") ? "InputParams" : "InputParamList";
+                int start = template.IndexOf("<" + tag + ">", StringComparison.Ordinal);
+                if (start < 0)
+                    return new ParamSet();
+                int endOfTag = template.LastIndexOf("</" + tag + ">", StringComparison.Ordinal) + ("</" + tag + ">").Length;
                 int templateSize = endOfTag - start;
 
 
@@ -246,7 +250,7 @@ namespace ChartViewer.Preprocessor
                     "<ParamSet " +
                     "xmlns:xsi = \"http://www.w3.org/2001/XMLSchema-instance\" " +
                     "xmlns:xsd = \"http://www.w3.org/2001/XMLSchema\" >" +
-                    template.Substring(start, templateSize) +
+                    template.Substring(start, templateSize).Replace(tag + ">", "InputParams>") +
                     "\r\n</ParamSet>"
                 );
 

@@ -1,14 +1,25 @@
 using System;
-using System.Windows.Media.Imaging;
 using DALVENO.EcoConnect2.Module.Image.Model2;
 using PdfSharp.Drawing;
+using PdfSharp.Fonts;
 using PdfSharp.Pdf;
+using PdfSharp.Snippets.Font;
 using System.IO;
 namespace DALVENO.EcoConnect2.Module.Image.Download
 {
     public class PDFExportHelper : ExportHelper
     {
         private PdfDocument s_document;
+
+        static PDFExportHelper()
+        {
+            // The core build of PDFsharp finds no font by itself: Windows fonts on Windows, its
+            // built-in fallback font elsewhere.
+            if (OperatingSystem.IsWindows())
+                GlobalFontSettings.UseWindowsFontsUnderWindows = true;
+            else
+                GlobalFontSettings.FontResolver ??= new FailsafeFontResolver();
+        }
 
         protected override void InitaliseDocument()
         {
@@ -28,12 +39,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Download
                 throw new Exception("Image entry not found");
 
             MemoryStream stream = new MemoryStream(imageData);
-            BitmapImage biSrc = new BitmapImage();
-            biSrc.BeginInit();
-            biSrc.StreamSource = stream;
-            biSrc.EndInit();
-
-            XImage img = XImage.FromBitmapSource(biSrc);
+            XImage img = XImage.FromStream(stream);
             double nominalWidth = img.PointWidth;
             double maxWidth =  page.Width.Point - 40;
             double scale = maxWidth / nominalWidth;
@@ -46,7 +52,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Download
 
             XRect rect = new XRect(20, ht + 50, maxWidth, 50);
 
-            XFont font = new XFont("Verdana", 10, XFontStyle.Regular);
+            XFont font = new XFont("Verdana", 10, XFontStyleEx.Regular);
             gfx.DrawString(this.Model.Name, font, XBrushes.Navy, rect, XStringFormats.TopCenter);
             rect.Offset(0, 30);
             string extdt = itemModel.FormattedValidityDateTime;
@@ -54,7 +60,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Download
             gfx.DrawString("Validity time: " + extdt, font, XBrushes.Navy, rect, XStringFormats.TopCenter);
             if(this.Model is ForecastImageProductModel)
             {
-                XFont subfont = new XFont("Verdana", 8, XFontStyle.Regular);
+                XFont subfont = new XFont("Verdana", 8, XFontStyleEx.Regular);
                 extdt = (this.Model as ForecastImageProductModel).CurrentForecast.FormattedAnalysisDateTime;
                 rect.Offset(0, 30);
                 gfx.DrawString("Analysis time: " + extdt, subfont, XBrushes.Navy, rect, XStringFormats.TopCenter);

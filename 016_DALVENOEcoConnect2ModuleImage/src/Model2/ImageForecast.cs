@@ -4,8 +4,6 @@
  * not stored: every read passes the raw analysis time through a converter.
  */
 using CommonElements.Converters;
-using DALVENO.EcoConnect2.Module.Image.Model.Xaml;
-using DALVENO.EcoConnect2.Module.Image.ViewModel;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -3,7 +3,6 @@
  * model resets the flags to active and unselected, then announces the two derived properties so a
  * bound view refreshes without a new wrapper.
  */
-using DALVENO.EcoConnect2.Module.Image.ViewModel;
 using System;
 using System.ComponentModel;
 

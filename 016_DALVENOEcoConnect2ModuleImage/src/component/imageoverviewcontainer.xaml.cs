@@ -11,6 +11,14 @@ namespace DALVENO.EcoConnect2.Module.Image.component
             InitializeComponent();
         }
 
+        private void OnThumbClick(object sender, RoutedEventArgs e)
+        {
+            var imageViewModel = DataContext as ImageViewModel;
+            if (imageViewModel?.CurrentModel == null) return;
+
+            OnImageClicked(sender, new ImageSelectedEventArgs(null, (sender as FrameworkElement)?.DataContext as Model2.ImageItemModel, imageViewModel.CurrentModel.ProductId));
+        }
+
         private void OnImageClicked(object sender, ImageSelectedEventArgs e)
         {
             var imageViewModel = DataContext as ImageViewModel;

@@ -296,6 +296,8 @@ namespace Dalveno.EcoConnect3.ECModTWGrassCuring.ViewModel
         private async void GetGrassCuringData()
         {
             var service = await EcoConnectProductService.GetGrassCuring(SelectedProductId);
+            // A failed fetch has been logged by the service and gives null.
+            if (service == null) return;
 
             // Make a copy here so we don't update twice (and screw up our history!)
             var copyData = service.Data.OrderByDescending(d => d.EffectiveDateTime).ToList();
@@ -337,9 +339,10 @@ namespace Dalveno.EcoConnect3.ECModTWGrassCuring.ViewModel
                 IsNotUpdating = false;
 
                 // The local validity time is sent as UTC, the reverse of the ToLocalTime
-                // conversion applied to fetched history.
-                await EcoConnectProductService.SaveGrassCuring(SelectedUpdateProduct.ProductId, newValue,
-                    NewValidityDateTime.ToUniversalTime(), direct: true);
+                // conversion applied to fetched history. A refused save answers false.
+                if (!await EcoConnectProductService.SaveGrassCuring(SelectedUpdateProduct.ProductId, newValue,
+                    NewValidityDateTime.ToUniversalTime(), direct: true))
+                    throw new Exception("The grass curing value was not saved.");
 
                 // Not awaited, so "Data updated." is returned while the refreshed history is still
                 // loading.

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect2.ECCommonServices.Identity;
-using Dalveno.EcoConnect3.ECModReportManager.Model.Enumerators;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 
 #endregion

@@ -91,7 +91,7 @@ namespace Dalveno.EcoConnect3.ECModReportManager.Model
             if (!NeedRefresh() || MyEcProduct == null) return null;
             var temporalActionState = new TemporalAction()
             {
-                DefaultSettings = DataTimeType == Models.Enumerators.EcProductTimeType.Latest,
+                DefaultSettings = DataTimeType == EcProductTimeType.Latest,
                 ValidityStart = FormatDateTime(ValidityStart),
                 ValidityEnd = FormatDateTime(ValidityEnd),
                 AnalysisStart = AnalysisTime?.AnalysisTime.ToLocalTime()
