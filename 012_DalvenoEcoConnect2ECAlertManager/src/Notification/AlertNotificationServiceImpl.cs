@@ -22,6 +22,8 @@ namespace Dalveno.EcoConnect2.ECAlertManager.Notification;
     {
         private long _myPartyId = 0;
         private Timer _timer;
+        // The creator's (UI) context: AlertsChanged is raised there, also after a timer check.
+        private readonly System.Threading.SynchronizationContext? _context = System.Threading.SynchronizationContext.Current;
 
         public string ErrorValue { get; }
         public bool HasError { get; }
@@ -39,10 +41,9 @@ namespace Dalveno.EcoConnect2.ECAlertManager.Notification;
             this.Initialise();
         }
 
-        private async void Initialise()
+        private void Initialise()
         {
             this.StartListener();
-            await this.CheckForAlertEventsAsync();
         }
 
         private async void StartListener()
@@ -85,7 +86,10 @@ namespace Dalveno.EcoConnect2.ECAlertManager.Notification;
 
         private void DoInvokeAlertsChanged()
         {
-            AlertsChanged?.Invoke(this, new EventArgs());
+            if (_context == null || _context == System.Threading.SynchronizationContext.Current)
+                AlertsChanged?.Invoke(this, new EventArgs());
+            else
+                _context.Post(_ => AlertsChanged?.Invoke(this, new EventArgs()), null);
         }
 
         #endregion

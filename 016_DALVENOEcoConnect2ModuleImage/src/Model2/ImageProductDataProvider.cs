@@ -63,14 +63,15 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
             }
         }
 
-        private void LoadImageCompletedCallback(EcoConnectImageSvc.Models.ImageModel imageModel)
+        private void LoadImageCompletedCallback(long imageId, EcoConnectImageSvc.Models.ImageModel imageModel)
         {
             try
             {
-                if (imageModel == null || imageModel.ImageId == 0)
+                if (imageModel == null || imageModel.ImageId == 0 || imageModel.ImageData == null)
                 {
                     _model.StatusMessage = "Error occurred loading image.";
                     _model.Status = ImageProductModel.ModelStatus.Error;
+                    _model.SkipImage(imageId);
                     return;
                 }
                 _model.SetImage(imageModel);
@@ -79,6 +80,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
             {
                 _model.StatusMessage = "Error occurred loading product description.";
                 _model.Status = ImageProductModel.ModelStatus.Error;
+                _model.SkipImage(imageId);
             }
         }
 
@@ -121,7 +123,8 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
 
         protected async void ThreadedLoadImage(object reqWrapper)
         {
-            var imageModel = new EcoConnectImageSvc.Models.ImageModel { ImageId = (long)reqWrapper };
+            var imageId = (long)reqWrapper;
+            var imageModel = new EcoConnectImageSvc.Models.ImageModel { ImageId = imageId };
 
             try
             {
@@ -134,7 +137,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
             }
             finally
             {
-                LoadImageCompletedCallback(imageModel);
+                LoadImageCompletedCallback(imageId, imageModel);
             }
         }
     }

@@ -463,6 +463,21 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
     }
     
     /// <summary>
+    /// Handles an image that could not be downloaded: it keeps its placeholder, leaves the queue,
+    /// and the next download is requested.
+    /// </summary>
+    public void SkipImage(long imageId)
+    {
+      var foundItem = RemoveImageFromPendingDownloads(imageId);
+      if (foundItem != null)
+      {
+        foundItem.IsLoading = false;
+      }
+
+      AsyncGetNextImage();
+    }
+
+    /// <summary>
     /// Subclasses raise this once an outline has been processed, on success and on error alike.
     /// </summary>
     public event ModelLoadedHandler OnModelLoaded;

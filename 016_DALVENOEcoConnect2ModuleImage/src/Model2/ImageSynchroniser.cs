@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Threading;
 
 // ReSharper disable once CheckNamespace
 namespace DALVENO.EcoConnect2.Module.Image.Model2
@@ -48,7 +47,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
         /// milliseconds.
         /// </summary>
         private double _intervalDivider=1d;
-        private DispatcherTimer _aniTimer;
+        private IPlaybackTimer _aniTimer;
         private const double MaxCycleDurationSeconds = 700.0;
         private TimeInstance _currentSlot;
 
@@ -139,7 +138,8 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
                 _currentSlot = currentValidityTime == null ? _linkedValidityTimes[0] : _linkedValidityTimes.FirstOrDefault(l=>l.ValidityTime== currentValidityTime);
             }
 
-            _aniTimer = new DispatcherTimer {Interval = TimeSpan.FromMilliseconds(MillisToNextSlot())};
+            _aniTimer = CreateTimer();
+            _aniTimer.Interval = TimeSpan.FromMilliseconds(MillisToNextSlot());
             _aniTimer.Tick += TimerTicked;
             _aniTimer.Start();
 
@@ -211,6 +211,11 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
             _attachedViewers.ForEach(v => v.SetSpeedBack(speed));
         }
 
+        protected virtual IPlaybackTimer CreateTimer()
+        {
+            return new DispatcherPlaybackTimer();
+        }
+
         protected TimeInstance NextSlot()
         {
             // A missing or removed current slot restarts from the first slot.
@@ -244,7 +249,8 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
 
             var nextSlot = NextSlot();
             
-            if (_currentSlot != null && nextSlot != null)
+            // A single validity time gives no extent to scale by, so the fallback is used.
+            if (_currentSlot != null && nextSlot != null && _intervalDivider > 0)
             {
 
                 // The wrap from last to first has a negative gap, so the fallback is used.

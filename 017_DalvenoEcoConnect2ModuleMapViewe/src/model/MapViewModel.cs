@@ -7,9 +7,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using Dalveno.EcoConnect.EcoConnectFoundation;
-using Dalveno.EcoConnect3.ECCatalogueViewer.Contracts.ViewModel;
-using Dalveno.EcoConnect3.ECCatalogueViewer.Contracts.View;
-using Dalveno.EcoConnect3.ECCatalogueViewer.Misc;
 using Dalveno.EcoConnect2.Module.MapViewer.view;
 using Dalveno.EcoConnect2.ECCommonServices.Product;
 namespace Dalveno.EcoConnect2.Module.MapViewer.model

@@ -1,5 +1,6 @@
 using FirstFloor.ModernUI.Windows.Controls;
 using Microsoft.Practices.ServiceLocation;
+using Newtonsoft.Json;
 using Dalveno.EcoConnect.EcoConnectFoundation.Command;
 using Dalveno.EcoConnect.EcoConnectFoundation.Notification;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
@@ -382,7 +383,8 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
             //We rename the definition to say it is a copy.
             //Finally we allow the person to edit.
 
-            var newdef = def.Definition;
+            var copy = JsonConvert.DeserializeObject<Alert>(JsonConvert.SerializeObject(def));
+            var newdef = copy.Definition;
             newdef.AlertDefinitionId = 0;
             newdef.Name = "Copy of " + def.Definition.Name;
 
@@ -400,7 +402,7 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
                 newdef.MessageTemplate.MessageTemplateId = 0;
             }
 
-            CurrentAlert = def;
+            CurrentAlert = copy;
             CurrentView = new AlertEditMasterPage();
         }
 

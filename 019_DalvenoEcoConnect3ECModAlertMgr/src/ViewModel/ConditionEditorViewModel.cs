@@ -22,10 +22,7 @@ using Dalveno.EcoConnect2.ECCommonServices.Catalogue;
 using Dalveno.EcoConnect2.ECCommonServices.MyEc;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 
-using Dalveno.EcoConnect2.ECCommonProduct.Catalog;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
-
-using Dalveno.EcoConnect2.ECCommonProduct.ViewModels.Controls;
 
 using CommonElements.UnitOfMeasure.Quantity;
 using CommonElements.UnitOfMeasure.Unit;

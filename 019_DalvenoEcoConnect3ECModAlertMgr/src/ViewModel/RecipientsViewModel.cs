@@ -213,7 +213,7 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
         /// </summary>
         public async void LoadSystemUsers()
         {
-            List<RecipientModel> users = await EcoConnectUserService.GetAllSystemUsers< RecipientModel>();
+            List<RecipientModel> users = await EcoConnectUserService.GetSystemUserList();
             SystemUsers = new ObservableCollection<RecipientModel>(users);
 
             OnPropertyChanged("SystemUsers");

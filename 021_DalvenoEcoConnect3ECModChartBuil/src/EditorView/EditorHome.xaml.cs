@@ -172,7 +172,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
         }
         void OnSwatchPlot(object sender, RoutedEventArgs e)
         {
-            CreateSwatchGenerator(SwatchPlotType.Swatch);
+            CreateSwatchGenerator(SwatchPlotType.Colour);
         }
 
         void CreateSwatchGenerator(SwatchPlotType swatchPlotType)
@@ -224,6 +224,14 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
         {
             CreatePlotFromExitingTemplate generator = new CreatePlotFromExitingTemplate(this, Model);
             generator.PlacePlot();
+        }
+
+        void PropertyGrid_OnPropertyValueChanged(object sender, PropertyValueChangedEventArgs e)
+        {
+            // Redraw the editor with the edited item, and keep it selected.
+            var selected = Model.SelectedItem;
+            Model.TriggerUpdatedEvent();
+            Model.SelectItemByDefinitionItem(selected);
         }
 
 

@@ -824,7 +824,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
                 ax.Quantity = Quantities.FindByName(def.Quantity);
                 ax.UnitOfMeasure = UnitHelper.FindUnitByXmlName(def.UnitOfMeasure);
 
-                if (def.AxisAlignment == AxisPositionType.LeftInner || def.AxisAlignment == AxisPositionType.RightOuter)
+                if (def.AxisAlignment == AxisPositionType.LeftInner || def.AxisAlignment == AxisPositionType.RightInner)
                 {
                     ax.IsInnermostAxis = true;
                 }
@@ -878,7 +878,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
                 ax.Quantity = Quantities.FindByName(def.Quantity);
                 ax.UnitOfMeasure = UnitHelper.FindUnitByXmlName(def.UnitOfMeasure);
 
-                if (def.AxisAlignment == AxisPositionType.LeftInner || def.AxisAlignment == AxisPositionType.RightOuter)
+                if (def.AxisAlignment == AxisPositionType.LeftInner || def.AxisAlignment == AxisPositionType.RightInner)
                 {
                     ax.IsInnermostAxis = true;
                 }
@@ -940,7 +940,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
                 ax.Quantity = Quantities.FindByName(def.Quantity);
                 ax.UnitOfMeasure = UnitHelper.FindUnitByXmlName(def.UnitOfMeasure);
 
-                if (def.AxisAlignment == AxisPositionType.LeftInner || def.AxisAlignment == AxisPositionType.RightOuter)
+                if (def.AxisAlignment == AxisPositionType.LeftInner || def.AxisAlignment == AxisPositionType.RightInner)
                 {
                     ax.IsInnermostAxis = true;
                 }
@@ -1000,7 +1000,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
                 ax.Quantity = Quantities.FindByName(def.Quantity);
                 ax.UnitOfMeasure = UnitHelper.FindUnitByXmlName(def.UnitOfMeasure);
 
-                if (def.AxisAlignment == AxisPositionType.LeftInner || def.AxisAlignment == AxisPositionType.RightOuter)
+                if (def.AxisAlignment == AxisPositionType.LeftInner || def.AxisAlignment == AxisPositionType.RightInner)
                 {
                     ax.IsInnermostAxis = true;
                 }

@@ -1,5 +1,5 @@
 /*
- * Code-behind for a save screen whose markup is an empty Grid; it only loads the XAML.
+ * Code-behind for the save screen: a name box and the messages of SaveDialogViewModel; it only loads the XAML.
  */
 using System.Windows.Controls;
 

@@ -174,6 +174,14 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.View
 
         private void OnUndo(object sender, System.Windows.RoutedEventArgs e)
         {
+            try
+            {
+                this.AppViewModel.EditorViewModel?.Undo();
+            }
+            catch (System.InvalidOperationException)
+            {
+                // nothing left to undo
+            }
         }
 
         #endregion

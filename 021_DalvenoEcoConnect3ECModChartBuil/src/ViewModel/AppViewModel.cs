@@ -410,7 +410,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
 
                 if (saveViewModel.NameAlreadyExists == true)
                 {
-                    var existingProduct = myEcService.GetProductInfoByName(myEcProduct.Name);
+                    var existingProduct = myEcService.GetProductInfoByName(saveViewModel.Name);
                     if (existingProduct == null)
                     {
                         throw new Exception("Target MyEc Product not found.");
@@ -418,8 +418,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
 
                     myEcProduct.Name = saveViewModel.Name;
                     myEcProduct.MyEcProductId = existingProduct.MyEcProductId;
-                    myEcService.SaveProduct(myEcProduct);
-                    EditorViewModel.MyEcProduct = myEcProduct;
+                    EditorViewModel.MyEcProduct = Task.Run(() => myEcService.SaveProduct(myEcProduct)).Result;
                 }
                 else
                 {
@@ -444,6 +443,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
                 var l = ServiceLocator.Current.GetInstance<ILoggingService>();
                 l?.LogException(e, "Error loading system chart copy for editing.");
                 ModernDialog.ShowMessage("An error occurred saving this product - please see the logs for details.", "Error", MessageBoxButton.OK);
+                return false;
             }
 
             return true;

@@ -11,10 +11,8 @@ using EcChartDefinition.Band;
 using EcChartDefinition.Plot;
 using EcChartDefinition.Axis;
 using EcChartDefinition.Resources;
-using Dalveno.EcoConnect3.MyEcSys3.DataAccess.Plot;
 using Dalveno.EcoConnect3.ECModChartBuilder.EditorView;
 using Dalveno.EcoConnect3.ECModChartBuilder.Components.PlotCreation;
-using Dalveno.EcoConnect3.ECModChartBuilder.Components.SelectDataSource;
 using CommonElements.UnitOfMeasure;
 
 namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel

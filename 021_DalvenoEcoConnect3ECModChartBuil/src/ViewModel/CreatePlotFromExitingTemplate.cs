@@ -20,7 +20,6 @@ using EcChartDefinition.Plot;
 using EcChartDefinition.Plot.Vector;
 using EcChartDefinition.Resources;
 using FirstFloor.ModernUI.Windows.Controls;
-using Dalveno.EcoConnect3.ECCatalogueViewer.DataObjects;
 using Dalveno.EcoConnect3.ECModChartBuilder.EditorView;
 
 namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
@@ -69,10 +68,10 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
         }
 
         /// <summary>
-        /// Being async void, this method is not awaited by SelectDataSourceComplete. Everything
+        /// SelectDataSourceComplete awaits this before the plot can be dropped. Everything
         /// after the await runs once the processed template text arrives.
         /// </summary>
-        private async void GetChartDefinition()
+        private async System.Threading.Tasks.Task GetChartDefinition()
         {
             EcoConnectXmlPreprocessor processor = new EcoConnectXmlPreprocessor();
             string xml = await processor.GetProcessedTemplateForEcProduct(CreatePlotModel.GetProductSummary());
@@ -350,12 +349,13 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
         /// Runs when the user confirms a product in the selector. The product must be stored first
         /// because GetChartDefinition reads it through GetProductSummary.
         /// </summary>
-        protected override void SelectDataSourceComplete(object sender, EventArgs e)
+        protected override async void SelectDataSourceComplete(object sender, EventArgs e)
         {
             //Store the selected product here
-            CreatePlotModel.SelectedProductSummary = SelDsViewModel.SelectedProductSummary;
-            GetChartDefinition();
+            ((CreatePlotModel)CreatePlotModel).SelectedProductSummary = SelDsViewModel.SelectedProductSummary;
+            var loading = GetChartDefinition();
             ResetSelector();
+            await loading;
             Model.DropPlot(this);
         }
         protected override void ResetSelector()

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
-using Dalveno.EcoConnect3.ECModChartBuilder.Components.Selection;
 
 namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
 {

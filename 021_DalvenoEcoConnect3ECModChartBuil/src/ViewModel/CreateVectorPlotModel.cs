@@ -1,6 +1,5 @@
 using System;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
-using Dalveno.EcoConnect3.ECModChartBuilder.Components.Selection;
 
 namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
 {

@@ -1084,7 +1084,9 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
                 {
                     if (!CanCreateTemplate) continue;
                     var attribute = (BrowsableAttribute)(descriptor.Attributes[typeof(BrowsableAttribute)]);
-                    attribute?.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(attribute, true);
+                    // .NET 8+ keeps the value in the auto-property's backing field, "<Browsable>k__BackingField".
+                    var field = attribute == null ? null : Array.Find(attribute.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance), f => f.Name.Contains("browsable", StringComparison.OrdinalIgnoreCase));
+                    field?.SetValue(attribute, true);
                 }
             }
         }

@@ -13,7 +13,6 @@ using EcChartDefinition.DataSource;
 using EcChartDefinition.Resources;
 using Dalveno.EcoConnect3.ECModChartBuilder.Components;
 using Dalveno.EcoConnect3.ECModChartBuilder.Components.PlotCreation;
-using Dalveno.EcoConnect3.ECModChartBuilder.Components.PlotCreation.Spread;
 using Dalveno.EcoConnect3.ECModChartBuilder.EditorView;
 using Dalveno.EcoConnect3.ECModChartBuilder.ViewModel;
 

@@ -67,7 +67,7 @@ namespace Dalveno.EcoConnect3.ECModReportManager.ViewModel
                 var reportAdaptor = ReportServiceAdaptor.GetInstance();
                 var d = DistributionServiceAdaptor.GetInstance();
                 ReportTemplateIdWithName = Task.Run(()=>reportAdaptor.GetTemplateIdAndNameWithStatus(ReportTempleteStatus.Published)).Result;
-                DistributionListIdWithName = d.GetDistributionListIdAndName(DistributionListType.Recipient).Result;
+                DistributionListIdWithName = d.GetDistributionListIdAndName(DistributionListType.Report).Result;
                 AllSchedulings = new ObservableCollection<Scheduling>(Task.Run(()=>reportAdaptor.GetAllSchedulings()).Result);
                 CancelCommand = new Command(param => { Reset();});
                 DeleteScheduleCommand = new Command(param => DeleteSchedule(), canExecute => SelectedSchedulingModel != null);
@@ -743,7 +743,7 @@ namespace Dalveno.EcoConnect3.ECModReportManager.ViewModel
         {
             get
             {
-                _cronString = $"0 0 {CronHourString} {CronDayString} {CronMonthString} {CronDateString} {CronYearString}";
+                _cronString = $"0 {CronMinuteString} {CronHourString} {CronDayString} {CronMonthString} {CronDateString} {CronYearString}";
                 return _cronString;
             }
             set
@@ -834,7 +834,7 @@ namespace Dalveno.EcoConnect3.ECModReportManager.ViewModel
                     Task.Run(() => adaptor.GetAllSchedulings()).Result);
             OnPropertyChanged(nameof(AllSchedulings));
             SelectedSchedulingModel =
-                AllSchedulings.SingleOrDefault(s => s.Description == saveViewModel.Name);
+                AllSchedulings.SingleOrDefault(s => s.Description == saveViewModel.Name.Trim());
         }
         private async void DeleteSchedule()
         {
@@ -866,7 +866,7 @@ namespace Dalveno.EcoConnect3.ECModReportManager.ViewModel
             OnPropertyChanged(nameof(AvailableMonths));
             AvailableDate = Enum.GetNames(typeof(DayOfWeek)).Select(dt => new DisplayItem { Name = dt, Value = (int)Enum.Parse(typeof(DayOfWeek), dt) }).ToList();
             OnPropertyChanged(nameof(AvailableDate));
-            AvailableDays = Enumerable.Range(1, 30).Select(d => new DisplayItem { Name = d.ToString("00"), Value = d }).ToList();
+            AvailableDays = Enumerable.Range(1, 31).Select(d => new DisplayItem { Name = d.ToString("00"), Value = d }).ToList();
             OnPropertyChanged(nameof(AvailableDays));
             AvailableHours = Enumerable.Range(0, 24).Select(h => new DisplayItem { Name = h.ToString("00"), Value = h }).ToList();
             OnPropertyChanged(nameof(AvailableHours));

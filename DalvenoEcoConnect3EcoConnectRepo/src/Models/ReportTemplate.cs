@@ -13,5 +13,12 @@ namespace Dalveno.EcoConnect3.EcoConnectReportSvc.Models
         public string Template { get; set; }
 
         public string PublishedDate { get; set; }
+
+        public string Description { get; set; }
+
+        public long? ShareListId { get; set; }
+
+        /// <summary>The user name of the template's owner.</summary>
+        public string Owner { get; set; }
     }
 }

@@ -1,0 +1,77 @@
+using ChartViewer.Preprocessor;
+using Dalveno.EcoConnect2.ECCommonProduct.Model;
+using EcoConnect.Tests.Support;
+using EcoConnectProductSvc;
+using Xunit;
+
+namespace EcoConnect.Tests.Charts;
+
+[Collection(MintakaServerCollection.Name)]
+public class ChartTemplateTests
+{
+    public ChartTemplateTests(MintakaServerFixture fixture)
+    {
+        fixture.Connect<EcoConnectProductService>();
+    }
+
+    [Fact]
+    public async Task GetProcessedTemplateForEcProduct_FillsInTheProductsParameters()
+    {
+        var product = new ProductSummary
+        {
+            ProductId = 1,
+            Name = "Temperature forecast Alpha",
+            Location = new Location { Name = "Alpha" },
+            DefaultVisualisationId = 2
+        };
+
+        var xml = await new EcoConnectXmlPreprocessor().GetProcessedTemplateForEcProduct(product);
+
+        Assert.Contains("Caption=\"Temperature forecast Alpha at Alpha\"", xml);
+        Assert.Contains("ProductId=\"1\"", xml);
+        Assert.Contains("LineColour=\"#FF1E6FD9\"", xml);
+        Assert.Contains("NumericPlotDependentAxis Key=\"axis1\" Label=\"\"", xml);
+    }
+
+    [Fact]
+    public async Task GetProcessedTemplateForEcProduct_ACompositeProductGivesEachContainedProductByItsMnemonic()
+    {
+        var composite = new CompositeProductSummary
+        {
+            ProductId = 9,
+            Name = "Alpha station",
+            DefaultVisualisationId = 2,
+            ContainedProducts = new List<ContainedProduct>
+            {
+                new ContainedProduct { Mnemonic = "temp", Summary = new ProductSummary { ProductId = 1 } }
+            }
+        };
+
+        var error = await Assert.ThrowsAsync<Exception>(() => new EcoConnectXmlPreprocessor().GetProcessedTemplateForEcProduct(composite));
+
+        Assert.Equal("Parameter ECP_product_id not found in arg list.", error.Message);
+    }
+
+    [Fact]
+    public void PreprocessTemplate_ReadsTheParametersOfATemplateSavedFromAChart()
+    {
+        const string template = "<BandedChart><ChartHeader Caption=\"{ProductName} {Units}{Note}\" />" +
+                                "<InputParamList><InputParam Key=\"ProductName\" Default=\"{null}\" Optional=\"false\" />" +
+                                "<InputParam Key=\"Units\" Default=\"mm\" Optional=\"false\" />" +
+                                "<InputParam Key=\"Note\" Default=\"{null}\" Optional=\"true\" /></InputParamList></BandedChart>";
+        var parameters = new ParameterPackage();
+        parameters.AddParameter("ProductName", "Rain");
+
+        var xml = new EcoConnectXmlPreprocessor().PreprocessTemplate(template, parameters, new ProductSummary());
+
+        Assert.Contains("Caption=\"Rain mm\"", xml);
+    }
+
+    [Fact]
+    public void PreprocessTemplate_LeavesATemplateWithoutParametersAsItIs()
+    {
+        const string template = "<BandedChart><ChartHeader Caption=\"Rain\" /></BandedChart>";
+
+        Assert.Equal(template, new EcoConnectXmlPreprocessor().PreprocessTemplate(template, new ParameterPackage(), new ProductSummary()));
+    }
+}
