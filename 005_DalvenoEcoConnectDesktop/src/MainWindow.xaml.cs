@@ -70,6 +70,7 @@ public partial class MainWindow : Ec3MainWindow
 
         ViewModelLocator viewModelLocator = ServiceLocator.Current.GetInstance<ViewModelLocator>();
         DataContext = viewModelLocator.Main;
+        ShowLogin();
 
         this.Closing += (s, e) => System.Windows.Application.Current.Shutdown();
 

@@ -28,7 +28,8 @@ public class EcoConnectAdaptor
     private static EcoConnectAdaptor _adapter;
 
     private ILoggingService _logging;
-    private const string ReportFilePath = @"c:\temp\Reports\";
+    private static readonly string ReportFilePath = Directory.CreateDirectory(
+        System.Configuration.ConfigurationManager.AppSettings["ReportFilePath"] ?? "Reports").FullName + Path.DirectorySeparatorChar;
     private string _userName;
     private string _password;
     private static DateTime? _lastCheckTime;

@@ -13,25 +13,28 @@ namespace Dalveno.EcoConnect2.Module.MapViewer
     public class MapViewerModule : IProductViewerModule, IModule
     {
         private const string ProductClassName = "GISMap";
+        // The catalogue names the same map product class "Map".
+        private const string CatalogueClassName = "Map";
 
         public void Initialize()
         {
             IProductActionService productActionService = ServiceLocator.Current.GetInstance<IProductActionService>();
-            RegisterProductClasses(productActionService);
+            RegisterProductClasses(productActionService, ProductClassName);
+            RegisterProductClasses(productActionService, CatalogueClassName);
         }
 
-        private void RegisterProductClasses(IProductActionService productActionService)
+        private void RegisterProductClasses(IProductActionService productActionService, string productClassName)
         {
             List<ProductAction> actions = new List<ProductAction>();
-            actions.Add(new ProductAction { ProductClass = ProductClassName, ActionKey = ProductActionKey.Preview, Hint = "", Label = "More info", IconSource = "pack://application:,,,/Dalveno.EcoConnect2.Module.MapViewer;component/image/InfOn.png" });
-            actions.Add(new ProductAction { ProductClass = ProductClassName, ActionKey = ProductActionKey.Launch, Hint = "", Label = "Open in viewer", IconSource = "pack://application:,,,/Dalveno.EcoConnect2.Module.MapViewer;component/image/OpenImages.png" });
+            actions.Add(new ProductAction { ProductClass = productClassName, ActionKey = ProductActionKey.Preview, Hint = "", Label = "More info", IconSource = "pack://application:,,,/Dalveno.EcoConnect2.Module.MapViewer;component/image/InfOn.png" });
+            actions.Add(new ProductAction { ProductClass = productClassName, ActionKey = ProductActionKey.Launch, Hint = "", Label = "Open in viewer", IconSource = "pack://application:,,,/Dalveno.EcoConnect2.Module.MapViewer;component/image/OpenImages.png" });
 
-            productActionService.RegisterProductClass(ProductClassName, "pack://application:,,,/Dalveno.EcoConnect2.Module.MapViewer;component/image/ListObsImgIcon.png", actions, this);
+            productActionService.RegisterProductClass(productClassName, "pack://application:,,,/Dalveno.EcoConnect2.Module.MapViewer;component/image/ListObsImgIcon.png", actions, this);
         }
 
         public List<string> GetSupportedProductClasses()
         {
-            return new List<string>() { ProductClassName };
+            return new List<string>() { ProductClassName, CatalogueClassName };
         }
 
         public IProductViewer BuildView(ProductActionItem actionItem)

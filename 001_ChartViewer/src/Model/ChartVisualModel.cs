@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Input;
 using ChartViewer.Components;
 using ChartViewer.Components.CommonTimeAxis;
 using ChartViewer.Components.DependentAxis;
@@ -130,6 +129,10 @@ namespace ChartViewer.Model
             try
             {
                 await DataSourcesManager.LoadData(new DateRange(CommonAxis.MinDateLocal, CommonAxis.MaxDateLocal));
+
+                // The axes scale to their plots' data, so the plots take up the new data before the axes redraw.
+                foreach (var plot in AllPlots.OfType<BasePlotCtrl>())
+                    plot.UpdateRenderData();
             }
             catch (Exception ex)
             {
@@ -137,7 +140,6 @@ namespace ChartViewer.Model
             }
             finally
             {
-                Mouse.OverrideCursor = null;
                 foreach (var canvas in AllPlotCanvases)
                     canvas.HideWaitControl();
             }

@@ -3,7 +3,6 @@
  * assignments to Message raise a change notification so the screen updates.
  */
 using Dalveno.EcoConnect.EcoConnectFoundation.Notification;
-using Dalveno.EcoConnectDesktop.Model.Login;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using System.Windows;

@@ -10,10 +10,12 @@ using Dalveno.EcoConnect.EcoConnectFoundation.Notification;
 using GalaSoft.MvvmLight.Command;
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Reflection;
 using System.Windows;
 using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect2.ECCommonServices.Identity;
+using Dalveno.EcoConnect.Initializer;
 
 
 namespace Dalveno.EcoConnectDesktop.ViewModel
@@ -49,6 +51,16 @@ namespace Dalveno.EcoConnectDesktop.ViewModel
         /// </summary>
         private void BuildUriList()
         {
+            // The servers the settings name (DefaultServer, AltServerList), when the loader is registered.
+            var loader = ServiceLocator.Current.GetInstance<ServerSpecificationLoader>();
+            if (loader != null)
+            {
+                foreach (var server in loader.AltServers.Prepend(loader.DefaultServerEndpoint))
+                    _serverUriList.Add(server.Uri);
+                _serverUri = loader.CurrentServerEndpoint.Uri;
+                return;
+            }
+
             string serverUriA = "https://server-a.example";
             string serverUriB = "https://server-b.example:7002";
 
@@ -227,6 +239,8 @@ namespace Dalveno.EcoConnectDesktop.ViewModel
             // _disableButton is a plain field, so the command must be told to re-query
             // CanBeginGetCredentials before the button enables again.
             BeginGetCredentialsCommand.RaiseCanExecuteChanged();
+            if (credMgr.IsAuthenticated)
+                ViewModelLocator.LoginStatic.InvokeLoginComplete();
         }
 
         #endregion

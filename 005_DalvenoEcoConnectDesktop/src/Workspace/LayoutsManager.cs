@@ -205,7 +205,7 @@ namespace Dalveno.EcoConnectDesktop.Workspace
             var msgResult = ModernDialog.ShowMessage("Do you wish to save this workspace first?",
                                                     "Save workspace first?", MessageBoxButton.YesNoCancel);
 
-            if (msgResult.Equals(MessageBoxResult.Cancel))
+            if (msgResult.Equals(MessageBoxResult.Cancel) || msgResult.Equals(MessageBoxResult.None))
                 return SaveCheckResponse.Aborted;
 
             if (msgResult.Equals(MessageBoxResult.No))
@@ -384,8 +384,7 @@ namespace Dalveno.EcoConnectDesktop.Workspace
         }
 
         /// <summary>
-        /// No continues with false and Cancel aborts with true. Every other result, Yes included,
-        /// falls through to the save.
+        /// No continues with false; Cancel, or closing the dialog, aborts with true. Yes saves.
         /// </summary>
         private void HandlePromptForSaveResponse(MessageBoxResult response)
         {
@@ -396,7 +395,7 @@ namespace Dalveno.EcoConnectDesktop.Workspace
                 _currentPresaveCheckCallback = null;
                 return;
             }
-            if (response == MessageBoxResult.Cancel)
+            if (response == MessageBoxResult.Cancel || response == MessageBoxResult.None)
             {
                 // Abort - just return immediately to abort what was happening
                 _currentPresaveCheckCallback.Invoke(true);
@@ -513,8 +512,9 @@ namespace Dalveno.EcoConnectDesktop.Workspace
         }
         #endregion
         /// <summary>
-        /// Builds a serializable copy named wsName, awaits the service save, lets the workspace
-        /// update itself, then refreshes the server list. Any failure is rethrown with a "Failed to
+        /// Builds a serializable copy named wsName, awaits the service save, keeps the saved
+        /// record's id (so later saves update it), lets the workspace update itself, then
+        /// refreshes the server list. Any failure is rethrown with a "Failed to
         /// save workspace" prefix. A null current workspace does nothing, and the list is not
         /// refreshed.
         /// </summary>
@@ -527,7 +527,7 @@ namespace Dalveno.EcoConnectDesktop.Workspace
 
                 var serial = CurrentWorkspace.GetSerializableInstance(wsName);
 
-                await EcoConnectWorkspaceService.SaveWorkspace(serial);
+                CurrentWorkspace.DatabaseId = (await EcoConnectWorkspaceService.SaveWorkspace(serial)).Id;
                 CurrentWorkspace.HandlePostPersistUpdate();
             }
             catch (Exception ex)
@@ -826,10 +826,10 @@ namespace Dalveno.EcoConnectDesktop.Workspace
 
         /// <summary>
         /// The target is taken and cleared before the result is checked, so it never carries into a
-        /// later delete. No or Cancel stops here, and any other answer refreshes the list and
-        /// closes the workspace if it was the open one.
+        /// later delete. No or Cancel stops here, and any other answer deletes it on the server,
+        /// refreshes the list and closes the workspace if it was the open one.
         /// </summary>
-        private void OnDeleteWsConfirmed(MessageBoxResult result)
+        private async void OnDeleteWsConfirmed(MessageBoxResult result)
         {
             var workspace = _currentDeleteWsTarget;
             _currentDeleteWsTarget = null;
@@ -839,6 +839,8 @@ namespace Dalveno.EcoConnectDesktop.Workspace
 
             // Worked out before the refresh, while the target id is still in hand.
             var deletingTheActiveWorkspace = CurrentWorkspace.DatabaseId == workspace.Id;
+
+            await EcoConnectWorkspaceService.DeleteWorkspace(workspace.Id);
 
             // update the workspace list in MWM
             UpdateAvailableWorkspaces();

@@ -10,7 +10,7 @@ namespace Dalveno.EcoConnect2.Module.MapViewer.factory
         static string ClassName = "GISMap";
         public static IProductViewer BuildView(string contentClass, string contentState)
         {
-            if (!contentClass.Equals(ClassName))
+            if (!contentClass.Equals(ClassName) && !contentClass.Equals("Map"))
             {
                 throw new Exception("This content class not supported.");
             }
