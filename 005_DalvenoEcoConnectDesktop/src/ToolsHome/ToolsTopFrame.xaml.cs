@@ -42,6 +42,12 @@ namespace Dalveno.EcoConnectDesktop.ToolsHome
       };
     }
 
+    // A tile of the tool list was clicked: open its tool.
+    private void OnToolClicked(object sender, EventArgs e)
+    {
+      (DataContext as ToolsViewModel)?.OpenToolCommand.Execute(((FrameworkElement)sender).DataContext);
+    }
+
     #region Helper
 
     /// <summary>

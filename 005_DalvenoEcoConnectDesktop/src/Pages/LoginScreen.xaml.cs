@@ -1,0 +1,28 @@
+/*
+ * The sign-in page over MainViewModel: server, user name and password. A PasswordBox cannot be
+ * bound, so its text is copied into the view model here; the model's command is then asked to
+ * re-check whether it can run. MainViewModel raises LoginComplete once authentication succeeds.
+ */
+using System.Windows;
+using System.Windows.Controls;
+using Dalveno.EcoConnectDesktop.ViewModel;
+
+namespace Dalveno.EcoConnectDesktop.Pages
+{
+    public partial class LoginScreen : UserControl
+    {
+        public LoginScreen()
+        {
+            InitializeComponent();
+        }
+
+        private void OnCredentialsChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is not MainViewModel viewModel)
+                return;
+            viewModel.Username = UserNameBox.Text;
+            viewModel.Password = PasswordBox.Password;
+            viewModel.BeginGetCredentialsCommand.RaiseCanExecuteChanged();
+        }
+    }
+}
