@@ -20,8 +20,10 @@ namespace Dalveno.EcoConnectDesktop.Pages
         {
             if (DataContext is not MainViewModel viewModel)
                 return;
-            viewModel.Username = UserNameBox.Text;
-            viewModel.Password = PasswordBox.Password;
+            if (sender is PasswordBox box)
+                viewModel.Password = box.Password;
+            else
+                viewModel.Username = ((TextBox)sender).Text;
             viewModel.BeginGetCredentialsCommand.RaiseCanExecuteChanged();
         }
     }
