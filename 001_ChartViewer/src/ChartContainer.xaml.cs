@@ -381,6 +381,7 @@ namespace ChartViewer
 
             MemoryStream ms = new MemoryStream();
             encoder.Save(ms);
+            ms.Position = 0;
 
             var exportImage = System.Drawing.Image.FromStream(ms);
             exportImage.Save(filename);

@@ -78,7 +78,6 @@ public partial class GroupedHourlyHistoryListViewer
             AllowHourSelection = true,
             SelectedDate = Model.ValidityTime.ToLocalTime()
         };
-        dateSelector.SelectedDate = Model.ValidityTime;
         dateSelector.InitTimePanel();
         var dlg = new ModernDialog
         {

@@ -34,7 +34,7 @@ namespace EcoConnectProductSvc
             _visualTemplateUri = _uri + "/visual-templates";
             _compositionUri = _uri + "/composites";
             _grassCuringUri = _uri + "/grasscuring";
-            _configUri = fullUri + "/configuration/reset/";
+            _configUri = fullUri + "configuration/reset/";
         }
         public static async Task<List<RawProductSummary>> GetAllProducts()
         {

@@ -1427,7 +1427,7 @@ namespace ChartViewer.Assembler
                 plot.Label = cplot.Label;
 
                 datasourceKey = cplot.DataSourceKey;
-                showExtended = cplot.ShowSwatchKey;
+                showExtended = cplot.ShowExtendedData;
             }
 
             plot.ValueDataSource = Model.DataSourcesManager.FindByKey(datasourceKey);

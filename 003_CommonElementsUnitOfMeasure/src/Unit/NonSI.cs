@@ -566,7 +566,7 @@ namespace CommonElements.UnitOfMeasure.Unit
             {
                 DistanceKilometre = RegisterUnit(false, new Unit<DistanceQuantity>("Kilometre", "Kilometres", "Length or distance in kilometres", "km", KilometreConverter));
                 DistanceMile = RegisterUnit(false, new Unit<DistanceQuantity>("Mile", "Miles", "Length or distance in statute miles", "mi", MileConverter));
-                DistanceNauticalMile = RegisterUnit(false, new Unit<DistanceQuantity>("Nautical Miles", "Nautical Mile", "Length or distance in nautical miles", "nm", NauticalMileConverter));
+                DistanceNauticalMile = RegisterUnit(false, new Unit<DistanceQuantity>("Nautical Mile", "Nautical Miles", "Length or distance in nautical miles", "nm", NauticalMileConverter));
                 DistanceInch = RegisterUnit(false, new Unit<DistanceQuantity>("Inch", "Inches", "Length or distance in inches", "\"", InchConverter));
                 DistanceFoot = RegisterUnit(false, new Unit<DistanceQuantity>("Foot", "Feet", "Length or distance in feet", "ft", FootConverter));
                 DistanceYard = RegisterUnit(false, new Unit<DistanceQuantity>("Yard", "Yards", "Length or distance in yards", "yds", YardConverter));
@@ -801,7 +801,7 @@ namespace CommonElements.UnitOfMeasure.Unit
 
             #region SnowWaterEquivalentCentimetre Properties Factory
             {
-                SnowWaterEquivalentCentimetre = RegisterUnit(false, new Unit<SnowWaterEquivalentQuantity>("Centimetre", "Centimetres", "Snow water equivalent in cm over a given time..", "cm", IdentityConverter));
+                SnowWaterEquivalentCentimetre = RegisterUnit(false, new Unit<SnowWaterEquivalentQuantity>("Centimetre", "Centimetres", "Snow water equivalent in cm over a given time..", "cm", MillimetreToCentimeterConverter));
             }
             #endregion
 

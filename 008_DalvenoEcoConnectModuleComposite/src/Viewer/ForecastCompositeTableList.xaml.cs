@@ -320,6 +320,7 @@ namespace Dalveno.EcoConnect.Module.CompositeTableSys.Viewer
                 // path from there.
                 var stream = new MemoryStream();
                 encoder.Save(stream);
+                stream.Position = 0;
                 var image = System.Drawing.Image.FromStream(stream);
                 image.Save(filename);
             }

@@ -1268,7 +1268,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
                     continue;
                 }
                
-                if (property.Name.Contains(propertyName))
+                if (property.PropertyType == typeof(string) && property.Name.Contains(propertyName))
                 {
                     if(oldValue == null || property.GetValue(obj).ToString() == oldValue)
                     {

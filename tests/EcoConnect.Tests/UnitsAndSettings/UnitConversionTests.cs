@@ -11,6 +11,7 @@ public class UnitConversionTests
     [InlineData("TemperatureFahrenheit", "TemperatureCelsius", 212, 100)]
     [InlineData("TemperatureCelsius", "TemperatureFahrenheit", -40, -40)]
     [InlineData("SpeedKilometresPerHour", "SpeedKnots", 1.852, 1)]
+    [InlineData("SnowWaterEquivalentCentimetre", "SnowWaterEquivalentMillimetre", 1, 10)]
     public void ConvertsBetweenUnitsFoundByXmlName(string from, string to, double value, double expected)
     {
         var converter = UnitHelper.FindUnitByXmlName(from).GetConverterTo(UnitHelper.FindUnitByXmlName(to));
