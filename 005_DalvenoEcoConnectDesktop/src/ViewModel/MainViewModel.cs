@@ -1,6 +1,6 @@
 /*
- * Backs the main login form: it keeps username, password and selected server, offers a fixed list
- * of servers, and exposes a command that authenticates through the registered credential manager.
+ * Backs the main login form: it keeps username, password and selected server, offers the list
+ * of servers the settings name, and exposes a command that authenticates through the registered credential manager.
  * The command is disabled while a request is in flight and until both username and password are
  * filled. When authentication completes, the result and the granted capabilities are appended to
  * Status and the command is enabled again. Title is built from an application resource and the
@@ -46,7 +46,8 @@ namespace Dalveno.EcoConnectDesktop.ViewModel
         }
 
         /// <summary>
-        /// Seeds the server list with two entries and selects the first; the field is set directly
+        /// Seeds the server list with the configured servers and selects the current one (without
+        /// the loader, with two entries and the first); the field is set directly
         /// because nothing is bound yet.
         /// </summary>
         private void BuildUriList()
