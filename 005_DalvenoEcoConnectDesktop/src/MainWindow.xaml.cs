@@ -445,6 +445,8 @@ public partial class MainWindow : Ec3MainWindow
         ContentSource = new Uri("/Pages/WelcomePage.xaml", UriKind.Relative);
         IsDbConnected = true;
         _connectionChecking = true;
+        if (_timer is null)
+            SetNextCheckingEvent();
     }
 
     // this needs to run async so it doesn't break login

@@ -11,9 +11,13 @@ using System.Net.Http.Headers;
 using System.Reflection;
 using System.ServiceModel;
 using System.Text;
+using System.Threading.Tasks;
+using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using Dalveno.EcoConnect2.ECCommonServices.Model;
 using Microsoft.Practices.ServiceLocation;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 namespace Dalveno.EcoConnect2.ECWebServiceLocator
 {
@@ -63,6 +67,43 @@ namespace Dalveno.EcoConnect2.ECWebServiceLocator
                     Convert.ToBase64String(Encoding.Default.GetBytes(UserName + ":" + Password)));
             reqClient.DefaultRequestHeaders.Add("x-dalveno-app-id", "ECD " + Assembly.GetEntryAssembly()?.GetName().Version);
             return reqClient;
+        }
+
+        private static readonly JsonSerializerSettings CamelCase = new JsonSerializerSettings
+        {
+            ContractResolver = new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy() }
+        };
+
+        /// <summary>
+        /// Sends a request with an optional camelCase JSON body and reads the JSON answer. HTTP errors reach the
+        /// caller; a broken connection is reported for <typeparamref name="TClient"/> and gives the default.
+        /// </summary>
+        protected static async Task<T> SendJsonAsync<TClient, T>(HttpMethod method, string requestUri, object body = null)
+        {
+            try
+            {
+                using (var reqClient = ConstructHttpClient())
+                {
+                    var request = new HttpRequestMessage(method, requestUri);
+                    if (body != null)
+                    {
+                        request.Content = new StringContent(JsonConvert.SerializeObject(body, CamelCase), Encoding.UTF8, "application/json");
+                    }
+                    var responseFromServer = await reqClient.SendAsync(request).ConfigureAwait(false);
+                    await responseFromServer.EnsureSuccessWithDetailAsync();
+
+                    var json = await responseFromServer.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings
+                    {
+                        MissingMemberHandling = MissingMemberHandling.Ignore
+                    });
+                }
+            }
+            catch (CommunicationException cex)
+            {
+                HandleCommonCommsException<TClient>(cex);
+            }
+            return default;
         }
 
         protected static void HandleCommonCommsException<T>(CommunicationException ex)

@@ -5,25 +5,16 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.ServiceModel;
-using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Practices.ServiceLocation;
-using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
 using Dalveno.EcoConnect3.EcoConnectBulkTaskSvc.Models;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Serialization;
 
 namespace Dalveno.EcoConnect3.EcoConnectBulkTaskSvc
 {
     public class EcoConnectBulkTaskService : MintakaServerClient
     {
-        private static readonly JsonSerializerSettings CamelCase = new JsonSerializerSettings
-        {
-            ContractResolver = new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy() }
-        };
         private static string _uri;
 
         public override void SetServerUri(string uri, string restfulBaseUrl)
@@ -60,32 +51,9 @@ namespace Dalveno.EcoConnect3.EcoConnectBulkTaskSvc
             return SendAsync<List<BulkTaskInfoModel>>(HttpMethod.Get, GetFullUri(_uri, queryItems));
         }
 
-        private static async Task<T> SendAsync<T>(HttpMethod method, string requestUri, object body = null)
+        private static Task<T> SendAsync<T>(HttpMethod method, string requestUri, object body = null)
         {
-            try
-            {
-                using (var reqClient = ConstructHttpClient())
-                {
-                    var request = new HttpRequestMessage(method, requestUri);
-                    if (body != null)
-                    {
-                        request.Content = new StringContent(JsonConvert.SerializeObject(body, CamelCase), Encoding.UTF8, "application/json");
-                    }
-                    var responseFromServer = await reqClient.SendAsync(request).ConfigureAwait(false);
-                    await responseFromServer.EnsureSuccessWithDetailAsync();
-
-                    var json = await responseFromServer.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings
-                    {
-                        MissingMemberHandling = MissingMemberHandling.Ignore
-                    });
-                }
-            }
-            catch (CommunicationException cex)
-            {
-                HandleCommonCommsException<EcoConnectBulkTaskService>(cex);
-            }
-            return default;
+            return SendJsonAsync<EcoConnectBulkTaskService, T>(method, requestUri, body);
         }
     }
 }

@@ -8,26 +8,17 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
-using System.ServiceModel;
-using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Practices.ServiceLocation;
-using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect.EcoConnectFoundation.Models;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Serialization;
 
 namespace Dalveno.EcoConnect.EcoConnectMyEcSvc
 {
     public class EcoConnectMyEcService : MintakaServerClient
     {
-        private static readonly JsonSerializerSettings CamelCase = new JsonSerializerSettings
-        {
-            ContractResolver = new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy() }
-        };
         private static string _uri;
 
         public override void SetServerUri(string uri, string restfulBaseUrl)
@@ -109,32 +100,9 @@ namespace Dalveno.EcoConnect.EcoConnectMyEcSvc
             return SendAsync<object>(HttpMethod.Delete, $"{_uri}/products/{myEcProductId}");
         }
 
-        private static async Task<T> SendAsync<T>(HttpMethod method, string requestUri, object body = null)
+        private static Task<T> SendAsync<T>(HttpMethod method, string requestUri, object body = null)
         {
-            try
-            {
-                using (var reqClient = ConstructHttpClient())
-                {
-                    var request = new HttpRequestMessage(method, requestUri);
-                    if (body != null)
-                    {
-                        request.Content = new StringContent(JsonConvert.SerializeObject(body, CamelCase), Encoding.UTF8, "application/json");
-                    }
-                    var responseFromServer = await reqClient.SendAsync(request).ConfigureAwait(false);
-                    await responseFromServer.EnsureSuccessWithDetailAsync();
-
-                    var json = await responseFromServer.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings
-                    {
-                        MissingMemberHandling = MissingMemberHandling.Ignore
-                    });
-                }
-            }
-            catch (CommunicationException cex)
-            {
-                HandleCommonCommsException<EcoConnectMyEcService>(cex);
-            }
-            return default;
+            return SendJsonAsync<EcoConnectMyEcService, T>(method, requestUri, body);
         }
     }
 }

@@ -7,12 +7,9 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.ServiceModel;
 using System.Threading.Tasks;
-using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
-using Newtonsoft.Json;
 
 namespace EcoConnectCatSvc
 {
@@ -67,27 +64,9 @@ namespace EcoConnectCatSvc
         /// Errors reach the caller: the catalogue loader and the update check have their own
         /// handling, and a half-filled catalogue pack is worse than a failed load.
         /// </summary>
-        private static async Task<T> GetAsync<T>(string requestUri)
+        private static Task<T> GetAsync<T>(string requestUri)
         {
-            try
-            {
-                using (var reqClient = ConstructHttpClient())
-                {
-                    var responseFromServer = await reqClient.GetAsync(requestUri).ConfigureAwait(false);
-                    await responseFromServer.EnsureSuccessWithDetailAsync();
-
-                    var json = await responseFromServer.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings
-                    {
-                        MissingMemberHandling = MissingMemberHandling.Ignore
-                    });
-                }
-            }
-            catch (CommunicationException cex)
-            {
-                HandleCommonCommsException<EcoConnectCatalogueService>(cex);
-            }
-            return default;
+            return SendJsonAsync<EcoConnectCatalogueService, T>(HttpMethod.Get, requestUri);
         }
     }
 }

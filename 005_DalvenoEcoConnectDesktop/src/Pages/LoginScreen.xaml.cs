@@ -14,6 +14,8 @@ namespace Dalveno.EcoConnectDesktop.Pages
         public LoginScreen()
         {
             InitializeComponent();
+            // The page starts with an empty password box: after a sign-out the model must not keep the last password.
+            Loaded += (s, e) => OnCredentialsChanged(PasswordField, e);
         }
 
         private void OnCredentialsChanged(object sender, RoutedEventArgs e)

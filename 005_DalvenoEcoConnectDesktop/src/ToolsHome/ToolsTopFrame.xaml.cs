@@ -1,7 +1,8 @@
 /*
  * Serves as the top tools page inside a Modern UI frame. Every time it loads, it creates a new
  * ToolsViewModel from its parent ModernFrame and makes that its DataContext. Every time it
- * unloads, it tells the workspace manager that tools closed. Its navigation handlers do nothing,
+ * unloads, unless a tool opened from it took its place in that frame, it tells the workspace
+ * manager that tools closed. Its navigation handlers do nothing,
  * so leaving this page is never blocked.
  */
 using System;
@@ -24,6 +25,7 @@ namespace Dalveno.EcoConnectDesktop.ToolsHome
   /// </summary>
   public partial class ToolsTopFrame : UserControl, IContent
   {
+    private ModernFrame _frame;
 
     public ToolsTopFrame()
     {
@@ -32,12 +34,15 @@ namespace Dalveno.EcoConnectDesktop.ToolsHome
       {
         // The cast needs the direct parent to be a ModernFrame and throws otherwise; a fresh view
         // model on each load means no view-model state survives an unload and reload.
-        ToolsViewModel viewModel = new ToolsViewModel((ModernFrame)Parent);
+        _frame = (ModernFrame)Parent;
+        ToolsViewModel viewModel = new ToolsViewModel(_frame);
         DataContext = viewModel;
       };
 
       Unloaded += (sender, e) =>
       {
+        if (_frame?.Content is ToolContainerFrame)
+          return;
         GetWsManager()?.ToolsClosed();
       };
     }

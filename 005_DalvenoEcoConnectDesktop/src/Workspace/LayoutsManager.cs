@@ -946,9 +946,8 @@ namespace Dalveno.EcoConnectDesktop.Workspace
 
         private void OnSaveWorkspaceAs()
         {
-            // Passes a null name, so the id becomes 0 and the workspace is persisted under that
-            // null name.
-            SaveCurrentWorkspaceAs(null);
+            // Asks for the name (and whether to overwrite a workspace of that name) before saving.
+            PromptUserForWsSaveAs();
         }
 
         public ICommand OpenWorkspaceCommand

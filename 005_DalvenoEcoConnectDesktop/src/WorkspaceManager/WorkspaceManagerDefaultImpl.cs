@@ -541,12 +541,12 @@ namespace Dalveno.EcoConnectDesktop.WorkspaceManager
         }
 
         /// <summary>
-        /// Needs both a current workspace and a docking manager; either one alone does not count as
+        /// Needs an active current workspace and a docking manager; either one alone does not count as
         /// open.
         /// </summary>
         private bool IsWorkspaceOpen()
         {
-            if (CurrentWorkspace != null && _layoutsManager?.DockingManager != null)
+            if (CurrentWorkspace != null && CurrentWorkspace.WorkspaceIsActive && _layoutsManager?.DockingManager != null)
             {
 
                 return true;
