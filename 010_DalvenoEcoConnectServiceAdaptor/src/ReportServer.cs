@@ -6,7 +6,6 @@
  * Start: dotnet run --project 010_DalvenoEcoConnectServiceAdaptor
  */
 using System;
-using System.Collections.Generic;
 using System.Configuration;
 using System.Net;
 using System.Net.Sockets;
@@ -16,6 +15,7 @@ using System.Threading.Tasks;
 using Dalveno.EcoConnect.ReportServiceCommon;
 using Dalveno.EcoConnect2.ECCommonServices.Identity;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
+using Dalveno.EcoConnect2.ECCommonServices.ModuleLocator;
 using Dalveno.EcoConnect2.ECIdentityManager;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
@@ -27,7 +27,7 @@ public static class ReportServer
 {
     public static async Task Main()
     {
-        ServiceLocator.SetLocatorProvider(() => new HostServiceLocator());
+        ServiceLocator.SetLocatorProvider(() => new SimpleIocServiceLocator());
         SimpleIoc.Default.Register<ILoggingService>(() => new LoggingServiceDefaultImpl());
         SimpleIoc.Default.Register<ICredentialManager>(() => new CredentialManager());
         SimpleIoc.Default.Register(() => new WebServiceModuleLocator());
@@ -38,27 +38,6 @@ public static class ReportServer
         host.Start(int.Parse(ConfigurationManager.AppSettings["ReportServerPort"] ?? "5190"));
         Console.WriteLine($"Report server listening on 127.0.0.1:{host.Port}");
         await host.Completion;
-    }
-
-    /// <summary>ServiceLocator.Current over SimpleIoc.Default; an unregistered type gives null.</summary>
-    private sealed class HostServiceLocator : ServiceLocatorImplBase
-    {
-        protected override object DoGetInstance(Type serviceType, string key)
-        {
-            try
-            {
-                return SimpleIoc.Default.GetInstance(serviceType);
-            }
-            catch (CommonServiceLocator.ActivationException)
-            {
-                return null;
-            }
-        }
-
-        protected override IEnumerable<object> DoGetAllInstances(Type serviceType)
-        {
-            return SimpleIoc.Default.GetAllInstances(serviceType);
-        }
     }
 }
 

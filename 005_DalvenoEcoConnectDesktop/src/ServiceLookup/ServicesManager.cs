@@ -7,6 +7,7 @@
 using GalaSoft.MvvmLight.Ioc;
 using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
+using Dalveno.EcoConnect2.ECCommonServices.ModuleLocator;
 using Dalveno.EcoConnect2.ECCommonServices.Workspace;
 using Dalveno.EcoConnectDesktop.ViewModel;
 using Dalveno.EcoConnectDesktop.WorkspaceManager;

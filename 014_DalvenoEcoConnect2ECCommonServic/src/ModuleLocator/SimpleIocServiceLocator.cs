@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using GalaSoft.MvvmLight.Ioc;
 using Microsoft.Practices.ServiceLocation;
 
-namespace Dalveno.EcoConnectDesktop.ServiceLookup
+namespace Dalveno.EcoConnect2.ECCommonServices.ModuleLocator
 {
     public sealed class SimpleIocServiceLocator : ServiceLocatorImplBase
     {
