@@ -7,6 +7,9 @@ using Dalveno.EcoConnect2.ECWebServiceLocator;
 using MintakaServer;
 using Xunit;
 
+// Tests change process-wide state (app settings, ServiceLocator.Current, Serilog's logger): run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EcoConnect.Tests.Support;
 
 public sealed class MintakaServerFixture : IDisposable
