@@ -4,6 +4,8 @@ using System.Windows.Controls;
 
 namespace ChartViewer.Components.CommonTimeAxis
 {
+    public delegate void DateRangeChangedEventHandler(object sender, DateRangeChangedEventArgs e);
+
     public class DateRangeChangedEventArgs : RoutedEventArgs
     {
         public DateRangeChangedEventArgs(DateTime newStart, DateTime newEnd)

@@ -4,6 +4,8 @@ using System.Windows.Controls;
 
 namespace ChartViewer.Components.CommonTimeAxis
 {
+    public delegate void DateSelectionChangedEventHandler(object sender, DateSelectionChangedEventArgs e);
+
     public class DateSelectionChangedEventArgs : RoutedEventArgs
     {
         public DateSelectionChangedEventArgs(DateTime newStart, DateTime newEnd)

@@ -404,6 +404,8 @@ namespace ChartViewer.Components.CommonTimeAxis
         public bool DefaultRangeSet { get; set; }= true;
    }
 
+    public delegate void DateViewportChangedEventHandler(object sender, DateViewportChangedEventArgs e);
+
     public class DateViewportChangedEventArgs : RoutedEventArgs
     {
         public DateViewportChangedEventArgs(DateTime newStart, DateTime newEnd) : base(InteractiveCommonXTimeAxis.DateViewportChangedEvent)
@@ -414,6 +416,8 @@ namespace ChartViewer.Components.CommonTimeAxis
         public DateTime NewStartDate { get; set; }
         public DateTime NewEndDate { get; set; }
     }
+    public delegate void DateSelectorPositionChangedEventHandler(object sender, DateSelectorPositionChangedEventArgs e);
+
     public class DateSelectorPositionChangedEventArgs : RoutedEventArgs
     {
         public DateSelectorPositionChangedEventArgs(DateTime newStart, DateTime newEnd) : base(InteractiveCommonXTimeAxis.DateSelectorPositionChangedEvent)

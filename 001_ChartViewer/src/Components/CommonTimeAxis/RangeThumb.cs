@@ -169,6 +169,8 @@ namespace ChartViewer.Components.CommonTimeAxis
         #endregion
     }
 
+    public delegate void ExtentDeltaEventHandler(object source, ExtentDragDeltaEventArgs e);
+
     public class ExtentDragDeltaEventArgs
     {
         public RangeThumb Sender { get; set; }
@@ -183,6 +185,8 @@ namespace ChartViewer.Components.CommonTimeAxis
         }
     }
 
+    public delegate void ExtentDragStartedEventHandler(object source, ExtentDragStartedEventArgs e);
+
     public class ExtentDragStartedEventArgs
     {
         public RangeThumb Sender { get; set; }
@@ -194,6 +198,8 @@ namespace ChartViewer.Components.CommonTimeAxis
             Extent = extent;
         }
     }
+
+    public delegate void ExtentDragCompletedEventHandler(object source, ExtentDragCompletedEventArgs e);
 
     public class ExtentDragCompletedEventArgs
     {
@@ -207,6 +213,8 @@ namespace ChartViewer.Components.CommonTimeAxis
         }
     }
 
+    public delegate void DragDeltaEventHandler(object source, DragDeltaEventArgs e);
+
     public class DragDeltaEventArgs
     {
         public RangeThumb Sender { get; set; }
@@ -219,6 +227,8 @@ namespace ChartViewer.Components.CommonTimeAxis
         }
     }
 
+    public delegate void DragStartedEventHandler(object source, DragStartedEventArgs e);
+
     public class DragStartedEventArgs
     {
         public RangeThumb Sender { get; set; }
@@ -228,6 +238,8 @@ namespace ChartViewer.Components.CommonTimeAxis
             Sender = sender;
         }
     }
+
+    public delegate void DragCompletedEventHandler(object source, DragCompletedEventArgs e);
 
     public class DragCompletedEventArgs
     {
