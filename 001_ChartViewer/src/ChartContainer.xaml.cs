@@ -633,7 +633,7 @@ namespace ChartViewer
             LoadChart();
         }
 
-        private void BeginToLoadingChart()
+        public void BeginToLoadingChart()
         {
             if (_isInitialised || (ProductId <= 0 && string.IsNullOrEmpty(OverrideTemplate)))
                 return;

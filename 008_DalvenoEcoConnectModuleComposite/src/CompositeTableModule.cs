@@ -22,7 +22,7 @@ using CommonElements.UnitOfMeasure;
 
 namespace Dalveno.EcoConnect.Module.CompositeTableSys;
 
-public class CompositeTableModule : IModule, IProductViewerModule
+public class CompositeTableModule : IModule, IProductViewerModule, Microsoft.Practices.Prism.Modularity.IModule
 {
     public string BuildNewInstanceState(ProductActionItem productActionItem)
     {

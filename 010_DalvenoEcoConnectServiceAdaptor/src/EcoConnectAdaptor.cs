@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.ServiceLocation;
+using Dalveno.EcoConnect.EcoConnectMyEcSvc;
 using Dalveno.EcoConnect.Initializer;
 using Dalveno.EcoConnect.ReportServiceCommon;
 using Dalveno.EcoConnect2.CatalogueService;
@@ -207,7 +208,15 @@ public class EcoConnectAdaptor
         }
 
 
+        if (locator.FindModule<EcoConnectMyEcService>() is not IMintakaServerClient myEcClient)
+        {
+            myEcClient = new EcoConnectMyEcService();
+            locator.RegisterModule(myEcClient.GetType(), myEcClient, true);
+        }
+
+
         _logging?.LogInfo("Preparing modules...");
+        PrepareDynamicModules();
         _logging?.LogInfo(".. modules done");
     }
 

@@ -10,7 +10,7 @@ using DALVENO.EcoConnect2.Module.Image.Model;
 
 namespace DALVENO.EcoConnect2.Module.Image
 {
-    public class ImageModule : IModule, IProductViewerModule
+    public class ImageModule : IModule, IProductViewerModule, Microsoft.Practices.Prism.Modularity.IModule
     {
         public void Initialize()
         {

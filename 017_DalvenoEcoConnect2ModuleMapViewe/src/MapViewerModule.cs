@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 namespace Dalveno.EcoConnect2.Module.MapViewer
 {
-    public class MapViewerModule : IProductViewerModule, IModule
+    public class MapViewerModule : IProductViewerModule, IModule, Microsoft.Practices.Prism.Modularity.IModule
     {
         private const string ProductClassName = "GISMap";
         // The catalogue names the same map product class "Map".

@@ -15,7 +15,7 @@ namespace DALVENO.EcoConnect3.Module.Chart
     /// Shows chart products (data streams and composite values, and My EcoConnect charts, which
     /// carry their chart definition) in the chart viewer.
     /// </summary>
-    public class ChartModule : IModule, IProductViewerModule
+    public class ChartModule : IModule, IProductViewerModule, Microsoft.Practices.Prism.Modularity.IModule
     {
         private static readonly string[] ProductClasses = { "TemporalForecastStream", "TemporalObservationDataStream", "CompositeValueProduct" };
 

@@ -28,6 +28,7 @@ namespace DALVENO.EcoConnect3.Module.Chart
 
         public void OnLoad()
         {
+            _container.BeginToLoadingChart();
         }
 
         public event EventHandler<ReportViewerEventArgs> LoadCompleted;

@@ -35,8 +35,8 @@ namespace Microsoft.Practices.Prism.Modularity
         public IEnumerable<ModuleInfo> Modules => _modules;
 
         /// <summary>
-        /// Lists every concrete IModule type in the .dll files of ModulePath; files that are not
-        /// loadable .NET assemblies are skipped.
+        /// Lists every public concrete IModule type in the .dll files of ModulePath; files that are
+        /// not loadable .NET assemblies, and types whose own references don't load, are skipped.
         /// </summary>
         public void Initialize()
         {
@@ -46,14 +46,18 @@ namespace Microsoft.Practices.Prism.Modularity
                 Type[] types;
                 try
                 {
-                    types = Assembly.LoadFrom(file).GetExportedTypes();
+                    types = Assembly.LoadFrom(file).GetTypes();
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    types = ex.Types;
                 }
                 catch (Exception ex) when (ex is BadImageFormatException || ex is FileLoadException
                                            || ex is TypeLoadException || ex is FileNotFoundException)
                 {
                     continue;
                 }
-                _modules.AddRange(types.Where(t => t.IsClass && !t.IsAbstract && typeof(IModule).IsAssignableFrom(t))
+                _modules.AddRange(types.Where(t => t != null && t.IsPublic && t.IsClass && !t.IsAbstract && typeof(IModule).IsAssignableFrom(t))
                     .Select(t => new ModuleInfo { ModuleType = t.AssemblyQualifiedName }));
             }
         }

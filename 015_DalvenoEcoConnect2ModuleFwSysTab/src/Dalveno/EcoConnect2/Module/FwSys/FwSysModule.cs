@@ -14,7 +14,7 @@ using Prism.Modularity;
 
 namespace Dalveno.EcoConnect2.Module.FwSys
 {
-    public class FwSysModule :  IModule, IProductViewerModule
+    public class FwSysModule :  IModule, IProductViewerModule, Microsoft.Practices.Prism.Modularity.IModule
     {
         public void Initialize()
         {
