@@ -256,6 +256,10 @@ public class ReportTemplateViewModel : NotifyPropertyChanged
         var adaptor = DistributionServiceAdaptor.GetInstance();
         _shareListId = Task.Run(() => adaptor.SaveDistributionList(_shareListId.GetValueOrDefault(),
             TemplateName ?? "Template share", DistributionListType.Template, shared.SelectedRecipients)).Result;
+        if (CurrentTemplateId is not > 0) return;
+        var xml = SerializerHelper.Serialize(new ReportDocumentTemplate { ReportDocuments = Documents.ToList() });
+        Task.Run(() => ReportServiceAdaptor.GetInstance().SaveTemplate(TemplateName, TemplateDescription, xml,
+            CurrentTemplateId, null, _shareListId)).Wait();
     }
 
     private static bool AskName(string title, SaveComponentViewModel saveViewModel)

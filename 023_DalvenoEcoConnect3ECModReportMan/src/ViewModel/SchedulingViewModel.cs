@@ -637,8 +637,8 @@ namespace Dalveno.EcoConnect3.ECModReportManager.ViewModel
                         StringSplitOptions.RemoveEmptyEntries);
                     if (times.Length == 2)
                     {
-                        _startHour = times[0];
-                        _endHour = times[1];
+                        _startHour = int.Parse(times[0]).ToString("00");
+                        _endHour = int.Parse(times[1]).ToString("00");
                     }
                     OnPropertyChanged(nameof(StartHour));
                     OnPropertyChanged(nameof(EndHour));
@@ -714,8 +714,8 @@ namespace Dalveno.EcoConnect3.ECModReportManager.ViewModel
                         StringSplitOptions.RemoveEmptyEntries);
                     if (mins.Length == 2)
                     {
-                        _startMinute = mins[0];
-                        _endMinute = mins[1];
+                        _startMinute = int.Parse(mins[0]).ToString("00");
+                        _endMinute = int.Parse(mins[1]).ToString("00");
                     }
                     OnPropertyChanged(nameof(StartMinute));
                     OnPropertyChanged(nameof(EndMinute));
@@ -878,10 +878,10 @@ namespace Dalveno.EcoConnect3.ECModReportManager.ViewModel
 
             StartMonth = now.Month.GetMonthName();
             EndMonth = now.Month.GetMonthName();
-            StartHour = now.Hour.ToString();
-            EndHour = now.Hour.ToString();
-            StartMinute = now.Minute.ToString();
-            EndMinute = now.Minute.ToString();
+            StartHour = now.Hour.ToString("00");
+            EndHour = now.Hour.ToString("00");
+            StartMinute = now.Minute.ToString("00");
+            EndMinute = now.Minute.ToString("00");
         }
 
         private void ItemSelection(object obj)
