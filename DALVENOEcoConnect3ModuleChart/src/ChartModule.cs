@@ -124,7 +124,7 @@ namespace DALVENO.EcoConnect3.Module.Chart
             if (data.MyEcId != 0)
                 container.SetMyEcView(data.MyEcId, data.MyEcCatId, contentClass, data.Name);
 
-            return new ChartProductViewer(container);
+            return new ChartProductViewer(container, contentState);
         }
 
         private static bool IsChartState(string state)

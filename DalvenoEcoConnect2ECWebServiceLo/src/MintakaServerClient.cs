@@ -1,7 +1,8 @@
 /*
  * Base of every REST service client: the server URI, the credentials and token shared by all
  * clients, the query-string helpers and the comms error path that tells listeners the connection
- * to the server is broken.
+ * to the server is broken. The clients' HttpClient is the one below: a server that cannot be reached
+ * gives a CommunicationException, which their catch blocks hand to HandleCommonCommsException.
  */
 using System;
 using System.Collections.Generic;
@@ -11,6 +12,7 @@ using System.Net.Http.Headers;
 using System.Reflection;
 using System.ServiceModel;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Dalveno.EcoConnect.EcoConnectFoundation;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
@@ -34,6 +36,38 @@ namespace Dalveno.EcoConnect2.ECWebServiceLocator
         protected static TokenInfo TokenInfo { get; private set; }
 
         public static event EventHandler ConnectionBrokenNotify;
+
+        /// <summary>
+        /// The HttpClient every client creates (the name is found here before System.Net.Http's).
+        /// </summary>
+        protected class HttpClient : System.Net.Http.HttpClient
+        {
+            public HttpClient() : base(new BrokenConnectionHandler())
+            {
+            }
+        }
+
+        /// <summary>
+        /// Turns a request that cannot reach the server (refused, unknown host) into a CommunicationException.
+        /// </summary>
+        private class BrokenConnectionHandler : DelegatingHandler
+        {
+            public BrokenConnectionHandler() : base(new HttpClientHandler())
+            {
+            }
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                try
+                {
+                    return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
+                }
+                catch (HttpRequestException ex)
+                {
+                    throw new CommunicationException(ex.Message, ex);
+                }
+            }
+        }
 
         public virtual void SetServerUri(string uri, string restfulBaseUrl)
         {

@@ -112,11 +112,12 @@ namespace Dalveno.EcoConnect.EcoConnectMyEcSvc
         }
 
         /// <summary>
-        /// The first top-level folder.
+        /// The first folder in the user's root folder, the top level that the folder tree lists.
         /// </summary>
         public Category GetDefaultCategory()
         {
-            return _categories.Where(c => c.ParentCategoryId == null).OrderBy(c => c.SortIndex).FirstOrDefault();
+            var root = _categories.FirstOrDefault(c => c.ParentCategoryId.GetValueOrDefault() == 0);
+            return _categories.Where(c => root != null && c.ParentCategoryId == root.CategoryId).OrderBy(c => c.SortIndex).FirstOrDefault();
         }
 
         public MyEcProduct BuildNewInfoFromProductSummary(ProductSummary ps)

@@ -1,6 +1,11 @@
 // Stand-in for the Xceed Extended WPF Toolkit's property grid attributes and editor types.
 using System;
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
 
 namespace Xceed.Wpf.Toolkit.PropertyGrid.Attributes
 {
@@ -45,8 +50,37 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid.Editors
         FrameworkElement ResolveEditor(PropertyItem propertyItem);
     }
 
-    /// <summary>Named by [Editor] on collection properties; the stand-in grid has no collection editor.</summary>
-    public class CollectionEditor
+    /// <summary>
+    /// Named by [Editor] on collection properties: a plain list whose items are added, removed and
+    /// edited (in a nested grid); Apply writes the additions and removals back to the collection.
+    /// </summary>
+    public class CollectionEditor : ITypeEditor
     {
+        public FrameworkElement ResolveEditor(PropertyItem propertyItem)
+        {
+            var target = (IList)propertyItem.Value;
+            var items = new ObservableCollection<object>(target.Cast<object>());
+            var list = new ListBox { ItemsSource = items, MinHeight = 40 };
+            var itemGrid = new PropertyGrid();
+            itemGrid.SetBinding(PropertyGrid.SelectedObjectProperty, new Binding("SelectedItem") { Source = list });
+            var add = new Button { Content = "Add" };
+            add.Click += (s, e) =>
+            {
+                items.Add(Activator.CreateInstance(target.GetType().GetGenericArguments()[0]));
+                list.SelectedIndex = items.Count - 1;
+            };
+            var remove = new Button { Content = "Remove" };
+            remove.Click += (s, e) => items.Remove(list.SelectedItem);
+            var apply = new Button { Content = "Apply" };
+            apply.Click += (s, e) =>
+            {
+                foreach (var removed in target.Cast<object>().Except(items).ToList())
+                    target.Remove(removed);
+                foreach (var added in items.Except(target.Cast<object>()).ToList())
+                    target.Add(added);
+                propertyItem.RaiseEvent(new PropertyValueChangedEventArgs(PropertyGrid.PropertyValueChangedEvent, propertyItem, target, target));
+            };
+            return new StackPanel { Children = { list, new StackPanel { Orientation = Orientation.Horizontal, Children = { add, remove, apply } }, itemGrid } };
+        }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Xceed Extended WPF Toolkit's PropertyGrid: lists the browsable properties of
-// SelectedObject by category, in CategoryOrder/PropertyOrder, with a plain editor for each, and
-// raises PropertyValueChanged when an edit is written back.
+// SelectedObject by category, in CategoryOrder/PropertyOrder, with a plain editor for each (or the
+// ITypeEditor that [Editor] names), and raises PropertyValueChanged when an edit is written back.
 using System;
 using System.ComponentModel;
 using System.Globalization;
@@ -12,6 +12,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
+using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 
 namespace Xceed.Wpf.Toolkit.PropertyGrid
 {
@@ -122,6 +123,11 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
             var type = Nullable.GetUnderlyingType(_property.PropertyType) ?? _property.PropertyType;
             var binding = new Binding("Value") { Source = this, Mode = IsReadOnly ? BindingMode.OneWay : BindingMode.TwoWay };
             FrameworkElement editor;
+            var typeEditor = _property.Attributes.OfType<EditorAttribute>().Select(a => Type.GetType(a.EditorTypeName)).FirstOrDefault(t => typeof(ITypeEditor).IsAssignableFrom(t));
+            if (typeEditor != null && Value != null)
+            {
+                return ((ITypeEditor)Activator.CreateInstance(typeEditor)).ResolveEditor(this);
+            }
             if (_property.Attributes.OfType<ExpandableObjectAttribute>().Any() && Value != null)
             {
                 return new Expander { Content = new PropertyGrid { SelectedObject = Value } };

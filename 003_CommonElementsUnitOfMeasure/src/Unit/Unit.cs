@@ -1,3 +1,4 @@
+using System;
 using CommonElements.UnitOfMeasure.Conversion;
 using CommonElements.UnitOfMeasure.Quantity;
 
@@ -32,10 +33,13 @@ namespace CommonElements.UnitOfMeasure.Unit
         public UnitConverter ToDefaultConverter => _toDefault();
 
         /// <summary>
-        /// Converts to the default unit, then from the default unit to the target.
+        /// Converts to the default unit, then from the default unit to the target; a unit of another
+        /// quantity is refused.
         /// </summary>
         public UnitConverter GetConverterTo(IUnit targetUnit)
         {
+            if (!IsCompatible(targetUnit))
+                throw new ArgumentException($"{NameSingular} ({Quantity.Name}) cannot be converted to {targetUnit?.NameSingular} ({targetUnit?.Quantity?.Name}).");
             return targetUnit.ToDefaultConverter.Inverse().Concatenate(ToDefaultConverter);
         }
 

@@ -650,7 +650,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
             var templateXml = GetXml(chart);
             foreach (var prodctId in productCompositions.Keys)
             {
-                templateXml = templateXml.Replace(prodctId.ToString(), "{ECP_" + productCompositions[prodctId] + "}");
+                templateXml = templateXml.Replace($" ProductId=\"{prodctId}\"", " ProductId=\"{ECP_" + productCompositions[prodctId] + "}\"");
             }
 
             foreach (var dataSourceKey in dataSourceKeyWithMnemonic.Keys)
@@ -688,7 +688,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
                     }
                 }
             }
-            return GetXml(chart).Replace(currentProductId.ToString(), "{"+ ecpProductId + "}")
+            return GetXml(chart).Replace($" ProductId=\"{currentProductId}\"", " ProductId=\"{" + ecpProductId + "}\"")
                 .Replace(currentKey, dataSourcekey);
         }
 

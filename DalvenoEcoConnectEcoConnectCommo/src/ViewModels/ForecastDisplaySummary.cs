@@ -1,6 +1,6 @@
 /*
  * One forecast run as the forecast selector lists it: its id, analysis time and the start and
- * end of its data (UTC, as the catalogue gives them).
+ * end of its data, in local time as the product data gives them.
  */
 using System;
 

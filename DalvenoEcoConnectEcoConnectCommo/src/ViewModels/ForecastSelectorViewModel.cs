@@ -2,8 +2,8 @@
  * View model of the forecast selector dialog (ForecastSelector): the caller sets SelectedProductId,
  * LoadForecastsAsync lists the product's forecast runs from the catalogue service (those within
  * DaySpread days of now, newest first), and the user picks one. EnableOkButton is true once a run
- * is selected; SelectedAnalysisTime is that run's analysis time. A failed lookup leaves the list
- * empty and sets ErrorMessage.
+ * is selected; SelectedAnalysisTime is that run's analysis time (local, as the product data gives
+ * it). A failed lookup leaves the list empty and sets ErrorMessage.
  */
 using System;
 using System.Collections.Generic;
@@ -74,9 +74,9 @@ namespace Dalveno.EcoConnect.EcoConnectCommonComponents.ViewModels
                     .Select(f => new ForecastDisplaySummary
                     {
                         ForecastId = f.ForecastId,
-                        AnalysisTime = f.AnalysisTime,
-                        DataStartTime = f.ForecastPeriodStartTime,
-                        DataEndTime = f.ForecastPeriodEndTime
+                        AnalysisTime = f.AnalysisTime.ToLocalTime(),
+                        DataStartTime = f.ForecastPeriodStartTime.ToLocalTime(),
+                        DataEndTime = f.ForecastPeriodEndTime.ToLocalTime()
                     })
                     .ToList();
             }

@@ -56,7 +56,7 @@ namespace Dalveno.EcoConnectDesktop.Services.UserPreferences
 
         /// <summary>
         /// Server record holding the XML of all preferences; LoadSettings replaces it with the
-        /// server's copy.
+        /// server's copy when there is one.
         /// </summary>
         [XmlIgnore] private MyEcAppSettings _settings = new MyEcAppSettings { Context = "EcApp" };
 
@@ -223,9 +223,10 @@ namespace Dalveno.EcoConnectDesktop.Services.UserPreferences
 
             try
             {
-                _settings = await EcoConnectMyEcService.GetMyEcAppSettings(_settings.Context);
-                if (_settings != null)
+                var settings = await EcoConnectMyEcService.GetMyEcAppSettings(_settings.Context);
+                if (settings != null)
                 {
+                    _settings = settings;
                     FromXmlString(_settings.SettingsData);
                     done = true;
                 }
