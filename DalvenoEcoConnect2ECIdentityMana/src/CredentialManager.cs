@@ -2,7 +2,8 @@
  * The ICredentialManager of the client. Authenticate hands the user's name and password to the
  * REST clients, fills the REST base path from the RestfulBaseUrl setting and the server short name
  * from the server's host when they are unset, points the user, news, health-check and password
- * modules at the server, and reads the user's capabilities: a refusal (401) is a failed login.
+ * modules at the server, and reads the user's capabilities: a server that cannot be reached or a
+ * refusal (401) is a failed login.
  * AuthenticationComplete is raised either way; a failure is then rethrown to a caller that awaits.
  * Register it as a singleton: listeners read the result from the instance that raised the event.
  */
@@ -89,6 +90,9 @@ namespace Dalveno.EcoConnect2.ECIdentityManager
                 RegisterModule<EcoConnectHealthCheckService>(locator);
                 RegisterModule<EcoConnectNewPasswordService>(locator);
 
+                // The clients answer nothing from a server they cannot reach, having reported the broken connection.
+                if (await EcoConnectHealthCheckService.EchoTest() == null)
+                    throw new Exception("The server cannot be reached: " + MintakaServerUri);
                 Capabilities = (await EcoConnectUserService.GetCapabilitiesAsync() ?? Array.Empty<string>()).ToList();
                 IsAuthenticated = true;
             }

@@ -1,8 +1,11 @@
-// A call that cannot reach the server reports the broken connection, and a forgotten password is
-// reset with the code the server sends (the server replacement writes it to its console).
+// Signing in where the server cannot be reached fails and reports the broken connection, and a
+// forgotten password is reset with the code the server sends (the server replacement writes it to
+// its console).
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
+using Dalveno.EcoConnect2.ECCommonServices.Identity;
+using Dalveno.EcoConnect2.ECIdentityManager;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
 using EcoConnect.Tests.Support;
 using EcoConnectUserSvc;
@@ -23,27 +26,31 @@ public class ConnectionAndPasswordTests
     }
 
     [Fact]
-    public async Task ACallThatCannotReachTheServer_RaisesConnectionBrokenNotify()
+    public async Task SigningInWhereTheServerRefusesTheConnection_FailsAndRaisesConnectionBrokenNotify()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
+        var manager = new CredentialManager { MintakaServerUri = $"http://127.0.0.1:{port}", RestfulBaseUri = _fixture.Server.RestfulBaseUrl };
+        TestServiceLocator.Register<ICredentialManager>(manager);
         object brokenBy = null;
         EventHandler broken = (sender, e) => brokenBy = sender;
         MintakaServerClient.ConnectionBrokenNotify += broken;
+        Exception refused;
         try
         {
-            new EcoConnectHealthCheckService().SetServerUri($"http://127.0.0.1:{port}", _fixture.Server.RestfulBaseUrl);
-            Assert.Null(await EcoConnectHealthCheckService.EchoTest());
+            refused = await Assert.ThrowsAnyAsync<Exception>(() => manager.Authenticate(MintakaServerFixture.UserName, MintakaServerFixture.Password));
         }
         finally
         {
             MintakaServerClient.ConnectionBrokenNotify -= broken;
-            _fixture.Connect<EcoConnectHealthCheckService>();
+            manager.MintakaServerUri = _fixture.Server.BaseUrl;
+            await manager.Authenticate(MintakaServerFixture.UserName, MintakaServerFixture.Password);
         }
 
         Assert.Equal(typeof(EcoConnectHealthCheckService), brokenBy);
+        Assert.Contains("cannot be reached", refused.Message);
     }
 
     [Fact]
