@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.Practices.ServiceLocation;
@@ -92,7 +93,7 @@ namespace Dalveno.EcoConnect2.ECIdentityManager
 
                 // The clients answer nothing from a server they cannot reach, having reported the broken connection.
                 if (await EcoConnectHealthCheckService.EchoTest() == null)
-                    throw new Exception("The server cannot be reached: " + MintakaServerUri);
+                    throw new HttpRequestException("The server cannot be reached: " + MintakaServerUri);
                 Capabilities = (await EcoConnectUserService.GetCapabilitiesAsync() ?? Array.Empty<string>()).ToList();
                 IsAuthenticated = true;
             }
