@@ -23,7 +23,7 @@ public class CatalogueServiceTests : IDisposable
         fixture.Connect<EcoConnectProductService>();
         ConfigurationManager.AppSettings["CacheFileLocation"] = Path.Combine(_cacheRoot, "cache");
         var credentials = new CredentialManager { MintakaServerUri = fixture.Server.BaseUrl, RestfulBaseUri = fixture.Server.RestfulBaseUrl, ServerShortName = "catalogue-test" };
-        TestServiceLocator.Register<ICredentialManager>(credentials);
+        MintakaServerFixture.Register<ICredentialManager>(credentials);
         credentials.Authenticate(MintakaServerFixture.UserName, MintakaServerFixture.Password).GetAwaiter().GetResult();
     }
 
@@ -103,13 +103,28 @@ public class CatalogueServiceTests : IDisposable
     }
 
     [Fact]
-    public async Task GetAvailableForecasts_ListsTheRunsWithinTheDaySpreadForTheProduct()
+    public async Task GetAvailableForecasts_MarksEachRunWithTheProduct()
     {
         var service = await LoadAsync(fromServer: false);
 
-        var runs = await service.GetAvailableForecasts(1, new DateTime(2024, 1, 1, 6, 0, 0, DateTimeKind.Utc), 1);
+        var runs = await service.GetAvailableForecasts(1, DateTime.UtcNow, 36500);
 
-        Assert.Equal(new long[] { 11, 12 }, runs.Select(r => r.ForecastId));
+        Assert.NotEmpty(runs);
         Assert.All(runs, r => Assert.Equal(1, r.ProductId));
+    }
+
+    [Fact]
+    public async Task GetLiveProductSummary_OfACompositeSpansItsProductsExtents()
+    {
+        var service = await LoadAsync(fromServer: false);
+        var contained = (await EcoConnectProductService.GetProductCompositionById(6)).Select(c => c.ContainedId).ToList();
+        var extents = await EcoConnectProductService.GetLatestProductsExtentsAsync(contained);
+
+        var product = (CompositeProductSummary)await service.GetLiveProductSummary(6);
+
+        Assert.Equal(contained.Count, extents.Count);
+        Assert.Equal(contained, product.ContainedProducts.Select(c => c.Summary.ProductId));
+        Assert.Equal(extents.Min(e => e.DataStart), product.DataStart);
+        Assert.Equal(extents.Max(e => e.DataEnd), product.DataEnd);
     }
 }

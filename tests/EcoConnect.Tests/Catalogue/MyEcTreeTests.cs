@@ -21,7 +21,7 @@ public class MyEcTreeTests
         for (var waited = 0; !myEc.IsInitialised && !myEc.HasError && waited < 10000; waited += 20)
             await Task.Delay(20);
         Assert.True(myEc.IsInitialised, myEc.ErrorMessage);
-        TestServiceLocator.Register<IMyEcService>(myEc);
+        MintakaServerFixture.Register<IMyEcService>(myEc);
         return myEc;
     }
 

@@ -27,7 +27,7 @@ public class SaveDialogTests
         service.Updated += (s, e) => loaded.TrySetResult();
         service.Initialise();
         await loaded.Task;
-        SimpleIoc.Default.Register<IMyEcService>(() => service);
+        MintakaServerFixture.Register<IMyEcService>(service);
         try
         {
             var dialog = new SaveDialogViewModel { Name = "Alpha temperature" };

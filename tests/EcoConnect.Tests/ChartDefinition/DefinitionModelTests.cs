@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Xml.Serialization;
-using EcChartDefinition.Arguments;
 using EcChartDefinition.DataSource;
 using EcChartDefinition.Decorators;
 using EcChartDefinition.Resources;
@@ -12,21 +11,6 @@ namespace EcoConnect.Tests.ChartDefinition;
 // the axes hold System.Windows.Media colours.
 public class DefinitionModelTests
 {
-    [Fact]
-    public void TemplateParametersReadFromTheirSection()
-    {
-        const string xml = "<ParamSet><InputParams>"
-            + "<InputParam Key=\"ECP_product_id\" Type=\"Composite\" />"
-            + "<InputParam Key=\"LocationName\" Default=\"{null}\" Optional=\"true\" />"
-            + "</InputParams></ParamSet>";
-
-        var set = (ParamSet)new XmlSerializer(typeof(ParamSet)).Deserialize(new StringReader(xml));
-
-        Assert.Collection(set.InputParams,
-            p => { Assert.Equal("ECP_product_id", p.Key); Assert.Equal(ParameterType.Composite, p.Type); Assert.False(p.Optional); },
-            p => { Assert.Equal("LocationName", p.Key); Assert.Equal("{null}", p.Default); Assert.True(p.Optional); });
-    }
-
     // The viewer names it DashDot, the definition DotDash: one value that reads back under either name.
     [Fact]
     public void EnumSpellingsOfOnePartReadBackInTheOthers()

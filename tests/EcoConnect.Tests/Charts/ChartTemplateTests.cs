@@ -36,20 +36,24 @@ public class ChartTemplateTests
     [Fact]
     public async Task GetProcessedTemplateForEcProduct_ACompositeProductGivesEachContainedProductByItsMnemonic()
     {
+        const string template = "<BandedChart><Series Forecast=\"{ECP_temp}\" Observed=\"{ECP_obs}\" />" +
+                                "<InputParams><InputParam Key=\"ECP_temp\" Type=\"Composite\" /><InputParam Key=\"ECP_obs\" Type=\"Composite\" /></InputParams></BandedChart>";
+        await EcoConnectProductService.SaveVisualizationTemplate("Composite by mnemonic", template, null);
         var composite = new CompositeProductSummary
         {
             ProductId = 9,
             Name = "Alpha station",
-            DefaultVisualisationId = 2,
+            DefaultVisualisationId = (await EcoConnectProductService.GetTemplateIdAndDescriptions()).Single(t => t.Value == "Composite by mnemonic").Key,
             ContainedProducts = new List<ContainedProduct>
             {
-                new ContainedProduct { Mnemonic = "temp", Summary = new ProductSummary { ProductId = 1 } }
+                new ContainedProduct { Mnemonic = "temp", Summary = new ProductSummary { ProductId = 1 } },
+                new ContainedProduct { Mnemonic = "obs", Summary = new ProductSummary { ProductId = 2 } }
             }
         };
 
-        var error = await Assert.ThrowsAsync<Exception>(() => new EcoConnectXmlPreprocessor().GetProcessedTemplateForEcProduct(composite));
+        var xml = await new EcoConnectXmlPreprocessor().GetProcessedTemplateForEcProduct(composite);
 
-        Assert.Equal("Parameter ECP_product_id not found in arg list.", error.Message);
+        Assert.Contains("<Series Forecast=\"1\" Observed=\"2\" />", xml);
     }
 
     [Fact]

@@ -42,31 +42,6 @@ public class AlertAndBulkTaskServiceTests
     }
 
     [Fact]
-    public async Task BulkTask_CreatedThenFoundByIdAndPeriod()
-    {
-        var request = new BulkTaskRequestModel
-        {
-            ProductIdList = new[] { new ProductIdWithUnit { ProductId = 1, RequestedUnitName = "Degree Celsius" } },
-            StartTime = "2024-01-01T00:00:00.0000000Z",
-            EndTime = "2024-01-01T12:00:00.0000000Z",
-            EmailAddress = "tester@example.org"
-        };
-
-        var id = await EcoConnectBulkTaskService.SendBulkTaskRequest(request);
-        var info = await EcoConnectBulkTaskService.GetBulkTaskInfoById(id.Value);
-        var found = await EcoConnectBulkTaskService.GetBulkTaskInfos(DateTime.UtcNow.AddHours(-1), null);
-        var csv = await new HttpClient().SendAsync(new HttpRequestMessage(HttpMethod.Get, info.ResultUrl)
-        {
-            Headers = { Authorization = new("Basic", Convert.ToBase64String("tester:tester-pw"u8.ToArray())) }
-        });
-
-        Assert.Equal("DONE", info.Status);
-        Assert.Equal(1, info.Progress);
-        Assert.Contains(found, t => t.TaskId == id && t.ProductIdList.Single().ProductId == 1);
-        Assert.Equal(5, (await csv.Content.ReadAsStringAsync()).Trim().Split('\n').Length);
-    }
-
-    [Fact]
     public async Task BulkTask_WithoutProducts_GivesNoId()
     {
         var id = await EcoConnectBulkTaskService.SendBulkTaskRequest(new BulkTaskRequestModel

@@ -19,7 +19,7 @@ public class CredentialManagerTests
     private CredentialManager NewManager()
     {
         var manager = new CredentialManager { MintakaServerUri = _fixture.Server.BaseUrl, RestfulBaseUri = _fixture.Server.RestfulBaseUrl };
-        TestServiceLocator.Register<ICredentialManager>(manager);
+        MintakaServerFixture.Register<ICredentialManager>(manager);
         return manager;
     }
 

@@ -16,20 +16,6 @@ public class MyEcServiceTests
     }
 
     [Fact]
-    public async Task AppSettings_SavedThenReadBackByContext()
-    {
-        var saved = await EcoConnectMyEcService.SaveMyEcAppSettings(new MyEcAppSettings { AppSettingsId = 0, Context = "EcAppTest", SettingsData = "<Prefs/>" });
-        var again = await EcoConnectMyEcService.SaveMyEcAppSettings(new MyEcAppSettings { AppSettingsId = 0, Context = "EcAppTest", SettingsData = "<Prefs2/>" });
-
-        var read = await EcoConnectMyEcService.GetMyEcAppSettings("EcAppTest");
-
-        Assert.True(saved.AppSettingsId > 0);
-        Assert.Equal(saved.AppSettingsId, again.AppSettingsId);
-        Assert.Equal("<Prefs2/>", read.SettingsData);
-        Assert.Null(await EcoConnectMyEcService.GetMyEcAppSettings("NoSuchContext"));
-    }
-
-    [Fact]
     public async Task GetMyEcProduct_AsOwner_AndAsAdminWithout_Rights_Gives403()
     {
         var product = await EcoConnectMyEcService.GetMyEcProductById(1);

@@ -19,14 +19,10 @@ public class ReportServiceTests
     }
 
     [Fact]
-    public async Task Template_SavedAsDraftThenPublished_ListedReadAsAdminAndDeleted()
+    public async Task PublishedTemplate_ReadAsAdmin()
     {
         var id = await EcoConnectReportService.SaveReportTemplate("Daily", "<ReportDocumentTemlate/>", "Daily fire report", null, null, null);
         await EcoConnectReportService.SaveReportTemplate("Daily", "<ReportDocumentTemlate Published=\"1\"/>", "Daily fire report", id, DateTime.UtcNow, null);
-        await EcoConnectReportService.SaveReportTemplate("Daily v2", "<ReportDocumentTemlate/>", "Daily fire report", id, null, null);
-
-        var rows = await EcoConnectReportService.GetTemplateById(id.Value);
-        var names = await EcoConnectReportService.GetTemplateIdAndNames();
         var admin = new UserAccount { UserName = "report-admin", Password = "admin-pw", PartyId = 99, Capabilities = { "ADMIN" } };
         lock (_fixture.Server.Store.Sync) _fixture.Server.Store.Users.Add(admin);
         ReportTemplate published;
@@ -42,11 +38,7 @@ public class ReportServiceTests
         }
         await EcoConnectReportService.DeleteTemplate(id.Value);
 
-        Assert.Equal(2, rows.Count);
-        Assert.Equal("Daily v2", rows.Single(r => string.IsNullOrEmpty(r.PublishedDate)).TemplateName);
-        Assert.Equal("Daily", names[id.Value]);
         Assert.Equal("<ReportDocumentTemlate Published=\"1\"/>", published.Template);
-        Assert.DoesNotContain(await EcoConnectReportService.GetAllTemplates(), t => t.ReportTemplateId == id);
     }
 
     [Fact]

@@ -19,7 +19,7 @@ namespace EcoConnect.Tests.CommonControls
         {
             _fixture = fixture;
             fixture.Connect<EcoConnectCatalogueService>();
-            TestServiceLocator.Register<IProductCatalogueService>(new CatalogueServiceImpl());
+            MintakaServerFixture.Register<IProductCatalogueService>(new CatalogueServiceImpl());
         }
 
         [Fact]

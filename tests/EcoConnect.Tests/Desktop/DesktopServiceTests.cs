@@ -5,16 +5,21 @@
 // service is the shell's own class; the version check decides with 027's VersionInfo.
 using System.Configuration;
 using System.Text.Json.Nodes;
+using Dalveno.EcoConnect.Initializer;
 using Dalveno.EcoConnect.EcoConnectFoundation.Models;
 using Dalveno.EcoConnect.EcoConnectMyEcSvc;
 using Dalveno.EcoConnect.EcoConnectWorkspaceSvc;
 using Dalveno.EcoConnect.EcoConnectWorkspaceSvc.Models;
+using Dalveno.EcoConnect2.ECCommonServices.Identity;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
+using Dalveno.EcoConnect2.ECIdentityManager;
 using Dalveno.EcoConnectDesktop.Model.News;
 using Dalveno.EcoConnectDesktop.Services.News;
+using Dalveno.EcoConnectDesktop.ViewModel;
 using Dalveno.EcoConnectDesktop.WorkspaceManager;
 using EcoConnect.Tests.Support;
 using EcoConnectUserSvc;
+using GalaSoft.MvvmLight.Ioc;
 using Xunit;
 
 namespace EcoConnect.Tests.Desktop;
@@ -168,6 +173,47 @@ public class DesktopServiceTests
         {
             ConfigurationManager.AppSettings["VersionCheckLink"] = saved;
             File.Delete(page);
+        }
+    }
+
+    [Fact]
+    public async Task SwitchingToAnAlternativeServer_SignsInThereAndPointsTheClientsAtIt()
+    {
+        var settings = new (string Key, string Value)[]
+        {
+            ("DefaultServer", "{Primary|prm|http://127.0.0.1:9}"), ("AltServerList", $"{{Local|loc|{_fixture.Server.BaseUrl}}}"),
+            ("RestfulBaseUrl", _fixture.Server.RestfulBaseUrl)
+        };
+        var saved = settings.Select(s => (s.Key, Value: ConfigurationManager.AppSettings[s.Key])).ToArray();
+        try
+        {
+            foreach (var (key, value) in settings) ConfigurationManager.AppSettings[key] = value;
+            // As the shell's RootServiceInitialiser registers them (it holds the WPF MainWindow, which does not load here).
+            var loader = new ServerSpecificationLoader();
+            loader.Initialise();
+            MintakaServerFixture.Register(loader);
+            var credentials = new CredentialManager { MintakaServerUri = loader.CurrentServerEndpoint.Uri, RestfulBaseUri = loader.RestfulBaseUri };
+            MintakaServerFixture.Register<ICredentialManager>(credentials);
+            Assert.False(loader.IsUsingAltServer);
+
+            loader.CurrentServerEndpoint = loader.AltServers.Single();
+            var login = new MainViewModel { Username = MintakaServerFixture.UserName, Password = MintakaServerFixture.Password };
+            var signedIn = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            credentials.AuthenticationComplete += (s, e) => signedIn.TrySetResult();
+            login.BeginGetCredentials();
+            await signedIn.Task.WaitAsync(TimeSpan.FromSeconds(20));
+
+            Assert.True(loader.IsUsingAltServer);
+            Assert.Equal(new[] { "http://127.0.0.1:9", _fixture.Server.BaseUrl }, login.ServerUriList);
+            Assert.True(credentials.IsAuthenticated, credentials.ErrorMessage);
+            Assert.Equal(_fixture.Server.BaseUrl, MintakaServerClient.ServerUri);
+            Assert.Equal(42, await EcoConnectUserService.GetMyPartyId());
+        }
+        finally
+        {
+            foreach (var (key, value) in saved) ConfigurationManager.AppSettings[key] = value;
+            SimpleIoc.Default.Unregister<ServerSpecificationLoader>();
+            MintakaServerFixture.Register<ICredentialManager>(_fixture.Credentials);
         }
     }
 

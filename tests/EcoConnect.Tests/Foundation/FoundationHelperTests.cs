@@ -20,9 +20,12 @@ public class FoundationHelperTests
     }
 
     [Fact]
-    public async Task EnsureSuccessWithDetail_Success_DoesNotThrow()
+    public async Task EnsureSuccessWithDetail_Success_DoesNotThrowAndLeavesTheBody()
     {
-        await new HttpResponseMessage(HttpStatusCode.OK).EnsureSuccessWithDetailAsync();
+        var response = new HttpResponseMessage(HttpStatusCode.Created) { Content = new StringContent("saved") };
+
+        Assert.Null(await Record.ExceptionAsync(response.EnsureSuccessWithDetailAsync));
+        Assert.Equal("saved", await response.Content.ReadAsStringAsync());
     }
 
     [Theory]

@@ -19,7 +19,7 @@ public class ReportServiceTests
     public ReportServiceTests(MintakaServerFixture fixture)
     {
         // The adaptors register their service modules with the locator, which points them at this server.
-        TestServiceLocator.Register<ICredentialManager>(new CredentialManager
+        MintakaServerFixture.Register<ICredentialManager>(new CredentialManager
         {
             MintakaServerUri = fixture.Server.BaseUrl, RestfulBaseUri = fixture.Server.RestfulBaseUrl
         });

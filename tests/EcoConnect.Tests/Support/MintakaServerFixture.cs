@@ -1,13 +1,19 @@
 // Test support: starts the local server replacement (stubs/MintakaServer) once for the test
-// collection "MintakaServer" on a free loopback port, signs the REST clients in as the test user and
-// backs ServiceLocator.Current with TestServiceLocator. Use: [Collection(MintakaServerCollection.Name)]
-// on the test class, take MintakaServerFixture in the constructor, and call fixture.Connect<TClient>().
+// collection "MintakaServer" on a free loopback port, points ServiceLocator.Current at SimpleIoc.Default
+// through the program's SimpleIocServiceLocator, as the desktop does, and signs in as the test user
+// through the program's CredentialManager. Use: [Collection(MintakaServerCollection.Name)] on the test
+// class, take MintakaServerFixture in the constructor, and call fixture.Connect<TClient>().
+using Dalveno.EcoConnect2.ECCommonServices.Identity;
 using Dalveno.EcoConnect2.ECCommonServices.Logging;
+using Dalveno.EcoConnect2.ECCommonServices.ModuleLocator;
+using Dalveno.EcoConnect2.ECIdentityManager;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
+using GalaSoft.MvvmLight.Ioc;
+using Microsoft.Practices.ServiceLocation;
 using MintakaServer;
 using Xunit;
 
-// Tests change process-wide state (app settings, ServiceLocator.Current, Serilog's logger): run them one at a time.
+// Tests change process-wide state (app settings, SimpleIoc.Default, Serilog's logger): run them one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace EcoConnect.Tests.Support;
@@ -20,20 +26,35 @@ public sealed class MintakaServerFixture : IDisposable
     public MintakaServerFixture()
     {
         Server = ServerHost.Start(0, Path.Combine(AppContext.BaseDirectory, "MintakaData"));
-        TestServiceLocator.Register<ILoggingService>(Log);
-        TestServiceLocator.Register(new WebServiceModuleLocator());
-        MintakaServerClient.SetCredentials(UserName, Password);
+        var locator = new SimpleIocServiceLocator();
+        ServiceLocator.SetLocatorProvider(() => locator);
+        Register<ILoggingService>(Log);
+        Register(new WebServiceModuleLocator());
+        Register<ICredentialManager>(Credentials);
+        Credentials.Authenticate(UserName, Password).GetAwaiter().GetResult();
+    }
+
+    /// <summary>The signed-in credential manager, pointed at the server.</summary>
+    public CredentialManager Credentials => _credentials ??= new CredentialManager { MintakaServerUri = Server.BaseUrl, RestfulBaseUri = Server.RestfulBaseUrl };
+    private CredentialManager _credentials;
+
+    /// <summary>Registers the instance in SimpleIoc.Default in place of any earlier one.</summary>
+    public static void Register<T>(T instance) where T : class
+    {
+        SimpleIoc.Default.Unregister<T>();
+        SimpleIoc.Default.Register(() => instance);
     }
 
     public ServerHost Server { get; }
 
     public TestLog Log { get; } = new TestLog();
 
-    /// <summary>Points a client at the server, as WebServiceModuleLocator.RegisterModule does.</summary>
-    public T Connect<T>() where T : IMintakaServerClient, new()
+    /// <summary>Registers the client with the program's WebServiceModuleLocator, which points it at the credential manager's server.</summary>
+    public T Connect<T>() where T : class, IMintakaServerClient, new()
     {
-        var client = new T();
-        client.SetServerUri(Server.BaseUrl, Server.RestfulBaseUrl);
+        var locator = ServiceLocator.Current.GetInstance<WebServiceModuleLocator>();
+        var client = locator.FindModule<T>() ?? new T();
+        locator.RegisterModule(typeof(T), client, true);
         return client;
     }
 

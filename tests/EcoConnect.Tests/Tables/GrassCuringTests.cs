@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Dalveno.EcoConnect2.CatalogueService;
 using Dalveno.EcoConnect2.ECCommonServices.Catalogue;
 using Dalveno.EcoConnect2.ECCommonServices.Identity;
-using Dalveno.EcoConnect2.ECIdentityManager;
 using Dalveno.EcoConnect3.ECModTWGrassCuring.ViewModel;
 using EcoConnect.Tests.Support;
 using EcoConnectCatSvc;
@@ -33,11 +32,9 @@ public class GrassCuringTests
     [Fact]
     public async Task Editor_ListsGrassCuringStationsAndLoadsTheChosenHistoryNewestFirst()
     {
-        var credentials = new CredentialManager { MintakaServerUri = _fixture.Server.BaseUrl, RestfulBaseUri = _fixture.Server.RestfulBaseUrl };
-        TestServiceLocator.Register<ICredentialManager>(credentials);
-        await credentials.Authenticate(MintakaServerFixture.UserName, MintakaServerFixture.Password);
+        MintakaServerFixture.Register<ICredentialManager>(_fixture.Credentials);
         var catalogue = new CatalogueServiceImpl();
-        TestServiceLocator.Register<IProductCatalogueService>(catalogue);
+        MintakaServerFixture.Register<IProductCatalogueService>(catalogue);
         var loaded = new TaskCompletionSource();
         catalogue.CatalogueUpdated += (s, e) => { if (catalogue.IsInitialised) loaded.TrySetResult(); };
         catalogue.Initialise(true);

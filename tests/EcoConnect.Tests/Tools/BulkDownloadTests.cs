@@ -34,6 +34,7 @@ public class BulkDownloadTests
 
         var task = Assert.Single(vm.BulkTaskInfos, t => t.TaskId == id);
         Assert.Equal(1, task.Progress);
+        Assert.Equal("DONE", (await EcoConnectBulkTaskService.GetBulkTaskInfoById(id.Value)).Status);
         Assert.EndsWith($"/bulktasks/{id}/result", task.ResultUrl);
         vm.ClearAllCommand.Execute(null);
         Assert.False(vm.ShowList);

@@ -11,8 +11,9 @@ using Xunit;
 
 namespace EcoConnect.Tests.Tools;
 
-// The view models' Publish and recipient loading show ModernDialogs (WPF), so the shares run here
-// through the calls Publish makes, with the recipients it would pick.
+// The view models' Publish and recipient loading show ModernDialogs (WPF) and do not load here, so
+// the shares run one level lower, through the service calls, and the view models' own rules are
+// tested through UpdateCanPublish.
 [Collection(MintakaServerCollection.Name)]
 public class ShareToolsTests
 {
@@ -27,21 +28,24 @@ public class ShareToolsTests
     }
 
     [Fact]
-    public async Task ShareMyEcProduct_GivesTheChosenUsersACopyAndNews()
+    public async Task ShareMyEcProduct_GivesTheChosenUsersACopyAndNews_AndReportsAFailure()
     {
         int news;
         lock (_store.Sync) news = _store.Collection("news").Count;
         try
         {
-            var message = await EcoConnectMyEcService.ShareMyEcProduct(1, new List<long> { Viewer }, true);
+            await EcoConnectMyEcService.ShareMyEcProduct(1, new List<long> { Viewer }, true);
 
-            Assert.Equal("Shared \"Alpha temperature\" with 1 user(s).", message);
             Assert.Single(Records("myecproducts", "viewer"), p => (string)p["name"] == "Alpha temperature");
             Assert.Single(Records("myecproducts", "tester"), p => (string)p["name"] == "Alpha temperature");
             lock (_store.Sync) Assert.Equal(news + 1, _store.Collection("news").Count);
+
+            MintakaServerClient.SetCredentials("viewer", "viewer-pw");
+            Assert.StartsWith("Failed to share product: ", await EcoConnectMyEcService.ShareMyEcProduct(1, new List<long> { 42 }, false));
         }
         finally
         {
+            MintakaServerClient.SetCredentials(MintakaServerFixture.UserName, MintakaServerFixture.Password);
             Remove("myecproducts", "viewer");
             lock (_store.Sync) while (_store.Collection("news").Count > news) _store.Collection("news").RemoveAt(news);
         }

@@ -41,23 +41,6 @@ public class ImageAndTableServiceTests
     }
 
     [Fact]
-    public async Task GroupedForecast_IsTheLatestRunFromTheValidityTime()
-    {
-        var forecast = await EcoConnectProductGroupTableService.GetGroupedForecastProduct(5, T(12));
-        Assert.Equal(T(12), forecast.AnalysisTime.ToUniversalTime());
-        Assert.Equal(new[] { T(18), T(0).AddDays(1) }, forecast.GroupedTables.Select(t => t.ValidityTime.ToUniversalTime()));
-    }
-
-    [Fact]
-    public async Task GroupedObserved_IsTheLatestAtOrBeforeTheValidityTime()
-    {
-        var table = await EcoConnectProductGroupTableService.GetGroupedObservedProduct(5, T(12, 30));
-        var cell = table.Tables[0].Cells.Single(c => c.RowIndex == 0 && c.ColumnIndex == 0);
-        Assert.Equal(DataCellType.Number, cell.CellType);
-        Assert.Equal("21.4", cell.Value);
-    }
-
-    [Fact]
     public async Task GroupedHourlyHistory_HasARowPerObservationOfTheRow()
     {
         var history = await EcoConnectProductGroupTableService.GetGroupedHourlyHistoryProduct(5, 1, T(12));

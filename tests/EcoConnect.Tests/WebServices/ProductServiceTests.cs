@@ -1,6 +1,6 @@
 using EcoConnect.Tests.Support;
 using EcoConnectProductSvc;
-using EcoConnectProductSvc.Models;
+using MintakaServer.Endpoints;
 using Xunit;
 
 namespace EcoConnect.Tests.WebServices;
@@ -21,11 +21,13 @@ public class ProductServiceTests
     [Fact]
     public async Task GetAllProducts_FollowsTheNextPageLinks()
     {
+        var all = await EcoConnectProductService.GetAllProducts();
         _fixture.Server.Store.MaxPageSize = 3;
         try
         {
-            var products = await EcoConnectProductService.GetAllProducts();
-            Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6, 7 }, products.Select(p => p.ProductId));
+            var paged = await EcoConnectProductService.GetAllProducts();
+            Assert.True(all.Count > 3);
+            Assert.Equal(all.Select(p => p.ProductId), paged.Select(p => p.ProductId));
         }
         finally
         {
@@ -34,30 +36,37 @@ public class ProductServiceTests
     }
 
     [Fact]
-    public async Task GetLatestProductsExtents_GivesEachProductsDataRange()
+    public async Task GetCompositionProducts_ListsEveryComposition()
     {
-        var extent = Assert.Single(await EcoConnectProductService.GetLatestProductsExtentsAsync(new List<long> { 1 }));
-        Assert.Equal(T(0), extent.DataStart.Value.ToUniversalTime());
-        Assert.Equal(T(6).AddDays(1), extent.DataEnd.Value.ToUniversalTime());
-        Assert.Equal(T(12), extent.LatestAnalysis.Value.ToUniversalTime());
+        var all = await EcoConnectProductService.GetCompositionProducts();
+        Assert.Contains(all, c => c.CompositeId == 6);
+        Assert.Equal((await EcoConnectProductService.GetAllCompositeProducts()).Select(c => (c.CompositeId, c.ContainedId, c.Mnemonic)),
+            all.Select(c => (c.CompositeId, c.ContainedId, c.Mnemonic)));
     }
 
     [Fact]
-    public async Task GetProductData_OfACompositeHoldsItsProductsValuesInTheRange()
+    public async Task GetProductCompositionById_GivesThatCompositesProductsOnly()
     {
-        var data = await EcoConnectProductService.GetProductData<CompositeProductModel>(6, T(10), T(19));
-        Assert.Equal(new long[] { 1, 2 }, data.ProductContains.Select(p => p.ProductId));
-        var tuples = data.ProductContains.SelectMany(p => p.Data).SelectMany(d => d.Tuples).ToList();
-        Assert.Equal(6, tuples.Count);
-        Assert.All(tuples, t => Assert.InRange(t.ValidityTime.ToUniversalTime(), T(10), T(19)));
+        var ofSix = await EcoConnectProductService.GetProductCompositionById(6);
+        Assert.NotEmpty(ofSix);
+        Assert.All(ofSix, c => Assert.Equal(6, c.CompositeId));
+        Assert.Empty(await EcoConnectProductService.GetProductCompositionById(1));
+
+        var found = await EcoConnectProductService.GetProductCompositionByContainedIds(new[] { ofSix[^1].ContainedId }, 6);
+        Assert.Equal(ofSix[^1].Mnemonic, Assert.Single(found).Mnemonic);
     }
 
     [Fact]
-    public async Task Compositions_ListedAndFoundByContainedProduct()
+    public async Task GetCompositeProductData_HoldsItsProductsValuesInTheRange()
     {
-        Assert.Equal(2, (await EcoConnectProductService.GetAllCompositeProducts()).Count);
-        var found = await EcoConnectProductService.GetProductCompositionByContainedIds(new long[] { 2 }, 6);
-        Assert.Equal("O", Assert.Single(found).Mnemonic);
+        var whole = await EcoConnectProductService.GetCompositeProductData(6);
+        var time = whole.ProductContains.SelectMany(p => p.Data).SelectMany(d => d.Tuples).First().ValidityTime.ToUniversalTime();
+        var at = (await EcoConnectProductService.GetCompositeProductData(6, time.ToLocalTime(), time)).ProductContains
+            .SelectMany(p => p.Data).SelectMany(d => d.Tuples).ToList();
+
+        Assert.Equal((await EcoConnectProductService.GetProductCompositionById(6)).Select(c => c.ContainedId), whole.ProductContains.Select(p => p.ProductId));
+        Assert.NotEmpty(at);
+        Assert.All(at, t => Assert.Equal(time, t.ValidityTime.ToUniversalTime()));
     }
 
     [Fact]
@@ -71,12 +80,18 @@ public class ProductServiceTests
     }
 
     [Fact]
-    public async Task GrassCuring_CommittedValueJoinsTheHistory()
+    public async Task GrassCuring_CommittedValueJoinsTheHistoryAsCommitted()
     {
         var time = new DateTime(2024, 1, 10, 0, 0, 0, DateTimeKind.Utc);
         Assert.True(await EcoConnectProductService.SaveGrassCuring(7, 62.5, time, direct: true));
+
         var history = await EcoConnectProductService.GetGrassCuring(7);
         Assert.Contains(history.Data, d => d.EffectiveDateTime.ToUniversalTime() == time && d.Value == 62.5);
         Assert.Contains(history.Data, d => d.Value == 40.0);
+        lock (_fixture.Server.Store.Sync)
+        {
+            var saved = ProductEndpoints.FindById(_fixture.Server.Store.Collection("grasscuring"), "id", 7)["data"].AsArray();
+            Assert.True(saved.Last(d => d["value"].GetValue<double>() == 62.5)["committed"].GetValue<bool>());
+        }
     }
 }

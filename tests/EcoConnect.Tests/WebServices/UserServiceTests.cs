@@ -1,4 +1,3 @@
-using System.Configuration;
 using EcoConnect.Tests.Support;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
 using EcoConnectUserSvc;
@@ -23,6 +22,13 @@ public class UserServiceTests
     public async Task GetMyPartyId_IsTheSignedInUsers()
     {
         Assert.Equal(42, await EcoConnectUserService.GetMyPartyId());
+    }
+
+    [Fact]
+    public async Task GetMyDetail_IsTheSignedInUsers()
+    {
+        var me = await EcoConnectUserService.GetMyDetail();
+        Assert.Equal(((long?)42, MintakaServerFixture.UserName, "tester@example.org"), (me.PartyId, me.UserName, me.Email));
     }
 
     [Fact]
@@ -71,20 +77,17 @@ public class UserServiceTests
     }
 
     [Fact]
-    public async Task GetVersionInfo_ReadsTheVersionPage()
+    public async Task DownloadZipFileAsync_WritesTheDownloadToTheFile()
     {
-        string saved = ConfigurationManager.AppSettings["VersionCheckLink"];
-        ConfigurationManager.AppSettings["VersionCheckLink"] = Path.Combine(AppContext.BaseDirectory, "MintakaData", "version.html");
+        string file = Path.GetTempFileName();
         try
         {
-            var info = await EcoConnectHealthCheckService.GetVersionInfo();
-            Assert.Equal(new Version(1, 0, 0, 0), info.LatestVersion);
-            Assert.Equal(new DateTime(2024, 1, 1), info.ReleaseDate);
-            Assert.False(info.IsUpdateAvailable(new Version(1, 0, 0, 0)));
+            await EcoConnectHealthCheckService.DownloadZipFileAsync(_fixture.Server.BaseUrl + "/version", file);
+            Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "MintakaData", "version.html")), File.ReadAllText(file));
         }
         finally
         {
-            ConfigurationManager.AppSettings["VersionCheckLink"] = saved;
+            File.Delete(file);
         }
     }
 }
