@@ -30,13 +30,13 @@ public sealed class MintakaServerFixture : IDisposable
         ServiceLocator.SetLocatorProvider(() => locator);
         Register<ILoggingService>(Log);
         Register(new WebServiceModuleLocator());
+        Credentials = new CredentialManager { MintakaServerUri = Server.BaseUrl, RestfulBaseUri = Server.RestfulBaseUrl };
         Register<ICredentialManager>(Credentials);
         Credentials.Authenticate(UserName, Password).GetAwaiter().GetResult();
     }
 
     /// <summary>The signed-in credential manager, pointed at the server.</summary>
-    public CredentialManager Credentials => _credentials ??= new CredentialManager { MintakaServerUri = Server.BaseUrl, RestfulBaseUri = Server.RestfulBaseUrl };
-    private CredentialManager _credentials;
+    public CredentialManager Credentials { get; }
 
     /// <summary>Registers the instance in SimpleIoc.Default in place of any earlier one.</summary>
     public static void Register<T>(T instance) where T : class
