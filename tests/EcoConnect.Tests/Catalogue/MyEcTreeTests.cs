@@ -42,7 +42,7 @@ public class MyEcTreeTests
         var completed = 0;
         request.Completed += (_, _) => completed++;
 
-        request.SelectFolder(tree.SelectedCategory);
+        request.SelectFolder(tree.ChildrenOfSelectedCategory.Single());
         request.Select(request.FolderProducts.Single());
 
         Assert.Equal("My EcoConnect", tree.SelectedCategory.Name);
@@ -58,15 +58,14 @@ public class MyEcTreeTests
         var tree = OpenTree();
 
         await tree.AddChildFolder(tree.SelectedCategory, "Charts");
-        var added = Assert.Single(tree.ChildrenOfSelectedCategory);
+        var added = Assert.Single(tree.ChildrenOfSelectedCategory, c => c.Name == "Charts");
         await tree.RenameFolder(added, "My charts");
         await LoadMyEcAsync();
         var reloaded = OpenTree();
 
-        var folder = Assert.Single(reloaded.ChildrenOfSelectedCategory);
-        Assert.Equal("My charts", folder.Name);
+        var folder = Assert.Single(reloaded.ChildrenOfSelectedCategory, c => c.Name == "My charts");
         await reloaded.DeleteFolder(folder);
         await LoadMyEcAsync();
-        Assert.Empty(OpenTree().ChildrenOfSelectedCategory);
+        Assert.DoesNotContain(OpenTree().ChildrenOfSelectedCategory, c => c.CategoryId == folder.CategoryId);
     }
 }

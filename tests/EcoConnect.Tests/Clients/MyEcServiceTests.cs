@@ -2,6 +2,8 @@ using System.Net;
 using Dalveno.EcoConnect.EcoConnectFoundation.Models;
 using Dalveno.EcoConnect.EcoConnectMyEcSvc;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
+using Dalveno.EcoConnect2.ECCommonServices.MyEc;
+using Dalveno.EcoConnect3.MyEcSys3.ViewModel;
 using EcoConnect.Tests.Support;
 using Xunit;
 
@@ -36,13 +38,18 @@ public class MyEcServiceTests
         await loaded.Task;
         var product = new ProductSummary { ProductId = 3, Name = "Rainfall forecast images", ProductClass = "ArealForecastImageStream" };
 
+        MintakaServerFixture.Register<IMyEcService>(service);
+
         await service.AddSystemProduct(product);
         await service.AddSystemProduct(product);
         var saved = Assert.Single(service.GetFolderProducts(service.GetDefaultCategory().CategoryId), p => p.SourceProductId == 3);
+        var tree = new MyEcTreeViewModel();
+        tree.Initialise();
+        tree.SelectRootCategory();
         await service.DeleteProduct(saved);
 
         Assert.True(saved.MyEcProductId > 0);
-        Assert.Equal("My EcoConnect", service.GetDefaultCategory().Name);
+        Assert.Contains(tree.ChildrenOfSelectedCategory, folder => folder.CategoryId == saved.CategoryId);
         Assert.False(service.ContainsSystemProduct(3));
     }
 }

@@ -33,7 +33,7 @@ public class ConnectionAndPasswordTests
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         var manager = new CredentialManager { MintakaServerUri = $"http://127.0.0.1:{port}", RestfulBaseUri = _fixture.Server.RestfulBaseUrl };
-        TestServiceLocator.Register<ICredentialManager>(manager);
+        MintakaServerFixture.Register<ICredentialManager>(manager);
         object brokenBy = null;
         EventHandler broken = (sender, e) => brokenBy = sender;
         MintakaServerClient.ConnectionBrokenNotify += broken;

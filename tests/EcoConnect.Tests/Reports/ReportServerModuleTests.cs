@@ -5,10 +5,7 @@ using Dalveno.EcoConnect.Module.CompositeTableSys;
 using Dalveno.EcoConnect.ServiceAdaptor;
 using Dalveno.EcoConnect2.ECCommonServices.Catalogue;
 using Dalveno.EcoConnect2.ECCommonServices.Identity;
-using Dalveno.EcoConnect2.ECCommonServices.Logging;
-using Dalveno.EcoConnect2.ECCommonServices.ModuleLocator;
 using Dalveno.EcoConnect2.ECCommonServices.ProductAction;
-using Dalveno.EcoConnect2.ECIdentityManager;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
 using Dalveno.EcoConnect2.Module.FwSys;
 using DALVENO.EcoConnect2.Module.Image;
@@ -33,19 +30,13 @@ public class ReportServerModuleTests
     [Fact]
     public async Task InitialPostService_LoadsTheViewerModulesBesideTheServerAndRegistersTheMyEcClient()
     {
-        // The services as ReportServer.Main and Login set them up, signed in to the server replacement.
-        var previousLocator = ServiceLocator.Current;
+        // The fixture has set up the services as ReportServer.Main and Login do, signed in to the server replacement.
         var savedCacheLocation = ConfigurationManager.AppSettings["CacheFileLocation"];
         var cacheRoot = Path.Combine(Path.GetTempPath(), "ec-report-server-" + Guid.NewGuid().ToString("N"));
         ConfigurationManager.AppSettings["CacheFileLocation"] = cacheRoot;
-        var credentials = new CredentialManager { MintakaServerUri = _fixture.Server.BaseUrl, RestfulBaseUri = _fixture.Server.RestfulBaseUrl, ServerShortName = "report-test" };
-        ServiceLocator.SetLocatorProvider(() => new SimpleIocServiceLocator());
-        SimpleIoc.Default.Register<ILoggingService>(() => _fixture.Log);
-        SimpleIoc.Default.Register<ICredentialManager>(() => credentials);
-        SimpleIoc.Default.Register(() => new WebServiceModuleLocator());
         try
         {
-            await credentials.Authenticate(MintakaServerFixture.UserName, MintakaServerFixture.Password);
+            MintakaServerFixture.Register<ICredentialManager>(_fixture.Credentials);
             typeof(EcoConnectAdaptor).GetMethod("InitialPostService", BindingFlags.NonPublic | BindingFlags.Instance)!
                 .Invoke(EcoConnectAdaptor.GetInstance(), null);
 
@@ -63,8 +54,9 @@ public class ReportServerModuleTests
         }
         finally
         {
-            SimpleIoc.Default.Reset();
-            ServiceLocator.SetLocatorProvider(() => previousLocator);
+            SimpleIoc.Default.Unregister<IProductCatalogueService>();
+            SimpleIoc.Default.Unregister<IProductActionService>();
+            SimpleIoc.Default.Unregister<Microsoft.Practices.Prism.Modularity.IModuleCatalog>();
             ConfigurationManager.AppSettings["CacheFileLocation"] = savedCacheLocation;
             if (Directory.Exists(cacheRoot)) Directory.Delete(cacheRoot, true);
         }

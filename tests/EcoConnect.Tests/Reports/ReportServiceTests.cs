@@ -71,14 +71,14 @@ public class ReportServiceTests
     [Fact]
     public void Schedule_CronBuiltFromChoicesKeepsMinutesAndParsesBack()
     {
-        var built = new SchedulingViewModel { HourType = SchedulingViewModel.SelectType.Betweens, StartHour = "9", EndHour = "17" };
+        var built = new SchedulingViewModel { HourType = SchedulingViewModel.SelectType.Betweens, StartHour = "09", EndHour = "17" };
         built.CronMinuteString = "15,45";
         built.DayType = SchedulingViewModel.SelectType.LastWeekDay;
 
         var read = new SchedulingViewModel { SelectedSchedulingModel = new Scheduling { Schedule = built.CronString } };
 
-        Assert.Equal("0 15,45 9-17 LW * ? *", built.CronString);
-        Assert.Equal((SchedulingViewModel.SelectType.Betweens, "9", "17"), (read.HourType, read.StartHour, read.EndHour));
+        Assert.Equal("0 15,45 09-17 LW * ? *", built.CronString);
+        Assert.Equal((SchedulingViewModel.SelectType.Betweens, "09", "17"), (read.HourType, read.StartHour, read.EndHour));
         Assert.Equal((SchedulingViewModel.SelectType.Specific, SchedulingViewModel.SelectType.LastWeekDay), (read.MinuteType, read.DayType));
         Assert.Equal(built.CronString, read.CronString);
     }

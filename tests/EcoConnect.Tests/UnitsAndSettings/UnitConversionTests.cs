@@ -20,6 +20,14 @@ public class UnitConversionTests
     }
 
     [Fact]
+    public void ConvertingToAUnitOfAnotherQuantity_IsRefused()
+    {
+        var rainfall = UnitHelper.FindUnitByXmlName("RainfallMillimetre");
+
+        Assert.Throws<ArgumentException>(() => rainfall.GetConverterTo(UnitHelper.FindUnitByXmlName("DistanceInch")));
+    }
+
+    [Fact]
     public void XmlNameLookupWorksBothWaysAndRejectsUnknownNames()
     {
         Assert.Equal("WindSpeedKnots", UnitHelper.XmlNameForUnit(UnitHelper.FindUnitByXmlName("WindSpeedKnots")));
