@@ -8,11 +8,8 @@ namespace MintakaServer;
 
 public sealed class ServerHost : IAsyncDisposable, IDisposable
 {
-    // Paths (after the REST base) that answer without sign-in.
-    private static readonly string[] OpenPaths =
-    {
-        "/echotest/healthcheck", "/users/password/requestreset", "/users/password/reset"
-    };
+    // Paths (after the REST base) that answer without sign-in: the bulk task result link is opened in the browser.
+    private static readonly Regex OpenPaths = new("^/(echotest/healthcheck|users/password/requestreset|users/password/reset|bulktasks/\\d+/result)$");
 
     private readonly WebApplication _app;
 
@@ -61,7 +58,7 @@ public sealed class ServerHost : IAsyncDisposable, IDisposable
             // The product client asks for {base}//configuration/...: fold repeated slashes.
             string path = Regex.Replace(context.Request.Path.Value ?? "", "/{2,}", "/");
             context.Request.Path = path;
-            if (path.StartsWith(basePath + "/") && !OpenPaths.Contains(path.Substring(basePath.Length)))
+            if (path.StartsWith(basePath + "/") && !OpenPaths.IsMatch(path.Substring(basePath.Length)))
             {
                 var user = store.SignIn(context.Request.Headers.Authorization);
                 if (user == null)

@@ -1,11 +1,13 @@
 // Stand-in for the REST server's storage: the JSON data files under its data folder, loaded on first
 // use and kept in memory with everything clients write; with StateDir set, written collections are
-// also saved there and read back on the next start. The users come from the settings.
+// also saved there and read back on the next start. The users come from the settings. The data
+// files' times are served moved by whole days, so that the day of the latest product ingestion is today.
 using System.Globalization;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 namespace MintakaServer;
 
@@ -54,12 +56,22 @@ public class Store
             {
                 string file = new[] { StateDir, DataDir }.Where(dir => dir != null)
                     .Select(dir => Path.Combine(dir, name + ".json")).FirstOrDefault(File.Exists);
-                collection = file == null ? new JsonArray() : JsonNode.Parse(File.ReadAllText(file)).AsArray();
+                collection = file == null ? new JsonArray()
+                    : JsonNode.Parse(file.StartsWith(DataDir) ? Shifted(File.ReadAllText(file)) : File.ReadAllText(file)).AsArray();
                 _collections[name] = collection;
             }
             return collection;
         }
     }
+
+    /// <summary>How far the data files' times are moved: whole days from the latest lastIngestion of products.json to today.</summary>
+    public TimeSpan Shift => _shift ??= DateTime.UtcNow.Date - JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "products.json"))).AsArray()
+        .Select(p => Time(p["lastIngestion"])).Max().GetValueOrDefault(DateTime.UtcNow).Date;
+
+    private TimeSpan? _shift;
+
+    private string Shifted(string json) => Regex.Replace(json, "\"(\\d{4}-\\d\\d-\\d\\dT[\\d:.]+Z)\"",
+        m => $"\"{ParseTime(m.Groups[1].Value) + Shift:yyyy-MM-dd'T'HH:mm:ss'Z'}\"");
 
     /// <summary>Call after changing a collection: saves it to StateDir when one is set.</summary>
     public void Save(string name)

@@ -82,13 +82,13 @@ public static class AlertEndpoints
                     return Results.NotFound();
                 if (existing != null && Id(existing["definition"], "ownerPartyId") != partyId)
                     return Results.StatusCode(StatusCodes.Status403Forbidden);
+                long nextCondition = all.SelectMany(d => d["definition"]["conditions"]?.AsArray() ?? new JsonArray())
+                    .Select(c => Id(c, "conditionId")).DefaultIfEmpty(0).Max();
                 if (existing != null)
                     all.Remove(existing);
                 else
                     definition["alertDefinitionId"] = id = all.Select(d => Id(d["definition"], "alertDefinitionId")).DefaultIfEmpty(0).Max() + 1;
                 definition["ownerPartyId"] = partyId;
-                long nextCondition = all.SelectMany(d => d["definition"]["conditions"]?.AsArray() ?? new JsonArray())
-                    .Select(c => Id(c, "conditionId")).DefaultIfEmpty(0).Max();
                 foreach (var condition in definition["conditions"]?.AsArray() ?? new JsonArray())
                     if (Id(condition, "conditionId") == 0)
                         condition["conditionId"] = ++nextCondition;

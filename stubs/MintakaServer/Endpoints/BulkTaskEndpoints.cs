@@ -51,11 +51,16 @@ public static class BulkTaskEndpoints
                 .Where(t => Store.Time(t["created"]) is DateTime created && start <= created && created <= end));
         });
 
-        api.MapGet("/bulktasks/{id:long}/result", (HttpContext context, Store store, long id) =>
+        // Served without sign-in: the client opens it in the browser.
+        api.MapGet("/bulktasks/{id:long}/result", (Store store, long id) =>
         {
-            var refused = Find(store, "bulktasks", "taskId", id, context.Owner(), out var task);
-            if (refused != null)
-                return refused;
+            JsonNode task;
+            lock (store.Sync)
+            {
+                task = ProductEndpoints.FindById(store.Collection("bulktasks"), "taskId", id);
+            }
+            if (task == null)
+                return Results.NotFound();
             var csv = new StringBuilder("productId,forecastId,analysisTime,validityTime,value\n");
             DateTime? start = Store.Time(task["startTime"]), end = Store.Time(task["endTime"]);
             lock (store.Sync)

@@ -1,6 +1,6 @@
 // Stand-in for the REST server: the catalogue lists (measures.json, locations.json, categories.json,
 // forecastmodels.json), whether the catalogue changed since a time (its data files' write times),
-// and the forecasts of a product around an analysis time (productdata.json).
+// and the forecasts of a product around an analysis time (productdata.json, images.json).
 using System.Text.Json.Nodes;
 
 namespace MintakaServer.Endpoints;
@@ -37,18 +37,23 @@ public static class CatalogueEndpoints
             var spread = TimeSpan.FromDays(daySpread ?? 1);
             lock (store.Sync)
             {
-                var product = ProductEndpoints.FindById(store.Collection("productdata"), "productId", productId);
-                var forecasts = product?["data"].AsArray()
+                var product = ProductEndpoints.FindById(store.Collection("products"), "productId", productId);
+                var images = store.Collection("images").Where(i => i["productId"].GetValue<long>() == productId && i["forecastId"] != null)
+                    .OrderBy(i => Store.Time(i["validityTime"])).GroupBy(i => i["forecastId"].GetValue<long>())
+                    .Select(g => new JsonObject { ["forecastId"] = g.Key, ["analysisTime"] = g.First()["analysisTime"].DeepClone(),
+                        ["startTime"] = g.First()["validityTime"].DeepClone(), ["endTime"] = g.Last()["validityTime"].DeepClone() });
+                var forecasts = (ProductEndpoints.FindById(store.Collection("productdata"), "productId", productId)?["data"].AsArray() ?? new JsonArray())
+                    .Concat(images)
                     .Where(f => Store.Time(f["analysisTime"]) is DateTime time && (time - centre).Duration() <= spread)
                     .Select(f => new JsonObject
                     {
                         ["forecastId"] = f["forecastId"]?.DeepClone(),
-                        ["productClass"] = product["productClass"]?.DeepClone(),
+                        ["productClass"] = product?["productClass"]?.DeepClone(),
                         ["analysisTime"] = f["analysisTime"]?.DeepClone(),
                         ["startTime"] = f["startTime"]?.DeepClone(),
                         ["endTime"] = f["endTime"]?.DeepClone()
                     });
-                return Results.Json(forecasts ?? Enumerable.Empty<JsonObject>());
+                return Results.Json(forecasts.ToList());
             }
         });
     }

@@ -36,7 +36,7 @@ public static class GrassCuringEndpoints
                     var same = data.FirstOrDefault(d => Store.Time(d["date"]) == time);
                     if (same != null)
                         data.Remove(same);
-                    data.Add(new JsonObject { ["date"] = time, ["value"] = value["value"].DeepClone(), ["committed"] = commit });
+                    data.Add(new JsonObject { ["date"] = time?.ToString("o"), ["value"] = value["value"].DeepClone(), ["committed"] = commit });
                 }
                 store.Save("grasscuring");
             }

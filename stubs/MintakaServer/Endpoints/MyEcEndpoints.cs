@@ -31,18 +31,8 @@ public static class MyEcEndpoints
         api.MapGet("/myec/categories", (HttpContext context, Store store) => Results.Json(Owned(store, "myeccategories", context.Owner())));
         api.MapPost("/myec/categories", (HttpContext context, Store store, JsonObject category) =>
             Upsert(store, "myeccategories", "categoryId", category, context.Owner()));
-        api.MapDelete("/myec/categories/{id:long}", (HttpContext context, Store store, long id) =>
-        {
-            lock (store.Sync)
-            {
-                var refused = Delete(store, "myeccategories", "categoryId", id, context.Owner());
-                var products = store.Collection("myecproducts");
-                foreach (var product in products.Where(p => IsOwnedBy(p, context.Owner()) && Id(p, "categoryId") == id).ToList())
-                    products.Remove(product);
-                store.Save("myecproducts");
-                return refused;
-            }
-        });
+        // Deletes the folder with its subfolders and all their products.
+        api.MapDelete("/myec/categories/{id:long}", (HttpContext context, Store store, long id) => DeleteFolder(store, id, context.Owner()));
 
         api.MapGet("/myec/products", (HttpContext context, Store store) => Results.Json(Owned(store, "myecproducts", context.Owner())));
         api.MapPost("/myec/products", (HttpContext context, Store store, JsonObject product) =>
@@ -85,6 +75,21 @@ public static class MyEcEndpoints
                 return Results.Json($"Shared \"{product["name"]}\" with {recipients.Count} user(s).");
             }
         });
+    }
+
+    private static IResult DeleteFolder(Store store, long id, string owner)
+    {
+        lock (store.Sync)
+        {
+            var refused = Delete(store, "myeccategories", "categoryId", id, owner);
+            var products = store.Collection("myecproducts");
+            foreach (var product in products.Where(p => IsOwnedBy(p, owner) && Id(p, "categoryId") == id).ToList())
+                products.Remove(product);
+            store.Save("myecproducts");
+            foreach (var child in Owned(store, "myeccategories", owner).Where(c => Id(c, "parentId") == id))
+                DeleteFolder(store, Id(child, "categoryId"), owner);
+            return refused;
+        }
     }
 
     // The recipient's first top-level folder, made when there is none.

@@ -161,16 +161,19 @@ public static class ProductEndpoints
         var product = FindById(store.Collection("products"), "productId", productId);
         if (product == null)
             return null;
+        // Validity and analysis times of its values, images or grouped tables; without any, its catalogue dates.
         var runs = FindById(store.Collection("productdata"), "productId", productId)?["data"]?.AsArray() ?? new JsonArray();
-        var times = runs.SelectMany(r => r["tuples"].AsArray()).Select(t => Store.Time(t["validityTime"])).ToList();
-        var latest = runs.OrderByDescending(r => Store.Time(r["analysisTime"])).FirstOrDefault();
+        var items = runs.SelectMany(r => r["tuples"].AsArray().Select(t => (valid: Store.Time(t["validityTime"]), analysis: Store.Time(r["analysisTime"]), start: Store.Time(r["startTime"]))))
+            .Concat(store.Collection("images").Concat(store.Collection("groupedtables")).Where(e => e["productId"].GetValue<long>() == productId)
+                .Select(e => (valid: Store.Time(e["validityTime"]), analysis: Store.Time(e["analysisTime"]), start: (DateTime?)null))).ToList();
+        var latest = items.Max(i => i.analysis);
         return new JsonObject
         {
             ["id"] = productId,
-            ["startTime"] = times.Min(),
-            ["endTime"] = times.Max(),
-            ["latestAnalysis"] = Store.Time(latest?["analysisTime"]),
-            ["currentForecast"] = Store.Time(latest?["startTime"]),
+            ["startTime"] = items.Min(i => i.valid) ?? Store.Time(product["dataStart"]),
+            ["endTime"] = items.Max(i => i.valid) ?? Store.Time(product["dataEnd"]),
+            ["latestAnalysis"] = latest ?? Store.Time(product["lastAnalysisDate"]),
+            ["currentForecast"] = items.Where(i => i.analysis == latest).Min(i => i.start ?? i.valid) ?? Store.Time(product["latestForecastStart"]),
             ["lastIngestion"] = product["lastIngestion"]?.DeepClone()
         };
     }

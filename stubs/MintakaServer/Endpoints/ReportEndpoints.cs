@@ -1,6 +1,7 @@
 // Stand-in for the REST server: report templates (reporttemplates.json), one draft row and/or one
 // published row per template id, and report schedules (schedulings.json). A user sees their own
-// templates and everyone's published ones; saving needs REPORT-TEMPLATE and ownership; an admin
+// templates, everyone's published ones and those shared with them (the owner's distribution list
+// shareListId holds them); saving needs REPORT-TEMPLATE and ownership; an admin
 // (ADMIN capability) reads any published template.
 using System.Text.Json.Nodes;
 using static MintakaServer.Endpoints.OwnedRecords;
@@ -94,7 +95,10 @@ public static class ReportEndpoints
     {
         lock (store.Sync)
         {
-            return store.Collection("reporttemplates").Where(t => IsOwnedBy(t, owner) || IsPublished(t)).Select(t => t.DeepClone()).ToList();
+            var shared = store.Collection("distributionlists").Where(l => l["recipients"]?.AsArray().Any(r => r?["userName"]?.GetValue<string>() == owner) == true)
+                .Select(l => (l["owner"]?.GetValue<string>(), Id(l, "distributionListId"))).ToHashSet();
+            return store.Collection("reporttemplates").Where(t => IsOwnedBy(t, owner) || IsPublished(t) ||
+                    shared.Contains((t["owner"]?.GetValue<string>(), Id(t, "shareListId")))).Select(t => t.DeepClone()).ToList();
         }
     }
 }
