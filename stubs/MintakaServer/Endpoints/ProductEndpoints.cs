@@ -161,11 +161,11 @@ public static class ProductEndpoints
         var product = FindById(store.Collection("products"), "productId", productId);
         if (product == null)
             return null;
-        // Validity and analysis times of its values, images or grouped tables; without any, its catalogue dates.
+        // Validity (an image's observation) and analysis times of its values, images or grouped tables; without any, its catalogue dates.
         var runs = FindById(store.Collection("productdata"), "productId", productId)?["data"]?.AsArray() ?? new JsonArray();
         var items = runs.SelectMany(r => r["tuples"].AsArray().Select(t => (valid: Store.Time(t["validityTime"]), analysis: Store.Time(r["analysisTime"]), start: Store.Time(r["startTime"]))))
             .Concat(store.Collection("images").Concat(store.Collection("groupedtables")).Where(e => e["productId"].GetValue<long>() == productId)
-                .Select(e => (valid: Store.Time(e["validityTime"]), analysis: Store.Time(e["analysisTime"]), start: (DateTime?)null))).ToList();
+                .Select(e => (valid: Store.Time(e["observationTime"] ?? e["validityTime"]), analysis: Store.Time(e["analysisTime"]), start: (DateTime?)null))).ToList();
         var latest = items.Max(i => i.analysis);
         return new JsonObject
         {

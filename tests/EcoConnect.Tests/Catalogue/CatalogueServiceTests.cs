@@ -97,7 +97,7 @@ public class CatalogueServiceTests : IDisposable
     {
         var service = await LoadAsync(fromServer: false);
 
-        Assert.Equal(new long[] { 6, 1, 2 }, service.SearchProducts("Temperature ALPHA").Select(p => p.ProductId));
+        Assert.Equal(new long[] { 6, 8, 1, 2 }, service.SearchProducts("Temperature ALPHA").Select(p => p.ProductId));
         Assert.Equal(new long[] { 2, 7 },
             service.SearchDataStreamProducts("alpha", true, false, false).Select(p => p.ProductId));
     }
@@ -107,7 +107,7 @@ public class CatalogueServiceTests : IDisposable
     {
         var service = await LoadAsync(fromServer: false);
 
-        var runs = await service.GetAvailableForecasts(1, new DateTime(2024, 1, 1, 6, 0, 0, DateTimeKind.Utc), 1);
+        var runs = await service.GetAvailableForecasts(1, MintakaServerFixture.Day.AddHours(6), 1);
 
         Assert.Equal(new long[] { 11, 12 }, runs.Select(r => r.ForecastId));
         Assert.All(runs, r => Assert.Equal(1, r.ProductId));

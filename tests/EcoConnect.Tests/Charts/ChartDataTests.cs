@@ -14,7 +14,7 @@ namespace EcoConnect.Tests.Charts;
 [Collection(MintakaServerCollection.Name)]
 public class ChartDataTests
 {
-    private static readonly DateTime Start = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc).ToLocalTime();
+    private static DateTime Start => MintakaServerFixture.Day.ToLocalTime();
 
     public ChartDataTests(MintakaServerFixture fixture)
     {

@@ -47,8 +47,8 @@ public class AlertAndBulkTaskServiceTests
         var request = new BulkTaskRequestModel
         {
             ProductIdList = new[] { new ProductIdWithUnit { ProductId = 1, RequestedUnitName = "Degree Celsius" } },
-            StartTime = "2024-01-01T00:00:00.0000000Z",
-            EndTime = "2024-01-01T12:00:00.0000000Z",
+            StartTime = MintakaServerFixture.Day.ToString("o"),
+            EndTime = MintakaServerFixture.Day.AddHours(12).ToString("o"),
             EmailAddress = "tester@example.org"
         };
 

@@ -36,11 +36,11 @@ public class CatalogueServiceTests
     [Fact]
     public async Task GetAvailableForecasts_KeepsThoseWithinTheDaySpread()
     {
-        var analysis = new DateTime(2024, 1, 2, 6, 0, 0, DateTimeKind.Utc);
+        var analysis = MintakaServerFixture.Day.AddHours(30);
 
         var forecasts = await EcoConnectCatalogueService.GetAvailableForecastsAsync(1, analysis, 1);
 
         Assert.Equal(new long[] { 12 }, forecasts.Select(f => f.ForecastId));
-        Assert.Equal(new DateTime(2024, 1, 1, 12, 0, 0, DateTimeKind.Utc), forecasts[0].AnalysisTime.ToUniversalTime());
+        Assert.Equal(MintakaServerFixture.Day.AddHours(12), forecasts[0].AnalysisTime.ToUniversalTime());
     }
 }

@@ -20,12 +20,16 @@ public sealed class MintakaServerFixture : IDisposable
     public MintakaServerFixture()
     {
         Server = ServerHost.Start(0, Path.Combine(AppContext.BaseDirectory, "MintakaData"));
+        Day = Store.Time(Server.Store.Collection("products")[0]["dataStart"]).Value;
         TestServiceLocator.Register<ILoggingService>(Log);
         TestServiceLocator.Register(new WebServiceModuleLocator());
         MintakaServerClient.SetCredentials(UserName, Password);
     }
 
     public ServerHost Server { get; }
+
+    /// <summary>The day the server serves its data on (product 1's first time, 00:00 UTC): the data files' times are moved to near today.</summary>
+    public static DateTime Day { get; private set; }
 
     public TestLog Log { get; } = new TestLog();
 

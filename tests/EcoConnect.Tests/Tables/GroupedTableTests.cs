@@ -10,7 +10,7 @@ namespace EcoConnect.Tests.Tables;
 [Collection(MintakaServerCollection.Name)]
 public class GroupedTableTests
 {
-    private static readonly DateTime Eleven = new DateTime(2024, 1, 1, 11, 0, 0, DateTimeKind.Utc);
+    private static DateTime Eleven => MintakaServerFixture.Day.AddHours(11);
 
     public GroupedTableTests(MintakaServerFixture fixture)
     {
@@ -30,7 +30,7 @@ public class GroupedTableTests
     {
         var model = await ObservedTable();
 
-        Assert.Equal(new[] { "Temp", "RH%", "Note" }, model.Table.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName));
+        Assert.Equal(new[] { "Temp", "Danger", "Note" }, model.Table.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName));
         Assert.Equal(new object[] { "19", " - ", "" }, model.Table.Rows[1].ItemArray);
         Assert.Equal("dry", model.Table.Rows[0][2]);
     }
@@ -71,8 +71,8 @@ public class GroupedTableTests
             Assert.Equal("dry", sheet.GetRow(1).GetCell(4).StringCellValue);
 
             var lines = File.ReadAllLines(Path.Combine(folder, "t.csv"));
-            Assert.Equal("Validity date,Region,Temp,RH%,Note", lines[0]);
-            Assert.EndsWith(",Region A,20.1,45,dry", lines[1]);
+            Assert.Equal("Validity date,Region,Temp,Danger,Note", lines[0]);
+            Assert.EndsWith(",Region A,20.1,2,dry", lines[1]);
             Assert.EndsWith(",Region A,19.0,,", lines[2]);
         }
         finally

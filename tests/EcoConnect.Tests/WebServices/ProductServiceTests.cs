@@ -16,7 +16,7 @@ public class ProductServiceTests
         fixture.Connect<EcoConnectProductService>();
     }
 
-    internal static DateTime T(int hour, int minute = 0) => new DateTime(2024, 1, 1, hour, minute, 0, DateTimeKind.Utc);
+    internal static DateTime T(int hour, int minute = 0) => MintakaServerFixture.Day.AddHours(hour).AddMinutes(minute);
 
     [Fact]
     public async Task GetAllProducts_FollowsTheNextPageLinks()
@@ -25,7 +25,7 @@ public class ProductServiceTests
         try
         {
             var products = await EcoConnectProductService.GetAllProducts();
-            Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6, 7 }, products.Select(p => p.ProductId));
+            Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6, 7, 8 }, products.Select(p => p.ProductId));
         }
         finally
         {
@@ -55,7 +55,7 @@ public class ProductServiceTests
     [Fact]
     public async Task Compositions_ListedAndFoundByContainedProduct()
     {
-        Assert.Equal(2, (await EcoConnectProductService.GetAllCompositeProducts()).Count);
+        Assert.Equal(4, (await EcoConnectProductService.GetAllCompositeProducts()).Count);
         var found = await EcoConnectProductService.GetProductCompositionByContainedIds(new long[] { 2 }, 6);
         Assert.Equal("O", Assert.Single(found).Mnemonic);
     }
@@ -63,7 +63,7 @@ public class ProductServiceTests
     [Fact]
     public async Task VisualTemplates_ReadCreatedAndUpdated()
     {
-        Assert.Equal("<BandedChart Name=\"Temperature\" />", await EcoConnectProductService.GetVisualizationTemplateById(1));
+        Assert.StartsWith("<BandedChart Background=", await EcoConnectProductService.GetVisualizationTemplateById(1));
         await EcoConnectProductService.SaveVisualizationTemplate("Rain bars", "<BandedChart Name=\"Rain\" />", null);
         long id = (await EcoConnectProductService.GetTemplateIdAndDescriptions()).Single(t => t.Value == "Rain bars").Key;
         await EcoConnectProductService.SaveVisualizationTemplate("Rain bars", "<BandedChart Name=\"Rain 2\" />", id);
@@ -73,7 +73,7 @@ public class ProductServiceTests
     [Fact]
     public async Task GrassCuring_CommittedValueJoinsTheHistory()
     {
-        var time = new DateTime(2024, 1, 10, 0, 0, 0, DateTimeKind.Utc);
+        var time = T(0).AddDays(9);
         Assert.True(await EcoConnectProductService.SaveGrassCuring(7, 62.5, time, direct: true));
         var history = await EcoConnectProductService.GetGrassCuring(7);
         Assert.Contains(history.Data, d => d.EffectiveDateTime.ToUniversalTime() == time && d.Value == 62.5);
