@@ -1,6 +1,6 @@
 // Stand-in for the REST server: bulk download tasks (bulktasks.json). A request is checked and done
 // at once: its result is a CSV of the requested products' values in the period, taken from
-// productdata.json and served at the task's result link. Values stay in the stored unit.
+// productdata.json and served at the task's result link, without sign-in. Values stay in the stored unit.
 using System.Globalization;
 using System.Text;
 using System.Text.Json.Nodes;

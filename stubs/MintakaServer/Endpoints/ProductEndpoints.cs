@@ -1,6 +1,6 @@
 // Stand-in for the REST server: products (list with paging, data extents, time series, composites,
 // visual templates and the template cache reset), served from products.json, productdata.json,
-// composites.json and visualtemplates.json.
+// composites.json and visualtemplates.json (extents also from images.json and groupedtables.json).
 using System.Text.Json.Nodes;
 
 namespace MintakaServer.Endpoints;
