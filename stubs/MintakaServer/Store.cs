@@ -57,7 +57,7 @@ public class Store
                 string file = new[] { StateDir, DataDir }.Where(dir => dir != null)
                     .Select(dir => Path.Combine(dir, name + ".json")).FirstOrDefault(File.Exists);
                 collection = file == null ? new JsonArray()
-                    : JsonNode.Parse(file.StartsWith(DataDir) ? Shifted(File.ReadAllText(file)) : File.ReadAllText(file)).AsArray();
+                    : JsonNode.Parse(file == Path.Combine(DataDir, name + ".json") ? Shifted(File.ReadAllText(file)) : File.ReadAllText(file)).AsArray();
                 _collections[name] = collection;
             }
             return collection;

@@ -32,7 +32,7 @@ public static class GroupedTableEndpoints
         });
 
         // One row's values over the 24 hours up to the validity time: a row per observation time, its
-        // time in the first column (ValidityTimeUTC).
+        // time in a last column (ValidityTimeUTC), so the others keep the places 015 reads them at.
         api.MapGet("/groupedtable/observation/{productId:long}/row/{rowId:int}", (Store store, long productId, int rowId, string validityTime) =>
         {
             var to = Store.ParseTime(validityTime) ?? DateTime.UtcNow;
@@ -47,9 +47,9 @@ public static class GroupedTableEndpoints
                     continue;
                 var first = rows[0].table;
                 string station = first["rowHeaders"].AsArray().First(r => r["index"].GetValue<int>() == rowId)["header"].GetValue<string>();
-                var columns = new JsonArray(new JsonObject { ["header"] = "ValidityTimeUTC", ["index"] = 0 });
-                foreach (var column in first["columnHeaders"].AsArray())
-                    columns.Add(new JsonObject { ["header"] = column["header"].DeepClone(), ["index"] = column["index"].GetValue<int>() + 1 });
+                var columns = first["columnHeaders"].DeepClone().AsArray();
+                int timeColumn = columns.Count;
+                columns.Add(new JsonObject { ["header"] = "ValidityTimeUTC", ["index"] = timeColumn });
                 tables.Add(new JsonObject
                 {
                     ["tableId"] = first["tableId"]?.DeepClone(),
@@ -60,10 +60,10 @@ public static class GroupedTableEndpoints
                         .Where(c => c["rowIndex"].GetValue<int>() == rowId)
                         .Select(c => new JsonObject
                         {
-                            ["rowIndex"] = i, ["columnIndex"] = c["columnIndex"].GetValue<int>() + 1,
+                            ["rowIndex"] = i, ["columnIndex"] = c["columnIndex"].DeepClone(),
                             ["cellType"] = c["cellType"].DeepClone(), ["value"] = c["value"]?.DeepClone()
                         })
-                        .Prepend(new JsonObject { ["rowIndex"] = i, ["columnIndex"] = 0, ["cellType"] = "TextCell", ["value"] = row.time.DeepClone() })).ToArray())
+                        .Append(new JsonObject { ["rowIndex"] = i, ["columnIndex"] = timeColumn, ["cellType"] = "TextCell", ["value"] = row.time.DeepClone() })).ToArray())
                 });
             }
             return Results.Json(new JsonObject { ["productId"] = productId, ["validityTime"] = to, ["tables"] = tables });

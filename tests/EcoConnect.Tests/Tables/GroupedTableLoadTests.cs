@@ -5,8 +5,8 @@ using Xunit;
 
 namespace EcoConnect.Tests.Tables;
 
-// The grouped table viewer's load below its WPF model (GroupedTableProductModel): the observed
-// tables at the live summary's DataEnd, each built into a SummaryTableModel.
+// The grouped table viewers' loads below their WPF models (GroupedTableProductModel,
+// GroupedTableHourlyHistoryModel): the tables they ask for, each built into a SummaryTableModel.
 [Collection(MintakaServerCollection.Name)]
 public class GroupedTableLoadTests
 {
@@ -15,6 +15,7 @@ public class GroupedTableLoadTests
     public GroupedTableLoadTests(MintakaServerFixture fixture)
     {
         _fixture = fixture;
+        fixture.Connect<EcoConnectProductGroupTableService>();
     }
 
     [Fact]
@@ -30,5 +31,16 @@ public class GroupedTableLoadTests
         Assert.Equal(MintakaServerFixture.Day.AddHours(12), source.ValidityTime.ToUniversalTime());
         Assert.Equal(new object[] { "21", "M", "dry" }, model.Table.Rows[0].ItemArray);
         Assert.Equal(new object[] { "20", "H", "" }, model.Table.Rows[1].ItemArray);
+    }
+
+    [Fact]
+    public async Task HourlyHistory_ShowsTheRowsValuesPerObservationTime()
+    {
+        var source = await EcoConnectProductGroupTableService.GetGroupedHourlyHistoryProduct(5, 0, MintakaServerFixture.Day.AddHours(12));
+        var model = new SummaryTableModel { TableSource = source.Tables[0] };
+        model.BuildTable();
+
+        Assert.Equal(new object[] { "20", "M", "dry" }, model.Table.Rows[0].ItemArray.Take(3));
+        Assert.Equal(new object[] { "21", "M", "dry" }, model.Table.Rows[1].ItemArray.Take(3));
     }
 }

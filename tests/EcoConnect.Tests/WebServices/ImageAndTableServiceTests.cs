@@ -62,8 +62,8 @@ public class ImageAndTableServiceTests
     {
         var history = await EcoConnectProductGroupTableService.GetGroupedHourlyHistoryProduct(5, 1, T(12));
         var table = Assert.Single(history.Tables);
-        Assert.Equal("ValidityTimeUTC", table.ColumnHeaders[0].Header);
+        Assert.Equal("ValidityTimeUTC", table.ColumnHeaders[3].Header);
         Assert.Equal(2, table.RowHeaders.Count);
-        Assert.Equal(DataCellType.Empty, table.Cells.Single(c => c.RowIndex == 0 && c.ColumnIndex == 2).CellType);
+        Assert.Equal(DataCellType.Empty, table.Cells.Single(c => c.RowIndex == 0 && c.ColumnIndex == 1).CellType);
     }
 }
