@@ -97,7 +97,7 @@ public class CatalogueServiceTests : IDisposable
     {
         var service = await LoadAsync(fromServer: false);
 
-        Assert.Equal(new long[] { 6, 1, 2 }, service.SearchProducts("Temperature ALPHA").Select(p => p.ProductId));
+        Assert.Equal(new long[] { 6, 8, 1, 2 }, service.SearchProducts("Temperature ALPHA").Select(p => p.ProductId));
         Assert.Equal(new long[] { 2, 7 },
             service.SearchDataStreamProducts("alpha", true, false, false).Select(p => p.ProductId));
     }

@@ -26,6 +26,7 @@ public sealed class MintakaServerFixture : IDisposable
     public MintakaServerFixture()
     {
         Server = ServerHost.Start(0, Path.Combine(AppContext.BaseDirectory, "MintakaData"));
+        Day = Store.Time(Server.Store.Collection("products")[0]["dataStart"]).Value;
         var locator = new SimpleIocServiceLocator();
         ServiceLocator.SetLocatorProvider(() => locator);
         Register<ILoggingService>(Log);
@@ -46,6 +47,9 @@ public sealed class MintakaServerFixture : IDisposable
     }
 
     public ServerHost Server { get; }
+
+    /// <summary>The day the server serves its data on (product 1's first time, 00:00 UTC): the data files' times are moved to near today.</summary>
+    public static DateTime Day { get; private set; }
 
     public TestLog Log { get; } = new TestLog();
 
