@@ -1,7 +1,7 @@
 // Stand-in for the REST server: My EcoConnect. The signed-in user's settings records by context
 // (myecappsettings.json), folders (myeccategories.json) and saved products (myecproducts.json); a
 // product read by an admin (ADMIN capability) whoever owns it; and sharing a product, which puts a
-// copy in each recipient's first top-level folder (PUBLISH_PRODUCT capability).
+// copy in each recipient's default folder, the first in their root folder (PUBLISH_PRODUCT capability).
 using System.Text.Json.Nodes;
 using static MintakaServer.Endpoints.OwnedRecords;
 
@@ -92,15 +92,18 @@ public static class MyEcEndpoints
         }
     }
 
-    // The recipient's first top-level folder, made when there is none.
+    // The recipient's default folder; the root folder is made when there is none.
     private static long DefaultCategoryId(Store store, string owner)
     {
-        var folder = Owned(store, "myeccategories", owner).Where(c => c["parentId"] == null)
-            .OrderBy(c => c["sortIndex"]?.GetValue<int>() ?? 0).FirstOrDefault();
-        if (folder != null)
-            return Id(folder, "categoryId");
-        var created = new JsonObject { ["categoryId"] = 0L, ["parentId"] = null, ["name"] = "My EcoConnect", ["catalogueId"] = 0L, ["sortIndex"] = 0 };
-        Upsert(store, "myeccategories", "categoryId", created, owner);
-        return Id(created, "categoryId");
+        var folders = Owned(store, "myeccategories", owner);
+        var root = folders.Where(c => c["parentId"] == null).OrderBy(c => c["sortIndex"]?.GetValue<int>() ?? 0).FirstOrDefault();
+        if (root == null)
+        {
+            root = new JsonObject { ["categoryId"] = 0L, ["parentId"] = null, ["name"] = "My EcoConnect", ["catalogueId"] = 0L, ["sortIndex"] = 0 };
+            Upsert(store, "myeccategories", "categoryId", root.AsObject(), owner);
+        }
+        // The first folder in the root, the one the client's tree lists and saves to, else the root itself.
+        var folder = folders.Where(c => Id(c, "parentId") == Id(root, "categoryId")).OrderBy(c => c["sortIndex"]?.GetValue<int>() ?? 0).FirstOrDefault();
+        return Id(folder ?? root, "categoryId");
     }
 }
