@@ -95,15 +95,15 @@ public static class MyEcEndpoints
     // The recipient's default folder; the root folder is made when there is none.
     private static long DefaultCategoryId(Store store, string owner)
     {
-        var folders = Owned(store, "myeccategories", owner);
-        var root = folders.Where(c => c["parentId"] == null).OrderBy(c => c["sortIndex"]?.GetValue<int>() ?? 0).FirstOrDefault();
+        var folders = Owned(store, "myeccategories", owner).OrderBy(c => c["sortIndex"]?.GetValue<int>() ?? 0).ToList();
+        var root = folders.FirstOrDefault(c => c["parentId"] == null);
         if (root == null)
         {
             root = new JsonObject { ["categoryId"] = 0L, ["parentId"] = null, ["name"] = "My EcoConnect", ["catalogueId"] = 0L, ["sortIndex"] = 0 };
             Upsert(store, "myeccategories", "categoryId", root.AsObject(), owner);
         }
         // The first folder in the root, the one the client's tree lists and saves to, else the root itself.
-        var folder = folders.Where(c => Id(c, "parentId") == Id(root, "categoryId")).OrderBy(c => c["sortIndex"]?.GetValue<int>() ?? 0).FirstOrDefault();
+        var folder = folders.FirstOrDefault(c => Id(c, "parentId") == Id(root, "categoryId"));
         return Id(folder ?? root, "categoryId");
     }
 }
