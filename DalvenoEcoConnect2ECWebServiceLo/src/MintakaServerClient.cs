@@ -35,7 +35,25 @@ namespace Dalveno.EcoConnect2.ECWebServiceLocator
 
         protected static TokenInfo TokenInfo { get; private set; }
 
-        public static event EventHandler ConnectionBrokenNotify;
+        private static readonly List<KeyValuePair<EventHandler, SynchronizationContext>> ConnectionBrokenListeners =
+            new List<KeyValuePair<EventHandler, SynchronizationContext>>();
+
+        /// <summary>
+        /// Raised on the synchronization context each handler subscribed on (a window's handler on its UI
+        /// thread), whatever thread the failed request ended on.
+        /// </summary>
+        public static event EventHandler ConnectionBrokenNotify
+        {
+            add { lock (ConnectionBrokenListeners) ConnectionBrokenListeners.Add(new KeyValuePair<EventHandler, SynchronizationContext>(value, SynchronizationContext.Current)); }
+            remove
+            {
+                lock (ConnectionBrokenListeners)
+                {
+                    var index = ConnectionBrokenListeners.FindLastIndex(l => l.Key == value);
+                    if (index >= 0) ConnectionBrokenListeners.RemoveAt(index);
+                }
+            }
+        }
 
         /// <summary>
         /// The HttpClient every client creates (the name is found here before System.Net.Http's).
@@ -143,7 +161,15 @@ namespace Dalveno.EcoConnect2.ECWebServiceLocator
         protected static void HandleCommonCommsException<T>(CommunicationException ex)
         {
             ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(ex, $"{typeof(T).Name}: connection to the server failed");
-            ConnectionBrokenNotify?.Invoke(typeof(T), EventArgs.Empty);
+            KeyValuePair<EventHandler, SynchronizationContext>[] listeners;
+            lock (ConnectionBrokenListeners) listeners = ConnectionBrokenListeners.ToArray();
+            foreach (var listener in listeners)
+            {
+                if (listener.Value == null)
+                    listener.Key(typeof(T), EventArgs.Empty);
+                else
+                    listener.Value.Post(_ => listener.Key(typeof(T), EventArgs.Empty), null);
+            }
         }
 
         protected static string GetFullUri(string baseUri, Dictionary<string, object> queryItems)

@@ -74,8 +74,15 @@ namespace Dalveno.EcoConnect.EcoConnectMyEcSvc
         public async Task DeleteCategory(Category category)
         {
             await EcoConnectMyEcService.DeleteMyEcCategory(category.CategoryId);
-            _categories.RemoveAll(c => c.CategoryId == category.CategoryId);
-            _products.RemoveAll(p => p.CategoryId == category.CategoryId);
+            // The server deletes the folder's subfolders and their products too.
+            var deleted = new HashSet<long> { category.CategoryId };
+            while (_categories.RemoveAll(c => deleted.Contains(c.CategoryId)) > 0)
+                deleted.UnionWith(_categories.Where(c => deleted.Contains(c.ParentCategoryId.GetValueOrDefault())).Select(c => c.CategoryId));
+            _products.RemoveAll(p => deleted.Contains(p.CategoryId));
+            // Added and shared products go to the default folder, so the root keeps one.
+            var root = _categories.FirstOrDefault(c => c.ParentCategoryId.GetValueOrDefault() == 0);
+            if (root != null && GetDefaultCategory() == null)
+                await UpdateCategory(new Category { Name = "My products", ParentCategoryId = root.CategoryId, CatalogueId = root.CatalogueId });
             Updated?.Invoke(this, EventArgs.Empty);
         }
 

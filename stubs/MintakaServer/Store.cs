@@ -4,6 +4,7 @@
 // files' times are served moved by whole days, so that the day of the latest product ingestion is today.
 using System.Globalization;
 using System.Net.Http.Headers;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -85,8 +86,18 @@ public class Store
         }
     }
 
+    private static readonly ConditionalWeakTable<JsonArray, StrongBox<long>> LastIds = new();
+
+    /// <summary>An id above every id the collection holds or has given out, so a deleted record's id is not given again.</summary>
     public static long NextId(JsonArray collection, string idName) =>
-        collection.Select(item => item[idName]?.GetValue<long>() ?? 0).DefaultIfEmpty(0).Max() + 1;
+        NextId(collection, collection.Select(item => item[idName]?.GetValue<long>() ?? 0));
+
+    /// <summary>An id above the given ids of the collection's records and every id it has given out.</summary>
+    public static long NextId(JsonArray collection, IEnumerable<long> ids)
+    {
+        var last = LastIds.GetOrCreateValue(collection);
+        return last.Value = Math.Max(last.Value, ids.DefaultIfEmpty(0).Max()) + 1;
+    }
 
     /// <summary>Plain sign-in stand-in: Basic credentials of a user listed in the settings.</summary>
     public UserAccount SignIn(string authorization)

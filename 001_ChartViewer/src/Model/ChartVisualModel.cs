@@ -124,7 +124,8 @@ namespace ChartViewer.Model
         {
             if (CommonAxis == null || DataSourcesManager == null)
                 return;
-            foreach (var canvas in AllPlotCanvases)
+            // The wait ring is sized from the canvas (its height less 10), so only a canvas already laid out shows it.
+            foreach (var canvas in AllPlotCanvases.Where(c => c.ActualHeight >= 10))
                 canvas.ShowWaitControl();
             try
             {

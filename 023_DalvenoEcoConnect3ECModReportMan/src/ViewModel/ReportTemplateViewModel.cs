@@ -33,6 +33,7 @@ public class ReportTemplateViewModel : NotifyPropertyChanged
     private ReportDocument _currentDocument;
     private BaseModel _selectedModel;
     private long? _shareListId;
+    private DateTime? _publishedDate;
 
     public ReportTemplateViewModel()
     {
@@ -111,6 +112,7 @@ public class ReportTemplateViewModel : NotifyPropertyChanged
             var id = await adaptor.SaveTemplate(saveViewModel.Name.Trim(), saveViewModel.Description, xml,
                 saveViewModel.Id, publishDate, _shareListId);
             CurrentTemplateId = id;
+            _publishedDate = publishDate;
             TemplateName = saveViewModel.Name.Trim();
             TemplateDescription = saveViewModel.Description;
             IsTemplateOwner = true;
@@ -174,6 +176,7 @@ public class ReportTemplateViewModel : NotifyPropertyChanged
         TemplateName = template?.TemplateName;
         TemplateDescription = template?.Description;
         _shareListId = template?.ShareListId;
+        _publishedDate = string.IsNullOrEmpty(template?.PublishedDate) ? null : Convert.ToDateTime(template.PublishedDate);
         IsTemplateOwner = template == null
                           || template.Owner == ServiceLocator.Current.GetInstance<ICredentialManager>()?.Username;
         OnPropertyChanged(nameof(CurrentTemplateId));
@@ -259,7 +262,7 @@ public class ReportTemplateViewModel : NotifyPropertyChanged
         if (CurrentTemplateId is not > 0) return;
         var xml = SerializerHelper.Serialize(new ReportDocumentTemplate { ReportDocuments = Documents.ToList() });
         Task.Run(() => ReportServiceAdaptor.GetInstance().SaveTemplate(TemplateName, TemplateDescription, xml,
-            CurrentTemplateId, null, _shareListId)).Wait();
+            CurrentTemplateId, _publishedDate, _shareListId)).Wait();
     }
 
     private static bool AskName(string title, SaveComponentViewModel saveViewModel)

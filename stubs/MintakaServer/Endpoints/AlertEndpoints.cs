@@ -87,7 +87,7 @@ public static class AlertEndpoints
                 if (existing != null)
                     all.Remove(existing);
                 else
-                    definition["alertDefinitionId"] = id = all.Select(d => Id(d["definition"], "alertDefinitionId")).DefaultIfEmpty(0).Max() + 1;
+                    definition["alertDefinitionId"] = id = Store.NextId(all, all.Select(d => Id(d["definition"], "alertDefinitionId")));
                 definition["ownerPartyId"] = partyId;
                 foreach (var condition in definition["conditions"]?.AsArray() ?? new JsonArray())
                     if (Id(condition, "conditionId") == 0)

@@ -20,14 +20,11 @@ public static class BulkTaskEndpoints
                 return Results.BadRequest("A bulk task needs products and a start time before its end time.");
             lock (store.Sync)
             {
-                long id = Store.NextId(store.Collection("bulktasks"), "taskId");
-                var http = context.Request;
                 var task = new JsonObject
                 {
                     ["taskId"] = 0L,
                     ["status"] = "DONE",
                     ["progress"] = 1.0,
-                    ["resultUrl"] = $"{http.Scheme}://{http.Host}{http.PathBase}{http.Path}/{id}/result",
                     ["expiryTime"] = DateTime.UtcNow.AddDays(7).ToString("o"),
                     ["productIdList"] = products.DeepClone(),
                     ["startTime"] = start.Value.ToString("o"),
@@ -36,6 +33,9 @@ public static class BulkTaskEndpoints
                     ["created"] = DateTime.UtcNow.ToString("o")
                 };
                 Upsert(store, "bulktasks", "taskId", task, context.Owner());
+                var http = context.Request;
+                task["resultUrl"] = $"{http.Scheme}://{http.Host}{http.PathBase}{http.Path}/{Id(task, "taskId")}/result";
+                store.Save("bulktasks");
                 return Results.Json(Id(task, "taskId"));
             }
         });

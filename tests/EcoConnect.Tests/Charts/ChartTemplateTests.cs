@@ -9,8 +9,11 @@ namespace EcoConnect.Tests.Charts;
 [Collection(MintakaServerCollection.Name)]
 public class ChartTemplateTests
 {
+    private readonly MintakaServerFixture _fixture;
+
     public ChartTemplateTests(MintakaServerFixture fixture)
     {
+        _fixture = fixture;
         fixture.Connect<EcoConnectProductService>();
     }
 
@@ -31,6 +34,16 @@ public class ChartTemplateTests
         Assert.Contains("ProductId=\"1\"", xml);
         Assert.Contains("LineColour=\"#FF1E6FD9\"", xml);
         Assert.Contains("NumericPlotDependentAxis Key=\"axis1\" Label=\"\"", xml);
+    }
+
+    [Fact]
+    public async Task GetProcessedTemplateForEcProduct_TheGrassCuringObservationsFromTheCatalogue_OpenTheirChartTemplate()
+    {
+        var product = (await LiveCatalogue.LoadAsync(_fixture)).GetProductSummary(7);
+
+        var xml = await new EcoConnectXmlPreprocessor().GetProcessedTemplateForEcProduct(product);
+
+        Assert.Contains("ProductId=\"7\"", xml);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Signing in where the server cannot be reached fails and reports the broken connection, and a
 // forgotten password is reset with the code the server sends (the server replacement writes it to
 // its console).
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
@@ -25,8 +26,16 @@ public class ConnectionAndPasswordTests
         fixture.Connect<EcoConnectUserService>();
     }
 
+    /// <summary>A UI thread's context: what is posted to it waits until the test runs it.</summary>
+    private sealed class PostedOnlyContext : SynchronizationContext
+    {
+        public BlockingCollection<Action> Posted { get; } = new();
+
+        public override void Post(SendOrPostCallback d, object state) => Posted.Add(() => d(state));
+    }
+
     [Fact]
-    public async Task SigningInWhereTheServerRefusesTheConnection_FailsAndRaisesConnectionBrokenNotify()
+    public async Task SigningInWhereTheServerRefusesTheConnection_FailsAndRaisesConnectionBrokenNotifyOnTheSubscribersContext()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -36,7 +45,11 @@ public class ConnectionAndPasswordTests
         MintakaServerFixture.Register<ICredentialManager>(manager);
         object brokenBy = null;
         EventHandler broken = (sender, e) => brokenBy = sender;
+        var uiContext = new PostedOnlyContext();
+        var testContext = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(uiContext);
         MintakaServerClient.ConnectionBrokenNotify += broken;
+        SynchronizationContext.SetSynchronizationContext(testContext);
         Exception refused;
         try
         {
@@ -49,8 +62,11 @@ public class ConnectionAndPasswordTests
             await manager.Authenticate(MintakaServerFixture.UserName, MintakaServerFixture.Password);
         }
 
-        Assert.Equal(typeof(EcoConnectHealthCheckService), brokenBy);
         Assert.Contains("cannot be reached", refused.Message);
+        Assert.Null(brokenBy);
+        Assert.True(uiContext.Posted.TryTake(out var raise, TimeSpan.FromSeconds(5)));
+        raise();
+        Assert.Equal(typeof(EcoConnectHealthCheckService), brokenBy);
     }
 
     [Fact]
