@@ -14,7 +14,8 @@ public class MyEcTreeTests
         fixture.Connect<EcoConnectMyEcService>();
     }
 
-    private static async Task<MyEcServiceDefaultImpl> LoadMyEcAsync()
+    /// <summary>The My EC service loaded from the server and registered as IMyEcService.</summary>
+    internal static async Task<MyEcServiceDefaultImpl> LoadMyEcAsync()
     {
         var myEc = new MyEcServiceDefaultImpl();
         myEc.Initialise();

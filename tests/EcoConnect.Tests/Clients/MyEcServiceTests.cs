@@ -2,9 +2,9 @@ using System.Net;
 using Dalveno.EcoConnect.EcoConnectFoundation.Models;
 using Dalveno.EcoConnect.EcoConnectMyEcSvc;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
-using Dalveno.EcoConnect2.ECCommonServices.MyEc;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
 using Dalveno.EcoConnect3.MyEcSys3.ViewModel;
+using EcoConnect.Tests.Catalogue;
 using EcoConnect.Tests.Support;
 using Xunit;
 
@@ -16,16 +16,6 @@ public class MyEcServiceTests
     public MyEcServiceTests(MintakaServerFixture fixture)
     {
         fixture.Connect<EcoConnectMyEcService>();
-    }
-
-    private static async Task<MyEcServiceDefaultImpl> LoadAsync()
-    {
-        var service = new MyEcServiceDefaultImpl();
-        var loaded = new TaskCompletionSource();
-        service.Updated += (s, e) => loaded.TrySetResult();
-        service.Initialise();
-        await loaded.Task;
-        return service;
     }
 
     [Fact]
@@ -42,10 +32,8 @@ public class MyEcServiceTests
     [Fact]
     public async Task MyEcServiceImpl_AddSystemProduct_SavesItInTheDefaultFolderOnce()
     {
-        var service = await LoadAsync();
+        var service = await MyEcTreeTests.LoadMyEcAsync();
         var product = new ProductSummary { ProductId = 3, Name = "Rainfall forecast images", ProductClass = "ArealForecastImageStream" };
-
-        MintakaServerFixture.Register<IMyEcService>(service);
 
         await service.AddSystemProduct(product);
         await service.AddSystemProduct(product);
@@ -59,10 +47,11 @@ public class MyEcServiceTests
         Assert.Contains(tree.ChildrenOfSelectedCategory, folder => folder.CategoryId == saved.CategoryId);
         Assert.False(service.ContainsSystemProduct(3));
     }
+
     [Fact]
     public async Task MyEcServiceImpl_DeleteCategory_DropsItsSubfoldersAndTheirProductsAsTheServerDoes()
     {
-        var service = await LoadAsync();
+        var service = await MyEcTreeTests.LoadMyEcAsync();
         var root = service.GetAllCategories().Single(c => c.ParentCategoryId.GetValueOrDefault() == 0);
         var folder = await service.UpdateCategory(new Category { Name = "Old charts", ParentCategoryId = root.CategoryId });
         var subfolder = await service.UpdateCategory(new Category { Name = "Older charts", ParentCategoryId = folder.CategoryId });
@@ -83,8 +72,7 @@ public class MyEcServiceTests
         MintakaServerClient.SetCredentials("viewer", "viewer-pw");
         try
         {
-            var service = await LoadAsync();
-            MintakaServerFixture.Register<IMyEcService>(service);
+            var service = await MyEcTreeTests.LoadMyEcAsync();
             await service.DeleteCategory(service.GetDefaultCategory());
 
             await service.AddSystemProduct(new ProductSummary { ProductId = 4, Name = "Radar images", ProductClass = "ArealObservationImageStream" });
