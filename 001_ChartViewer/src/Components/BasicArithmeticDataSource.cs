@@ -107,7 +107,8 @@ namespace ChartViewer.Components
 					UpdateDerivedForecast(src1, src2);
 					break;
 				case DataSourceType.Observation:
-					UpdateDerivedObservation(src1[0], src2[0]);
+					if (src1.Count > 0 && src2.Count > 0)
+						UpdateDerivedObservation(src1[0], src2[0]);
 					break;
 				default:
 					return;
