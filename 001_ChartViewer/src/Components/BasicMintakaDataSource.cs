@@ -88,7 +88,7 @@ namespace ChartViewer.Components
                 TupleSeries dataSeries = null;
                 foreach (var series in AllDataSeries.OrderByDescending(s => s.AnalysisTime))
                 {
-                    if (series.Tuples.Max(t => t.ValidityTime) < extent.Start)
+                    if (!series.Tuples.Any() || series.Tuples.Max(t => t.ValidityTime) < extent.Start)
                         continue;
                     if (series.Tuples.Min(t => t.ValidityTime) > extent.End)
                         continue;
