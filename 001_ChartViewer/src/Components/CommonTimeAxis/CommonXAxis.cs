@@ -19,9 +19,10 @@ namespace ChartViewer.Components.CommonTimeAxis
 
         protected override Size MeasureOverride(Size constraint)
         {
-            base.MeasureOverride(constraint);
+            Size desired = base.MeasureOverride(constraint);
 
-            return constraint;
+            return new Size(double.IsInfinity(constraint.Width) ? desired.Width : constraint.Width,
+                            double.IsInfinity(constraint.Height) ? desired.Height : constraint.Height);
         }
 
         protected override Size ArrangeOverride(Size arrangeBounds)
