@@ -252,7 +252,7 @@ namespace ChartViewer.Components.CommonTimeAxis
                 return 0;
             }
 
-            return posTime >= totalTime ? ActualWidth : (displayWidth / totalTime) * posTime;
+            return posTime >= totalTime ? displayWidth : (displayWidth / totalTime) * posTime;
         }
         #endregion Private conversion methods
     }
