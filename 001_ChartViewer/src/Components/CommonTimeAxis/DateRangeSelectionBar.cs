@@ -1095,14 +1095,6 @@ namespace ChartViewer.Components.CommonTimeAxis
                     break;
                 }
             }
-            // Steps one rung wider so the range does not fill the whole track. Example: a 10-day
-            // span first exceeds width 14 at index 4, and stepping up gives index 5, a 30-day
-            // window.
-            if (initZoom < _currentMaxZoomIndex)
-            {
-                // range extension: one extra zoom out step
-                initZoom++;
-            }
             // Ceiling from the data extent: the first width larger than the extent, or the last
             // index if none is. Example: a 100-day extent stops at index 7 (180 days); a 500-day
             // extent leaves it at 8.
@@ -1117,6 +1109,15 @@ namespace ChartViewer.Components.CommonTimeAxis
                     }
                 }
             }
+            // Steps one rung wider so the range does not fill the whole track. Example: a 10-day
+            // span first exceeds width 14 at index 4, and stepping up gives index 5, a 30-day
+            // window.
+            if (initZoom < _currentMaxZoomIndex)
+            {
+                // range extension: one extra zoom out step
+                initZoom++;
+            }
+            _currentZoomIndex = initZoom;
             SetCurrentZoom(initZoom);
         }
 
@@ -1167,15 +1168,17 @@ namespace ChartViewer.Components.CommonTimeAxis
 
         /// <summary>
         /// Steps one rung narrower, relying on CanZoomIn to keep the index above 0 because the
-        /// array index is not checked here. SetCurrentZoom first rewrites the selected dates from
-        /// the existing thumb units against the new window, and SetThumbExtentFromDateRange then
-        /// maps those dates back onto the thumb, clipped to the window.
+        /// array index is not checked here. The selected dates are kept before SetCurrentZoom
+        /// rewrites them, and SetThumbExtentFromDateRange then maps them back onto the thumb,
+        /// clipped to the window.
         /// </summary>
         private void DoZoomIn()
         {
+            var start = SelectedStartDate;
+            var end = SelectedEndDate;
             _currentZoomIndex--;
             SetCurrentZoom(_currentZoomIndex);
-            SetThumbExtentFromDateRange();
+            SetThumbExtentFromDateRange(start, end);
         }
 
         /// <summary>
@@ -1184,9 +1187,11 @@ namespace ChartViewer.Components.CommonTimeAxis
         /// </summary>
         private void DoZoomOut()
         {
+            var start = SelectedStartDate;
+            var end = SelectedEndDate;
             _currentZoomIndex++;
             SetCurrentZoom(_currentZoomIndex);
-            SetThumbExtentFromDateRange();
+            SetThumbExtentFromDateRange(start, end);
         }
         #endregion
 
@@ -1341,15 +1346,6 @@ namespace ChartViewer.Components.CommonTimeAxis
             selectionMaximum = (longCalcStart - longDateTooEarlyTicks) / longTickFactor;
             SelectionMinimum = selectionMaximum;
 
-        }
-
-        /// <summary>
-        /// Re-places the thumb for the current selection; the zoom methods call it after changing
-        /// the window.
-        /// </summary>
-        private void SetThumbExtentFromDateRange()
-        {
-            SetThumbExtentFromDateRange(SelectedStartDate, SelectedEndDate);
         }
 
         /// <summary>
