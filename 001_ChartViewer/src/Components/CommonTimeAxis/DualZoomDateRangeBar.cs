@@ -33,6 +33,10 @@ namespace ChartViewer.Components.CommonTimeAxis
 
         public static RoutedUICommand OpenCalendarsCommand { get; set; }= new RoutedUICommand("OpenCalendarsCommand", "OpenCalendarsCommand", typeof(DualZoomDateRangeBar));
 
+        public static readonly DependencyProperty RangeOverviewProperty =
+            DependencyProperty.Register("RangeOverview", typeof(UIElement), typeof(DualZoomDateRangeBar),
+                new PropertyMetadata(null));
+
         public static readonly DependencyProperty MinDateLocalProperty =
             DependencyProperty.Register(nameof(MinDateLocal), typeof(DateTime), typeof(DualZoomDateRangeBar),
                 new FrameworkPropertyMetadata(new DateTime(1985, 1, 1),
@@ -293,8 +297,8 @@ namespace ChartViewer.Components.CommonTimeAxis
 
         public UIElement RangeOverview
         {
-            get => (UIElement)GetValue(MinimumProperty);
-            set => SetValue(MinimumProperty, value);
+            get => (UIElement)GetValue(RangeOverviewProperty);
+            set => SetValue(RangeOverviewProperty, value);
         }
 
         /// <summary>
@@ -396,8 +400,8 @@ namespace ChartViewer.Components.CommonTimeAxis
                 // When moving the lower bound to the left it seemed
                 // best to move upper bound by the same amount (thus
                 // preserving the selection size).
-                SelectionMinimum += moveDistance;
-                SelectionMaximum += moveDistance;
+                SetValue(SelectionMinimumProperty, lowerBound + moveDistance);
+                SetValue(SelectionMaximumProperty, upperBound + moveDistance);
             }
             //
             // Move the upper bound by moveDistance
@@ -408,8 +412,8 @@ namespace ChartViewer.Components.CommonTimeAxis
                     moveDistance = Maximum - upperBound;
                 }
 
-                SelectionMaximum += moveDistance;
-                SelectionMinimum += moveDistance;
+                SetValue(SelectionMaximumProperty, upperBound + moveDistance);
+                SetValue(SelectionMinimumProperty, lowerBound + moveDistance);
             }
         }
 
@@ -452,7 +456,7 @@ namespace ChartViewer.Components.CommonTimeAxis
         /// </summary>
         protected void UpdateThumb()
         {
-            double newThumbOffset = ScreenUnitsPerViewportUnits * SelectionMinimum;
+            double newThumbOffset = ScreenUnitsPerViewportUnits * (SelectionMinimum - Minimum);
             double thumbWidth = ScreenUnitsPerViewportUnits * (SelectionMaximum - SelectionMinimum);
 
             ThumbOffset = newThumbOffset;
