@@ -261,7 +261,7 @@ namespace ChartViewer.Components.CommonTimeAxis
 
         private double ClimatologyValueToScreenOffset(DateTime value)
         {
-            DateTime testTime = DateTime.Now;
+            DateTime testTime = value;
             if (ClimatologyIgnoreYear && ClimatologyIgnoreMonth)
             {
                 if (value.Day >= ClimatologyEndDay) return -1;
@@ -288,7 +288,7 @@ namespace ChartViewer.Components.CommonTimeAxis
             if (!ClimatologyMode) return value;
             try
             {
-                DateTime testTime = DateTime.Now;
+                DateTime testTime = value;
                 if (ClimatologyIgnoreYear && ClimatologyIgnoreMonth)
                 {
                     if (value.Day >= ClimatologyEndDay) return DateTime.MinValue;
