@@ -222,12 +222,12 @@ namespace ChartViewer.Components.CommonTimeAxis
         {
             _currentZoomIndex = GetInitialZoomIndex();
 
-            SetViewportByEndDate(MaxDate);
-
-            Value = Maximum;
             Minimum = 0;
             Maximum = 100;
             ViewportSize = 500;
+            SetViewportByEndDate(MaxDate);
+
+            Value = Maximum;
         }
 
 
@@ -269,7 +269,7 @@ namespace ChartViewer.Components.CommonTimeAxis
                 double targetTrack = TrackWidthHours*percentageOfTrack;
                 var backTimeSpan = new TimeSpan((int) targetTrack, 0, 0);
 
-                return MaxDateTrack.Subtract(backTimeSpan);
+                return MinDateTrack.Add(backTimeSpan);
             }
         }
 
@@ -281,7 +281,7 @@ namespace ChartViewer.Components.CommonTimeAxis
                 double targetTrack = TrackWidthHours * percentageOfTrack;
                 var backTimeSpan = new TimeSpan((int)targetTrack, 0, 0);
 
-                return MaxDateTrack.Subtract(backTimeSpan);
+                return MinDateTrack.Add(backTimeSpan);
             }
         }
 
@@ -299,7 +299,7 @@ namespace ChartViewer.Components.CommonTimeAxis
 
             for (int i = 0; i < MaxZoomIndex; i++)
             {
-                if (f2 > ZoomFactors[i]) 
+                if (f2 <= ZoomFactors[i]) 
                     return i;
             }
 
