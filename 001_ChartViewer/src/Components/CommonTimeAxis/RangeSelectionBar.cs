@@ -283,8 +283,8 @@ namespace ChartViewer.Components.CommonTimeAxis
                     deltaClip = -(oldMinimum - Minimum);
                 }
                 
-                SelectionMinimum = SelectionMinimum + deltaClip;
-                SelectionMaximum = SelectionMaximum + deltaClip;
+                SetValue(SelectionMinimumProperty, oldMinimum + deltaClip);
+                SetValue(SelectionMaximumProperty, oldMaximum + deltaClip);
             }
             else
             {
@@ -293,8 +293,8 @@ namespace ChartViewer.Components.CommonTimeAxis
                     deltaClip = Maximum - oldMaximum;
                 }
                 
-                SelectionMaximum = SelectionMaximum + deltaClip;
-                SelectionMinimum = SelectionMinimum + deltaClip;
+                SetValue(SelectionMaximumProperty, oldMaximum + deltaClip);
+                SetValue(SelectionMinimumProperty, oldMinimum + deltaClip);
             }
         }
 
@@ -318,7 +318,7 @@ namespace ChartViewer.Components.CommonTimeAxis
 
         protected void UpdateThumb()
         {
-            double thumbMinOffset = this.ScreenUnitsPerViewportUnits * this.SelectionMinimum;
+            double thumbMinOffset = this.ScreenUnitsPerViewportUnits * (this.SelectionMinimum - this.Minimum);
             double thumbWidth = this.ScreenUnitsPerViewportUnits * (this.SelectionMaximum - this.SelectionMinimum);
 
             this.ThumbOffset = thumbMinOffset;
