@@ -81,7 +81,7 @@ namespace ChartViewer.Components.CommonTimeAxis
 
                 double minorTickOffset = (tickHour * widthOfOneHour) - startOffset;
 
-                string tickLabel = ((int)tickHour).ToString() + ":00";
+                string tickLabel = ((int)tickHour).ToString() + ":" + tickTime.Minute.ToString("00");
                 if (tickHour < 10.0) tickLabel = "0" + tickLabel;
 
                 TimeHourTick timeHourTick = new TimeHourTick()
