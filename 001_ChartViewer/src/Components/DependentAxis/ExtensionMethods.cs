@@ -10,9 +10,9 @@ namespace ChartViewer.Components.DependentAxis
         /// <returns></returns>
         public static double RoundDown(double number, double interval)
         {
-            var intInterval = (int) interval;
-            var intNum = (int) number;
-            var diff = intNum % intInterval;
+            var intInterval = interval;
+            var intNum = number;
+            var diff = ((intNum % intInterval) + intInterval) % intInterval;
             var result = intNum - diff;
             return result;
         }
@@ -25,9 +25,9 @@ namespace ChartViewer.Components.DependentAxis
         /// <returns></returns>
         public static double RoundUp(double number, double interval)
         {
-            var intInterval = (int)interval;
-            var intNum = (int)number;
-            var remainder = intNum % intInterval;
+            var intInterval = interval;
+            var intNum = number;
+            var remainder = ((intNum % intInterval) + intInterval) % intInterval;
             if (remainder == 0)
             {
                 return intNum;
