@@ -449,8 +449,9 @@ public class NumericDependentAxisCtrl : BaseDependentAxisCtrl
 
             RenderAxisLabel(drawingContext);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            ServiceLocator.Current.GetInstance<ILoggingService>()?.LogError(ex.ToString());
         }
     }
 
@@ -518,19 +519,19 @@ public class NumericDependentAxisCtrl : BaseDependentAxisCtrl
         // Yeah we have to repeat ourselves here. But this method is called a good 1000 times or more per
         // each chart wthout the caching 1500 object allocations making the chart completely useless
         // to animation.
-        if (AxisAlignment == AxisAlignment.Left && InternalTickMarks)  // Axis is on left of control
+        if (AxisAlignment == AxisAlignment.Left && RenderInternalTicks)  // Axis is on left of control
         {
             RenderLeftInternal(dc, tick, tickXCommon);
         }
-        else if (AxisAlignment == AxisAlignment.Left && !InternalTickMarks)
+        else if (AxisAlignment == AxisAlignment.Left && !RenderInternalTicks)
         {
             RenderLeftNormal(dc, tick, tickXCommon);
         }
-        else if (AxisAlignment == AxisAlignment.Right && InternalTickMarks)
+        else if (AxisAlignment == AxisAlignment.Right && RenderInternalTicks)
         {
             RenderRightInternal(dc, tick, tickXCommon);
         }
-        else if (AxisAlignment == AxisAlignment.Right && !InternalTickMarks)
+        else if (AxisAlignment == AxisAlignment.Right && !RenderInternalTicks)
         {
             RenderRightNormal(dc, tick, tickXCommon);
         }
