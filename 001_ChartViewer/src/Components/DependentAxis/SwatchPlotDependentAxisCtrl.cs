@@ -89,7 +89,7 @@ namespace ChartViewer.Components.DependentAxis
         protected override void OnRender(DrawingContext drawingContext)
         {
             // Guard against a render attempt before the control is ready
-            if (ActualHeight <= 0)
+            if (ActualHeight <= 1)
             {
                 return;
             }
