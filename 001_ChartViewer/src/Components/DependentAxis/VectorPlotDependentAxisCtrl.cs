@@ -126,7 +126,7 @@ namespace ChartViewer.Components.DependentAxis
 
             // prevent label from exceeding axis width, but subtract some space...
             labelText.MaxTextWidth = Math.Max(0, ActualWidth - 6);
-            labelText.MaxTextHeight = Math.Max(0, ActualHeight - 1);
+            labelText.MaxTextHeight = Math.Max(1, ActualHeight - 1);
 
             unitsText.MaxTextWidth = Math.Max(0, ActualWidth - 6);
             unitsText.MaxTextHeight = Math.Max(1, ActualHeight - (1 + labelText.Height + 2));
