@@ -115,14 +115,17 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
             return null;
         }
         var hiMin = HiRenderData.AllXPosElements().Min(p => p.MinVal);
-        if (LoRenderData == null || LoRenderData.AllXPosElements().Count <= 0)
+        foreach (var data in new[] { LoRenderData, MedianRenderData, OuterHighRenderData, OuterLowRenderData })
         {
-            return hiMin;
-        }
-        var loMin = LoRenderData.AllXPosElements().Min(p => p.MinVal);
-        if(loMin < hiMin)
-        {
-            hiMin = loMin;
+            if (data == null || data.AllXPosElements().Count <= 0)
+            {
+                continue;
+            }
+            var loMin = data.AllXPosElements().Min(p => p.MinVal);
+            if(loMin < hiMin)
+            {
+                hiMin = loMin;
+            }
         }
         return hiMin;
 
@@ -134,10 +137,10 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
             return null;
         }
         var hiMax = HiRenderData.AllXPosElements().Max(e => e.MaxVal);
-        double? loMax = LoRenderData?.AllXPosElements().Max(e => e.MaxVal);
-        double? medianMax = MedianRenderData?.AllXPosElements().Max(e => e.MaxVal);
-        double? outerHiMax = OuterHighRenderData?.AllXPosElements().Max(e => e.MaxVal);
-        double? outerLoMax = OuterLowRenderData?.AllXPosElements().Max(e => e.MaxVal);
+        double? loMax = LoRenderData?.AllXPosElements().Max(e => (double?)e.MaxVal);
+        double? medianMax = MedianRenderData?.AllXPosElements().Max(e => (double?)e.MaxVal);
+        double? outerHiMax = OuterHighRenderData?.AllXPosElements().Max(e => (double?)e.MaxVal);
+        double? outerLoMax = OuterLowRenderData?.AllXPosElements().Max(e => (double?)e.MaxVal);
 
         return (new List<double?>() { hiMax, loMax, medianMax, outerHiMax, outerLoMax }).Max();
     }
@@ -241,8 +244,8 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
 
     protected override void ResampleRenderData()
     {
-        HiRenderData.ResampleData(HiRenderRefParams, true);
-        LoRenderData.ResampleData(LoRenderRefParams, true);
+        HiRenderData?.ResampleData(HiRenderRefParams, true);
+        LoRenderData?.ResampleData(LoRenderRefParams, true);
         MedianRenderData?.ResampleData(MedianRenderRefParams, true);
         OuterHighRenderData?.ResampleData(OuterHiRenderRefParams, true);
         OuterLowRenderData?.ResampleData(OuterLowRenderRefParams, true);
@@ -301,7 +304,7 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
         {
             var outerLoSlices = OuterLowDataSource.GetAllDataSeriesForExtent(rng);
             var outerLoObj = new MultiSeriesElementCollection();
-            foreach (var renderSeries in outerLoSlices.Select(srcSeries => OuterHiRenderRefParams.ConvertTupleList(srcSeries, true)))
+            foreach (var renderSeries in outerLoSlices.Select(srcSeries => OuterLowRenderRefParams.ConvertTupleList(srcSeries, true)))
             {
                 outerLoObj.AddSeries(renderSeries);
             }
@@ -376,11 +379,11 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
         {
             DashStyle = GetLineStyle(OuterLowLineStyle)
         };
-        ShadeBrush.Opacity = 0.5;
-        InnerHighBrush.Opacity = 0.5;
-        InnerLowBrush.Opacity = 0.5;
-        OuterHighBrush.Opacity = 0.5;
-        OuterLowBrush.Opacity = 0.5;
+        ShadeBrush = WithHalfOpacity(ShadeBrush);
+        InnerHighBrush = WithHalfOpacity(InnerHighBrush);
+        InnerLowBrush = WithHalfOpacity(InnerLowBrush);
+        OuterHighBrush = WithHalfOpacity(OuterHighBrush);
+        OuterLowBrush = WithHalfOpacity(OuterLowBrush);
         foreach (var hiPoint in HiRenderData.AllXPosElements())
         {
             if (!hiPoint.ValidForDisplay)
@@ -592,6 +595,10 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
     /// <param name="dc"><see cref="DrawingContext"/> of the plot.</param>
     public override void DrawSpecimenComponent(DrawingContext dc)
     {
+        if (_hiLabelText == null || _loLabelText == null || _medianLabelText == null || _outerHiLabelText == null || _outerLoLabelText == null || _lineStartPoints.Count < 5 || _lineEndPoints.Count < 5)
+        {
+            return;
+        }
         var areaGeometry = new StreamGeometry();
         using (StreamGeometryContext geometryContext = areaGeometry.Open())
         {
@@ -650,7 +657,8 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
         }
         if (OuterHighDataSource != null)
         {
-            dc.DrawLine(outerHiPen, _lineStartPoints[3], _lineEndPoints[3]);
+            var outerHiRow = MedianDataSource != null ? 3 : 2;
+            dc.DrawLine(outerHiPen, _lineStartPoints[outerHiRow], _lineEndPoints[outerHiRow]);
             _textPoint.Y += _medianLabelText.Height+1;
             dc.DrawText(_outerHiLabelText, _textPoint);
         }
@@ -658,7 +666,8 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
         {
             return;
         }
-        dc.DrawLine(outerLoPen, _lineStartPoints[4], _lineEndPoints[4]);
+        var outerLoRow = 2 + (MedianDataSource != null ? 1 : 0) + (OuterHighDataSource != null ? 1 : 0);
+        dc.DrawLine(outerLoPen, _lineStartPoints[outerLoRow], _lineEndPoints[outerLoRow]);
         _textPoint.Y += _outerHiLabelText.Height+1;
         dc.DrawText(_outerLoLabelText, _textPoint);
     }
@@ -736,6 +745,13 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
         dc.PushOpacity(1);
         dc.DrawGeometry(brush, new Pen(Brushes.Transparent, 0), areaGeometry);
         dc.Pop();
+    }
+
+    private static Brush WithHalfOpacity(Brush brush)
+    {
+        var ret = brush.IsFrozen ? brush.Clone() : brush;
+        ret.Opacity = 0.5;
+        return ret;
     }
 
     #endregion
