@@ -171,9 +171,8 @@ namespace ChartViewer.Components.Plot
                 var startPoint = new Point(point.X, point.Y - MarkerSize / 2.0);
                 var segments = new[]
                 {
-                    new LineSegment(new Point(point.X + MarkerSize / 2.0, point.Y), true),
-                    new LineSegment(new Point(point.X, point.Y + MarkerSize / 2.0), true),
-                    new LineSegment(new Point(point.X - MarkerSize / 2.0, point.Y), true)
+                    new LineSegment(new Point(point.X + MarkerSize / 2.0, point.Y + MarkerSize / 2.0), true),
+                    new LineSegment(new Point(point.X - MarkerSize / 2.0, point.Y + MarkerSize / 2.0), true)
                 };
                 var figure = new PathFigure(startPoint, segments, true);
                 var geom = new PathGeometry(new[] { figure });
@@ -182,7 +181,7 @@ namespace ChartViewer.Components.Plot
             else if (MarkerStyle == MarkerStyleType.Square)
             {
                 dc.DrawRectangle(MarkerFillBrush, LinePen,
-                    new Rect(point, new Size(MarkerSize / 2.0, MarkerSize / 2.0)));
+                    new Rect(new Point(point.X - MarkerSize / 2.0, point.Y - MarkerSize / 2.0), new Size(MarkerSize, MarkerSize)));
             }
             else if (MarkerStyle == MarkerStyleType.InvertedTriangle)
             {

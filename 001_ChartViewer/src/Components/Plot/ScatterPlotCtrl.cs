@@ -183,7 +183,7 @@ namespace ChartViewer.Components.Plot
 			}
 			else if (MarkerStyle == MarkerStyleType.Square)
 			{
-				dc.DrawRectangle(LineBrush, LinePen, new Rect(markerCentre, new Size(MarkerSize / 2.0, MarkerSize / 2.0)));
+				dc.DrawRectangle(LineBrush, LinePen, new Rect(new Point(markerCentre.X - MarkerSize / 2.0, markerCentre.Y - MarkerSize / 2.0), new Size(MarkerSize, MarkerSize)));
 			}
 			else if (MarkerStyle == MarkerStyleType.UpPointingTriangle)
 			{
