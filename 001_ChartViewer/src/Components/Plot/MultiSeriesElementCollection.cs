@@ -65,7 +65,7 @@ namespace ChartViewer.Components.Plot
         {
             try
             {
-                var element = includeThinned
+                var element = !includeThinned
                     ? _xposElements.Where(p => p.ValidForDisplay).Aggregate((x, y) => Math.Abs(x.RenderXPos - xPos) < Math.Abs(y.RenderXPos - xPos) ? x : y)
                     : _xposElements.Aggregate((x, y) => Math.Abs(x.RenderXPos - xPos) < Math.Abs(y.RenderXPos - xPos) ? x : y);
                 if (element == null)
