@@ -88,7 +88,7 @@ namespace ChartViewer.Components.Plot
                     var bottomRight = new Point(topLeft.X + pelsBarWidth, baseY);
                     var bounds = new Rect(topLeft, bottomRight);
                     var logValue = LimitValue(renderElement.SingleVal, MinimumValue, MaximumValue);
-                    var mulitiplied = valueMuliplier * logValue;
+                    var mulitiplied = valueMuliplier * (logValue - MinimumValue);
 
                     dc.PushOpacity(mulitiplied);
                     dc.DrawRectangle(FillBrush, LinePen, bounds);
@@ -137,7 +137,7 @@ namespace ChartViewer.Components.Plot
 
                 sgHigh.Freeze();
                 var logHighValue = LimitValue(renderElement.MaxVal, MinimumValue, MaximumValue);
-                var mulitipliedHigh = valueMuliplier * logHighValue;
+                var mulitipliedHigh = valueMuliplier * (logHighValue - MinimumValue);
                 dc.PushOpacity(mulitipliedHigh);
                 dc.DrawGeometry(FillBrush, LinePen, sgHigh);
                 dc.Pop();
@@ -152,7 +152,7 @@ namespace ChartViewer.Components.Plot
                 }
                 sgLow.Freeze();
                 var logLowValue = LimitValue(renderElement.MinVal, MinimumValue, MaximumValue);
-                var mulitipliedLow = valueMuliplier * logLowValue;
+                var mulitipliedLow = valueMuliplier * (logLowValue - MinimumValue);
                 dc.PushOpacity(mulitipliedLow);
                 dc.DrawGeometry(FillBrush, LinePen, sgLow);
                 dc.Pop();
