@@ -129,7 +129,7 @@ namespace ChartViewer.Components.Plot
                 FlowDirection.LeftToRight,
                 typeface, FontSize,
                 LineBrush,
-                PlotCanvas != null ? VisualTreeHelper.GetDpi(PlotCanvas).PixelsPerDip : 96
+                PlotCanvas != null ? VisualTreeHelper.GetDpi(PlotCanvas).PixelsPerDip : 1.0
             );
 
 
@@ -188,7 +188,7 @@ namespace ChartViewer.Components.Plot
                 FlowDirection.LeftToRight,
                 typeface, FontSize,
                 LineBrush,
-                PlotCanvas != null ? VisualTreeHelper.GetDpi(PlotCanvas).PixelsPerDip : 96
+                PlotCanvas != null ? VisualTreeHelper.GetDpi(PlotCanvas).PixelsPerDip : 1.0
             );
 
 
