@@ -17,7 +17,7 @@ namespace ChartViewer.Components.Plot
                 if (_xPosElements.Count == 0)
                     PrepareXValData();
 
-                var element = includeThinned
+                var element = !includeThinned
                     ? _xPosElements.Where(p => p.ValidForDisplay).Aggregate((x, y) => Math.Abs(x.RenderXPos - xPos) < Math.Abs(y.RenderXPos - xPos) ? x : y)
                     : _xPosElements.Aggregate((x, y) => Math.Abs(x.RenderXPos - xPos) < Math.Abs(y.RenderXPos - xPos) ? x : y);
                 if (element == null)
