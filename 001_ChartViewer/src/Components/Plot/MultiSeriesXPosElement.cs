@@ -73,7 +73,7 @@ namespace ChartViewer.Components.Plot
                 return double.NaN;
 
             var n = (int)Math.Ceiling(_srcElements.Count / 100.0 * percentile);
-            return _srcElements.OrderBy(p => p.DisplayValue).ElementAt(n - 1).DisplayValue;
+            return _srcElements.OrderBy(p => p.DisplayValue).ElementAt(Math.Max(n - 1, 0)).DisplayValue;
         }
 
         public double SingleYPos => MeanYPos;
@@ -114,7 +114,7 @@ namespace ChartViewer.Components.Plot
                 return double.NaN;
 
             var n = (int)Math.Ceiling(_srcElements.Count / 100.0 * percentile);
-            return _srcElements.OrderBy(p => p.DisplayValue).ElementAt(n - 1).RenderYPos;
+            return _srcElements.OrderBy(p => p.DisplayValue).ElementAt(Math.Max(n - 1, 0)).RenderYPos;
         }
 
         public void SetInvalidForDisplay()

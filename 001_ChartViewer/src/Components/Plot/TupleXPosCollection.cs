@@ -68,7 +68,7 @@ namespace ChartViewer.Components.Plot
                 return double.NaN;
 
             var n = (int)Math.Ceiling(_tuples.Count / 100.0 * percentile);
-            return _tuples.OrderBy(p => p.DisplayValue).ElementAt(n - 1).DisplayValue;
+            return _tuples.OrderBy(p => p.DisplayValue).ElementAt(Math.Max(n - 1, 0)).DisplayValue;
         }
 
     }
