@@ -207,6 +207,7 @@ namespace ChartViewer.Components.Plot
 
 		public override void RenderPlot(DrawingContext dc, Size canvasSize)
 		{
+			bool clipPushed = false;
 			try
 			{
 				if (Visibility != Visibility.Visible)
@@ -227,6 +228,7 @@ namespace ChartViewer.Components.Plot
 				Rect r = new Rect(new Point(0, 0), canvasSize);
 
 				dc.PushClip(new RectangleGeometry(r));
+				clipPushed = true;
 
 				double perimeter;
 				switch (PlotStyle)
@@ -275,10 +277,16 @@ namespace ChartViewer.Components.Plot
 					RenderPrimarySeriesPlot(dc, canvasSize, perimeter);
 				}
 
+				clipPushed = false;
 				dc.Pop();
 			}
 			catch (Exception ex)
 			{
+				if (clipPushed)
+				{
+					dc.Pop();
+				}
+
 				var mLoggingService = ServiceLocator.Current.GetInstance<ILoggingService>();
 				mLoggingService?.LogException(ex, "Error render the plot for vector plot: ");
 			}
@@ -305,6 +313,7 @@ namespace ChartViewer.Components.Plot
 		protected void RenderMultiSeriesPlot(DrawingContext dc, Size canvasSize, double elementPerimeter)
 		{
 			List<IXPosElement> mags = ValRenderData.AllXPosElements();
+			if (!mags.Any()) { return; }
 			double mval = mags.Max(p => p.MaxVal);
 			double noval = mags.Min(p => p.MinVal);
 
@@ -352,6 +361,8 @@ namespace ChartViewer.Components.Plot
 			Point marker1 = new Point(centre.X - 1, centre.Y - (elementSize / 2.0) - 2);
 			Point marker2 = new Point(centre.X + 1, centre.Y - (elementSize / 2.0) + 1);
 			Rect markerRect = new Rect(marker1, marker2);
+
+			if (direction?.AllElements == null) { return; }
 
 			foreach (PlotRenderElement avg in direction.AllElements)
 			{
@@ -578,7 +589,7 @@ namespace ChartViewer.Components.Plot
 
 			Typeface tFace = new Typeface(new FontFamily("Segoe UI"), FontStyles.Normal, FontWeights.DemiBold, FontStretches.Normal);
 			FormattedText text = new FormattedText(labelText, CultureInfo.GetCultureInfo("en-us"),
-				FlowDirection.LeftToRight, tFace, LabelFontSize, Brushes.Black, PlotCanvas != null ? VisualTreeHelper.GetDpi(PlotCanvas).PixelsPerDip : 96d);
+				FlowDirection.LeftToRight, tFace, LabelFontSize, Brushes.Black, PlotCanvas != null ? VisualTreeHelper.GetDpi(PlotCanvas).PixelsPerDip : 1d);
 
 			Point textLocation = new Point(centre.X - (text.Width / 2.0), centre.Y - (text.Height / 2.0));
 
