@@ -17,7 +17,9 @@ namespace ChartViewer.Components.Plot
         public double LineThickness { get; set; } = 1;
         protected Pen LinePen { get; set; } = new Pen(Brushes.Black, 1);
         public Brush FillBrush { get; set; } = Brushes.Green;
-        public long BarWidthSeconds { get; set; } = 3600;
+        private long _barWidthSeconds = 3600;
+        private long _configuredBarWidthSeconds = 3600;
+        public long BarWidthSeconds { get => _barWidthSeconds; set { _barWidthSeconds = value; _configuredBarWidthSeconds = value; } }
         public bool EnableBarPadding { get; set; } = true;
         public ValidityTimePointType ValidityTimePoint { get; set; } = ValidityTimePointType.RIGHT;
         public long PlotShiftSeconds { get; set; } = 0;
@@ -148,6 +150,8 @@ namespace ChartViewer.Components.Plot
 
                 RenderElement(point, canvasSize, x1Offset, pelsBarWidth, dc);
             }
+
+            dc.Pop();
         }
 
         private void RenderElement(Point point, Size canvasSize, double x1Offset, double pelsBarWidth, DrawingContext dc)
@@ -342,6 +346,7 @@ namespace ChartViewer.Components.Plot
 
             if (minTimeInterval == null)
             {
+                _barWidthSeconds = _configuredBarWidthSeconds;
                 minTimeInterval = GetMinimumDisplayTimeIntervalInSecond(RenderData);
                 if (minTimeInterval.GetValueOrDefault() <= 0)
                 {
@@ -351,7 +356,7 @@ namespace ChartViewer.Components.Plot
 
             if (BarWidthSeconds > minTimeInterval * 0.8)
             {
-                BarWidthSeconds = (long)(minTimeInterval * 0.8).Value;
+                _barWidthSeconds = (long)(minTimeInterval * 0.8).Value;
             }
         }
     }

@@ -37,7 +37,9 @@ public class VerticalBoxPlotCtrl : BaseNumericPlotCtrl
     public bool UseOpacity { get; set; }
     public IDataSource OpacityDataSource { get; set; }
     public double OpacityMinVal { get; set; }
-    public long BarWidthSeconds { get; set; } = 3600;
+    private long _barWidthSeconds = 3600;
+    private long _configuredBarWidthSeconds = 3600;
+    public long BarWidthSeconds { get => _barWidthSeconds; set { _barWidthSeconds = value; _configuredBarWidthSeconds = value; } }
     public bool EnablaBarPadding { get; set; } = true;
     public ValidityTimePointType ValidityTimePoint { get; set; } = ValidityTimePointType.End;
     public Brush LineBrush { get; set; } = Brushes.Black;
@@ -366,6 +368,7 @@ public class VerticalBoxPlotCtrl : BaseNumericPlotCtrl
             return;
         }
 
+        _barWidthSeconds = _configuredBarWidthSeconds;
         var minTimeInSeconds = GetMinimumDisplayTimeIntervalInSecond(MedianRenderData);
         if (minTimeInSeconds <= 0)
         {
@@ -374,7 +377,7 @@ public class VerticalBoxPlotCtrl : BaseNumericPlotCtrl
 
         if (BarWidthSeconds > minTimeInSeconds * 0.7)
         {
-            BarWidthSeconds = (long)(minTimeInSeconds * 0.7);
+            _barWidthSeconds = (long)(minTimeInSeconds * 0.7);
         }
     }
 
