@@ -137,19 +137,19 @@ public class VerticalBoxPlotCtrl : BaseNumericPlotCtrl
 
         var outerHiSeries = UseOuterHighMarker
             ? ShowAllSeries
-                ? OuterHighDataSource.GetAllDataSeriesWithMeanValue(GetCommonRange())
+                ? OuterHighDataSource?.GetAllDataSeriesWithMeanValue(GetCommonRange())
                 : OuterHighDataSource?.GetPrimaryDataSeries(GetCommonRange())
             : null;
 
         var outerLoSeries = UseOuterLowMarker
             ? ShowAllSeries
-                ? OuterLowDataSource.GetAllDataSeriesWithMeanValue(GetCommonRange())
+                ? OuterLowDataSource?.GetAllDataSeriesWithMeanValue(GetCommonRange())
                 : OuterLowDataSource?.GetPrimaryDataSeries(GetCommonRange())
             : null;
 
         var opacitySeries = UseOpacity
             ? ShowAllSeries
-                ? OpacityDataSource.GetAllDataSeriesWithMeanValue(GetCommonRange())
+                ? OpacityDataSource?.GetAllDataSeriesWithMeanValue(GetCommonRange())
                 : OpacityDataSource?.GetPrimaryDataSeries(GetCommonRange())
             : null;
 
@@ -258,8 +258,8 @@ public class VerticalBoxPlotCtrl : BaseNumericPlotCtrl
             return;
         }
 
-        _maxValue = Math.Max(innerHighPoints.Max(e => e.DisplayValue), outerHighPoints?.Max(e => e.DisplayValue) ?? 0);
-        _minValue = Math.Min(innerLowPoints.Min(e => e.DisplayValue), outerLowPoints?.Min(e => e.DisplayValue) ?? 0);
+        _maxValue = Math.Max(innerHighPoints.Max(e => e.DisplayValue), outerHighPoints?.Select(e => e.DisplayValue).DefaultIfEmpty(0).Max() ?? 0);
+        _minValue = Math.Min(innerLowPoints.Select(e => e.DisplayValue).DefaultIfEmpty(0).Min(), outerLowPoints?.Select(e => e.DisplayValue).DefaultIfEmpty(0).Min() ?? 0);
     }
 
     private Point GetDisplayPoint(PlotRenderElement element, Size canvasSize)
@@ -449,6 +449,7 @@ public class VerticalBoxPlotCtrl : BaseNumericPlotCtrl
 
         LineBrush = new SolidColorBrush(boxPlot.LineColourInColor);
         LineThickness = boxPlot.LineThickness;
+        LinePen = new Pen(LineBrush, LineThickness);
 
         MedianLabel = boxPlot.MedianLabel;
         InnerHighLabel = boxPlot.InnerHighLabel;
