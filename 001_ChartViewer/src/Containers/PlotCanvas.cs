@@ -66,6 +66,7 @@ namespace ChartViewer.Containers
 			AdornerLayer.GetAdornerLayer(this)?.Remove(_adorner);
 
 			_adorner = null;
+			_lastXLong = -1;
 		}
 
 		public void OnScrubAdornerMove(Point p, DateTime time)
@@ -264,7 +265,7 @@ namespace ChartViewer.Containers
 				_waitCtrl.Background = Brushes.Transparent;
 
 				var prog = new ModernProgressRing();
-				prog.Height = ActualHeight - 10;
+				prog.Height = Math.Max(0, ActualHeight - 10);
 
 				//Limit height of the progress to 70 if ht greater than 70
 				if (prog.Height > 70)
