@@ -340,7 +340,7 @@ public class TableDisplayModel
 		}
 		if (_ignoreYear && _ignoreMonth)
 		{
-			return value.ToString("dd-[month] HH:mm");
+			return value.ToString("dd-'[month]' HH:mm");
 		}
 		if (_ignoreYear && !_ignoreMonth)
 		{
@@ -440,6 +440,8 @@ public class TableDisplayModel
 			{
 				stringBuilder2.Append(column + " | ");
 			}
+			stringBuilder.AppendLine(stringBuilder2.ToString());
 		}
+		System.Diagnostics.Debug.WriteLine(stringBuilder.ToString());
 	}
 }
