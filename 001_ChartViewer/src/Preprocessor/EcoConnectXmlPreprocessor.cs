@@ -200,7 +200,7 @@ namespace ChartViewer.Preprocessor
 
                     string keyValue = "{" + key + "}";
 
-                    workingTemplate = workingTemplate.Replace(keyValue, value);
+                    workingTemplate = workingTemplate.Replace(keyValue, System.Security.SecurityElement.Escape(value));
                 }
 
                 return workingTemplate;
