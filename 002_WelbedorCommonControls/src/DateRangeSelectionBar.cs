@@ -166,7 +166,7 @@ namespace Welbedor.CommonControls {
             "TrackMaximumDate",
             typeof(DateTime),
             typeof(DateRangeSelectionBar),
-            new FrameworkPropertyMetadata(new DateTime(1985, 1, 1),
+            new FrameworkPropertyMetadata(DateTime.UtcNow,
                 FrameworkPropertyMetadataOptions.AffectsArrange | FrameworkPropertyMetadataOptions.AffectsRender));
 
         /// <summary>
@@ -276,10 +276,10 @@ namespace Welbedor.CommonControls {
 
             if ((retval.HasValue) && (retval.Value))
             {
-                // Only the selected dates are set here. Their callbacks are empty, so the thumb
-                // and track keep their places.
+                // The selected dates are set, then the track and thumb are moved to show them.
                 SelectedStartDate = dsel.StartDate;
                 SelectedEndDate = dsel.EndDate;
+                SetSelection(dsel.StartDate, dsel.EndDate);
             }
         }
 
@@ -802,11 +802,11 @@ namespace Welbedor.CommonControls {
             double dateWidthDays = MaximumDate.Subtract(MinimumDate).TotalDays;
 
             // determine the max zoom index for this data range
+            _currentMaxZoomIndex = 0;
             for (int i = 1; i <= _sysMaxZoomIndex; i++)
             {
                 // Example: a 20-day span passes 4, 7 and 14 days and stops at 30, so the limit is
-                // index 3. A span of 4 days or less leaves the field as it was, since the loop
-                // starts at index 1.
+                // index 3. A span of 4 days or less gives index 0, set before the loop.
                 if (dateWidthDays > ZoomWidths[i])
                 {
                     _currentMaxZoomIndex = i;
@@ -820,9 +820,9 @@ namespace Welbedor.CommonControls {
             // make sure that we aren't currently zoom out too far
             if (_currentZoomIndex > _currentMaxZoomIndex)
             {
-                // The zoom index itself is not lowered here; only the track is reset to the
-                // narrower width.
-                SetCurrentZoom(_currentMaxZoomIndex);
+                // The zoom index is lowered and the track reset to the narrower width.
+                _currentZoomIndex = _currentMaxZoomIndex;
+                SetCurrentZoom(_currentZoomIndex);
             }
         }
 
@@ -881,14 +881,17 @@ namespace Welbedor.CommonControls {
         }
 
         /// <summary>
-        /// Narrows the track by one step. SetCurrentZoom first re-derives the dates for the new
-        /// track, and those dates are then fed back to place the thumb.
+        /// Narrows the track by one step. The selected dates are saved before SetCurrentZoom
+        /// rewrites them, so the thumb is placed back on the dates chosen before zooming.
         /// </summary>
         private void DoZoomIn()
         {
+            DateTime oldStart = this.SelectedStartDate;
+            DateTime oldEnd = this.SelectedEndDate;
+
             _currentZoomIndex--;
             SetCurrentZoom(_currentZoomIndex);
-            this.SetThumbExtentFromDateRange();
+            this.SetThumbExtentFromDateRange(oldStart, oldEnd);
         }
 
         /// <summary>
