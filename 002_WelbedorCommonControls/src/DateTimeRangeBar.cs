@@ -531,6 +531,7 @@ namespace Welbedor.CommonControls
 
                 this.SelectionMinimum = this.SelectionMinimum + newDelta;
                 this.SelectionMaximum = this.SelectionMaximum + newDelta;
+                this.SelectionMinimum = selectionMinimum + newDelta;
 
                 return;
 
@@ -545,6 +546,7 @@ namespace Welbedor.CommonControls
 
             this.SelectionMaximum = this.SelectionMaximum + newDelta;
             this.SelectionMinimum = this.SelectionMinimum + newDelta;
+            this.SelectionMaximum = selectionMaximum + newDelta;
         }
         #endregion
 
@@ -589,7 +591,7 @@ namespace Welbedor.CommonControls
         /// </summary>
         protected void UpdateThumb()
         {
-            Double offset = this.ScreenUnitsPerViewportUnits * this.SelectionMinimum;
+            Double offset = this.ScreenUnitsPerViewportUnits * (this.SelectionMinimum - this.Minimum);
             Double width = this.ScreenUnitsPerViewportUnits * (this.SelectionMaximum - this.SelectionMinimum);
             this.ThumbOffset = offset;
             this.ThumbWidth = width;
