@@ -182,28 +182,27 @@ namespace Welbedor.CommonControls
 			mapTLlatlong1.Lat = TopRightLatLong.Lat > mapBRLatLong.Lat ? mapBRLatLong.Lat : TopRightLatLong.Lat;
 			mapBRLatLong1.Lat = BottomLeftLatLong.Lat < mapTLLatLong.Lat ? mapTLLatLong.Lat : BottomLeftLatLong.Lat;
 
-			// A longitude strictly inside the map's range is kept. Otherwise the +180 on both
-			// sides cancels, so the map's right edge is taken when the marker value is below it
-			// and the marker value is kept when it is at or beyond it. For a map spanning
-			// 160..180, 150 becomes 180 and 185 stays 185.
+			// A longitude strictly inside the map's range is kept. Otherwise the map's right edge
+			// is taken when the marker value is at or beyond it, and the map's left edge when it
+			// is below. For a map spanning 160..180, 150 becomes 160 and 185 becomes 180.
 			if ((TopRightLatLong.Lon > mapTLLatLong.Lon) && (TopRightLatLong.Lon < mapBRLatLong.Lon))
 				mapTLlatlong1.Lon = TopRightLatLong.Lon;
 			else
 			{
-				mapTLlatlong1.Lon = TopRightLatLong.Lon + 180 < mapBRLatLong.Lon + 180
+				mapTLlatlong1.Lon = TopRightLatLong.Lon >= mapBRLatLong.Lon
 															? mapBRLatLong.Lon
-															: TopRightLatLong.Lon;
+															: mapTLLatLong.Lon;
 			}
 
-			// Mirror rule for the left edge: outside the map's open range, a value below the map's
-			// left longitude becomes that left edge, and anything else is kept.
+			// Mirror rule for the left edge: outside the map's open range, a value at or below the
+			// map's left longitude becomes that left edge, and anything else becomes the right edge.
 			if ((BottomLeftLatLong.Lon > mapTLLatLong.Lon) && (BottomLeftLatLong.Lon < mapBRLatLong.Lon))
 				mapBRLatLong1.Lon = BottomLeftLatLong.Lon;
 			else
 			{
-				mapBRLatLong1.Lon = BottomLeftLatLong.Lon + 180 < mapTLLatLong.Lon + 180
+				mapBRLatLong1.Lon = BottomLeftLatLong.Lon <= mapTLLatLong.Lon
 															? mapTLLatLong.Lon
-															: BottomLeftLatLong.Lon;
+															: mapBRLatLong.Lon;
 			}
 			var mapTLlatlong2 = mapHelper.LatLongToMapPoint(mapTLlatlong1);
 			var mapBRLatLong2 = mapHelper.LatLongToMapPoint(mapBRLatLong1);
@@ -216,9 +215,9 @@ namespace Welbedor.CommonControls
 			_outerGeometry.Rect = new Rect(0, 0, mapSize.Width, mapSize.Height);
 
 			// Width is right X minus left X, and height is bottom Y minus top Y because screen Y
-			// grows downwards. Size rejects negative values, so the clipped top-right must lie
-			// right of and above the clipped bottom-left.
-			var mapWindowSize = new Size(mapTLlatlong2.X - mapBRLatLong2.X, mapBRLatLong2.Y - mapTLlatlong2.Y);
+			// grows downwards. Size rejects negative values, so a negative extent is taken as zero.
+			var mapWindowSize = new Size(System.Math.Max(0, mapTLlatlong2.X - mapBRLatLong2.X),
+			                             System.Math.Max(0, mapBRLatLong2.Y - mapTLlatlong2.Y));
 			_innerGeometry.Rect = new Rect(mapBRLatLong2.X, mapTLlatlong2.Y, mapWindowSize.Width,
 																		 mapWindowSize.Height);
 			_windowFrame.Height = mapWindowSize.Height;
