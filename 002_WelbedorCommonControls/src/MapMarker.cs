@@ -112,6 +112,10 @@ namespace Welbedor.CommonControls
 			// A missing or wrongly typed part becomes null instead of throwing;
 			// OnIsHighlightedChanged checks for that null before using the marker part.
 			_marker = GetTemplateChild("PART_Marker") as UIElement;
+			if (_marker != null && !IsHighlighted)
+			{
+				_marker.Opacity = 0;
+			}
 			_shadow = GetTemplateChild("PART_Shadow") as DropShadowEffect;
 			_pulseStoryboard = GetTemplateChild("PART_Animation") as Storyboard;
 		}
