@@ -1,8 +1,8 @@
 /*
  * Converts between latitude/longitude and pixel positions on a map image whose corners are
  * TopLeftLatLong and BottomRightLatLong and whose size is CurrentMapSize. X is linear in longitude
- * in both directions. Forward Y uses the Mercator formula anchored at the bottom edge, while the
- * inverse maps Y linearly using the per-pixel distance from GetMapResKilometres. The static
+ * in both directions. Forward Y uses the Mercator formula anchored at the bottom edge, and the
+ * inverse undoes that same formula from the bottom edge. The static
  * helpers build a temporary instance or work on explicit corners.
  */
 using System;
@@ -28,9 +28,8 @@ namespace Welbedor.CommonControls
     }
 
     /// <summary>
-    /// Longitude inverts the linear X mapping. Latitude takes the per-pixel height from
-    /// GetMapResKilometres times point.Y, scales it by 0.539957 and divides by 60 to get degrees,
-    /// then subtracts that from the top latitude, so it is linear in Y.
+    /// Longitude inverts the linear X mapping. Latitude inverts the Mercator Y mapping used by
+    /// GetPointFromLatLon, measured up from the bottom edge.
     /// </summary>
     private LatLong GetLatLongFromMapPoint(Point point)
     {
@@ -42,22 +41,16 @@ namespace Welbedor.CommonControls
 
       lon = point.X / ((CurrentMapSize.Width) / lonDifference) + originalLeft;
 
-      var mapOrigin = new Point();
+      var mapOrigin = new Point(0, CurrentMapSize.Height);
 
-      double scaling = 1; // Constant = 1...makes no difference, does it?
-      double yOffset = (point.Y - mapOrigin.Y) / -scaling;
-      System.Math.Atan(Math.Exp(yOffset));
+      double scaling = CurrentMapSize.Width / lonDifference * 360.0 / (6.283185307179586); // Mercator radius in pixels.
+      var heroLatitudeRad = BottomRightLatLong.Lat * Math.PI / 180.0;
+      double yOffset = (point.Y - mapOrigin.Y) / -scaling
+                       + 0.5 * Math.Log((1.0 + Math.Sin(heroLatitudeRad)) / (1.0 - Math.Sin(heroLatitudeRad)));
+      var mercatorLat = (2.0 * System.Math.Atan(Math.Exp(yOffset)) - Math.PI / 2.0) * 180.0 / Math.PI;
 
-      // This bit of code is important...it takes account of non-linear latitude
-      // units (nautical miles) to tile the map correctly.
-      var res = GetMapResKilometres(CurrentMapSize);
-      var metersPerDegree = res.Height;
-      var metersInMapY = metersPerDegree * point.Y;
-      var nmInMapY = metersInMapY * 0.539957;
-      var degreesInMapY = nmInMapY / 60.0;
-
-      // Offset from TL lat.
-      lat = TopLeftLatLong.Lat - degreesInMapY;
+      // Mercator latitude measured up from the bottom edge.
+      lat = mercatorLat;
 
       return new LatLong(lat, lon);
     }
