@@ -115,6 +115,13 @@ namespace Welbedor.CommonControls
 			// background switching then return early instead of throwing.
 			_grid = GetTemplateChild("PART_Grid") as Grid;
 
+			//Apply the current ShowTasmanArea image and extents, and follow image size changes
+			if (_map != null)
+			{
+				_map.SizeChanged += OnMapImageSizeChanged;
+			}
+			SetBackgroundMap();
+
 			//Add a SizeChanged handler to move the map and all it's markers when the actual control changes size
 			this.SizeChanged += OnControlSizeChanged;
 		}
@@ -142,6 +149,14 @@ namespace Welbedor.CommonControls
 			MapOffset = new Point(left, top);
 
 			//Update the position of any markers
+			UpdateAllMarkerPositions();
+		}
+
+		//Recompute the map size and offset when the image itself changes size, e.g. after a background swap
+		private void OnMapImageSizeChanged(object sender, SizeChangedEventArgs e)
+		{
+			MapSize = new Size(Math.Round(_map.ActualWidth), Math.Round(_map.ActualHeight));
+			MapOffset = new Point(Math.Round((ActualWidth - MapSize.Width) / 2), Math.Round((ActualHeight - MapSize.Height) / 2));
 			UpdateAllMarkerPositions();
 		}
 		#endregion Event Handlers
@@ -272,6 +287,9 @@ namespace Welbedor.CommonControls
 				MapBottomRightLatLong = NZMapBottomRightLatLong;
 				_map.Source = new BitmapImage(new Uri("pack://application:,,,/CommonControls;component/Images/NZMapA.png"));
 			}
+
+			//Reposition markers against the new extents
+			UpdateAllMarkerPositions();
 		}
 
 		//Update the position of the marker bsed on the current map size and offset
