@@ -341,14 +341,13 @@ namespace Welbedor.CommonControls
         {
             // The index is chosen from the range size first because SetViewportByEndDate reads it.
             _currentZoomIndex = GetInitialZoomIndex();
-            SetViewportByEndDate(MaxDate);
-            // Value is moved to the track end before Minimum, Maximum and ViewportSize are
-            // replaced with 0, 100 and 500; RangeBase coerces Value into the new range, so a Value
-            // above 100 is brought down to 100.
-            Value = Maximum;
+            // Minimum, Maximum and ViewportSize start at 0, 100 and 500 and are then replaced in
+            // hours by SetViewportByEndDate; Value is moved to the track end afterwards.
             Minimum = 0;
             Maximum = 100;
             ViewportSize = 500;
+            SetViewportByEndDate(MaxDate);
+            Value = Maximum;
         }
 
         private void SetViewportByEndDate(DateTime endDate)
@@ -420,12 +419,12 @@ namespace Welbedor.CommonControls
                 var current = Value / Maximum;
                 // Value as a fraction of Maximum, times the track hours; with Maximum equal to
                 // TrackWidthHours, as SetViewportByEndDate leaves it, this is simply Value hours.
-                // Value 60 on a 240 h track gives 60 h, so the end date is 60 h before
-                // MaxDateTrack and a larger Value gives an earlier date.
+                // Value 60 on a 240 h track gives 60 h, so the end date is 60 h after
+                // MinDateTrack and a larger Value gives a later date.
                 var timeHours = TrackWidthHours * current;
                 // The int cast truncates to whole hours, so 59.9 h becomes 59 h.
                 TimeSpan span = new TimeSpan((int)timeHours, 0, 0);
-                return MaxDateTrack.Subtract(span);
+                return MinDateTrack.Add(span);
             }
         }
 
@@ -434,13 +433,13 @@ namespace Welbedor.CommonControls
             get
             {
                 // Same conversion after subtracting ViewportSize from Value, so the offset from
-                // MaxDateTrack is ViewportSize hours smaller: Value 60 with a 12 h viewport on a
+                // MinDateTrack is ViewportSize hours smaller: Value 60 with a 12 h viewport on a
                 // 240 h track at Maximum 240 gives 48 h.
                 var current = (Value - ViewportSize) / Maximum;
                 var timeHours = TrackWidthHours * current;
                 TimeSpan span = new TimeSpan((int)(timeHours), 0, 0);
 
-                return MaxDateTrack.Subtract(span);
+                return MinDateTrack.Add(span);
             }
         }
        
@@ -456,8 +455,8 @@ namespace Welbedor.CommonControls
                 return MaxZoomIndex;
             }
 
-            // find the first one that's below the percent
-            for (Int32 n = 0; n < MaxZoomIndex; n++)
+            // find the largest one that's below the percent
+            for (Int32 n = MaxZoomIndex - 1; n >= 0; n--)
             {
                 if (percent > ZoomFactors[n])
                 {
