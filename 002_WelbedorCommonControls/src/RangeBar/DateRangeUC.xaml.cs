@@ -39,9 +39,9 @@ namespace Welbedor.CommonControls.RangeBar
         public void InitialiseCalendars()
         {
             var rangeMessage = "- Dates must be between "
-                    + MinDate.ToString("dd-MMM-yy hh:mm")
+                    + MinDate.ToString("dd-MMM-yy HH:mm")
                     + " and "
-                    + MaxDate.ToString("dd-MMM-yy hh:mm") + ".";
+                    + MaxDate.ToString("dd-MMM-yy HH:mm") + ".";
                RangeErrorMsg.Text = rangeMessage;
 
             // Borders and messages are cleared after this, so the control opens with no error
