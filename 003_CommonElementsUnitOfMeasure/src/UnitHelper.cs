@@ -341,7 +341,7 @@ public static class UnitHelper
         }
         else if (physPropName.Equals("Relative Height") && measureName.Equals("Metre, Relative"))
         {
-            return SI.DistanceMetre;
+            return NonSI.RelativeHeightMetre;
         }
         else if (physPropName.Equals("Snow Water Equivalent") && measureName.Equals("Rainfall kg/m2"))
         {
