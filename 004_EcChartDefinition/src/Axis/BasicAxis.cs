@@ -121,6 +121,7 @@ namespace EcChartDefinition.Axis
         private Color _fontColorBackup;
         private FontFamily _fontFamilyBackup;
         private long _fontSizeBackup;
+        private Resources.FontWeightType _fontWeightBackup;
 
         public override void BackupData()
         {
@@ -129,6 +130,7 @@ namespace EcChartDefinition.Axis
             _fontColorBackup = FontColourInColor;
             _fontSizeBackup = FontSize;
             _fontFamilyBackup = FontFamily;
+            _fontWeightBackup = FontWeight;
         }
 
         public override void Rollback()
@@ -138,6 +140,7 @@ namespace EcChartDefinition.Axis
             FontColourInColor = _fontColorBackup;
             FontSize = _fontSizeBackup;
             FontFamily = _fontFamilyBackup;
+            FontWeight = _fontWeightBackup;
         }
     }
 }
