@@ -293,7 +293,7 @@ namespace EcChartDefinition.DataSource
 
                 if (!_needYearCalc)
                 {
-                    ClimatologyYearOffset = null;
+                    _yearOffset = null;
                 }
 
                 SetAttribute<BrowsableAttribute>(nameof(ClimatologyYearOffset), value, Browsable);
@@ -301,7 +301,7 @@ namespace EcChartDefinition.DataSource
         }
 
         [Browsable(false)]
-        public bool ClimatologyYearOffsetSepcified
+        public bool ClimatologyYearOffsetSpecified
         {
             get => NeedYearCalculation;
         }
