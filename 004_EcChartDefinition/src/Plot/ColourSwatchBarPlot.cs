@@ -53,7 +53,23 @@ namespace EcChartDefinition.Plot
             base.BackupData();
             _showSwatchKeyBackup = ShowSwatchKey;
             _swatchKeyLocationBackup = SwatchKeyLocation;
-            _rangeBandBackup = RangeBands;
+            _rangeBandBackup = RangeBands?.ConvertAll(CopyRange);
+        }
+
+        private static SwatchColourValueRange CopyRange(SwatchColourValueRange source)
+        {
+            if (source == null) return null;
+            var copy = source is ColourSwatchBarPlotRangeItem item
+                ? new ColourSwatchBarPlotRangeItem { RangeLabelPoint = item.RangeLabelPoint }
+                : new SwatchColourValueRange();
+            copy.Label = source.Label;
+            copy.SwatchColour = source.SwatchColour;
+            copy.UpperLimit = source.UpperLimit;
+            copy.UpperLimitComparisonType = source.UpperLimitComparisonType;
+            copy.LowerLimit = source.LowerLimit;
+            copy.LowerLimitComparisonType = source.LowerLimitComparisonType;
+            copy.UnitsOfMeasure = source.UnitsOfMeasure;
+            return copy;
         }
 
         public override void Rollback()
