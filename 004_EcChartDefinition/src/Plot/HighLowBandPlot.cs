@@ -15,7 +15,7 @@ namespace EcChartDefinition.Plot
   [DisplayName("Hi-Lo Band Plot")]
   public class HighLowBandPlot : NumericPlot
   {
-    [NonSerialized] private Color _shadeColor;
+    [NonSerialized] private Color _shadeColor = PlotDefaultValue.ShadeColorInString.ConvertToColor();
 
     #region Attributes
 
