@@ -20,6 +20,7 @@ namespace EcChartDefinition.Plot
         private Color _markerFillColorBackup;
         private LineStyleType _lineStyletypeBackup;
         private Int64 _markerSizeBackup;
+        private MarkerStyleType _markerStyleBackup;
 
         [Browsable(false)]
         [XmlAttribute("MarkerFillColour")]
@@ -106,6 +107,7 @@ namespace EcChartDefinition.Plot
             _markerFillColorBackup = MarkerFillColourInColor;
             _lineStyletypeBackup = LineType;
             _markerSizeBackup = MarkerSize;
+            _markerStyleBackup = MarkerStyle;
         }
 
         public override void Rollback()
@@ -114,6 +116,7 @@ namespace EcChartDefinition.Plot
             MarkerFillColourInColor = _markerFillColorBackup;
             LineType = _lineStyletypeBackup;
             MarkerSize = _markerSizeBackup;
+            MarkerStyle = _markerStyleBackup;
         }
     }
 }
