@@ -99,8 +99,11 @@ namespace EcChartDefinition.Plot
             set
             {
                 _thinningType = value;
-                this.SetAttribute<BrowsableAttribute>(nameof(SequentialThinningFrequency), true, "browsable");
-                SetThinningFieldsVisibility();
+                if (_enableThinning)
+                {
+                    this.SetAttribute<BrowsableAttribute>(nameof(SequentialThinningFrequency), true, "browsable");
+                    SetThinningFieldsVisibility();
+                }
             }
         }
         private ThinningType _thinningTypeBackup;
