@@ -109,7 +109,7 @@ namespace EcChartDefinition.Plot
             set
             {
                 _showAllSeries = value;
-                this.SetAttribute<BrowsableAttribute>(nameof(this.ShowAccumulationInterval), !_showAllSeries, "browsable");
+                this.SetAttribute<BrowsableAttribute>(nameof(this.ShowAccumulationInterval), !_showAllSeries && _isAccumulationProduct, "browsable");
                 this.SetAttribute<BrowsableAttribute>(nameof(this.AccumulationIntervalSeconds), !_showAllSeries && this.ShowAccumulationInterval, "browsable");
                 this.SetAttribute<BrowsableAttribute>(nameof(this.AccumulationIntervalType), !_showAllSeries && this.ShowAccumulationInterval, "browsable");
             }

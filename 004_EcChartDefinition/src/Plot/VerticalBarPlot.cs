@@ -140,7 +140,7 @@ namespace EcChartDefinition.Plot
             set
             {
                 _showAllSeries = value;
-                this.SetAttribute<System.ComponentModel.BrowsableAttribute>("ShowAccumulationInterval", !_showAllSeries, "browsable");
+                this.SetAttribute<System.ComponentModel.BrowsableAttribute>("ShowAccumulationInterval", !_showAllSeries && _isAccumulationProduct, "browsable");
                 this.SetAttribute<System.ComponentModel.BrowsableAttribute>("AccumulationIntervalSeconds", !_showAllSeries && ShowAccumulationInterval, "browsable");
                 this.SetAttribute<System.ComponentModel.BrowsableAttribute>("AccumulationIntervalType", !_showAllSeries && ShowAccumulationInterval, "browsable");
             }
