@@ -29,6 +29,7 @@ namespace EcChartDefinition.Plot
         // Backing variables for the properties
         private Color _lineColorBackup;
         private string _labelBackup;
+        private Int64 _lineThicknessBackup;
         [NonSerialized]
         private ChartDataSource _dataSource;
 
@@ -100,6 +101,7 @@ namespace EcChartDefinition.Plot
             base.BackupData();
             _lineColorBackup = LineColourInColor;
             _labelBackup = Label;
+            _lineThicknessBackup = LineThickness;
         }
 
         public override void Rollback()
@@ -107,6 +109,7 @@ namespace EcChartDefinition.Plot
             base.Rollback();
             LineColourInColor = _lineColorBackup;
             Label = _labelBackup;
+            LineThickness = _lineThicknessBackup;
         }
     }
 }
