@@ -18,7 +18,7 @@ namespace EcChartDefinition.Plot.Vector
         string _lineColorInString = PlotDefaultValue.WhiteColorInString;
 
         [NonSerialized]
-        Color _lineColor;
+        Color _lineColor = PlotDefaultValue.WhiteColor;
 
         string _arrowFillColorInString = PlotDefaultValue.WhiteColorInString;
 
@@ -58,7 +58,7 @@ namespace EcChartDefinition.Plot.Vector
 
         public VectorPlot()
         {
-            this.SetAttribute<BrowsableAttribute>("LineColourInColor", false, "browsable");
+            PlotStyle = _plotStyle;
             this.SetAttribute<BrowsableAttribute>("GlyphSize", true, "browsable");
         }
 
