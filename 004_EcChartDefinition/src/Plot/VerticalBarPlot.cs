@@ -92,6 +92,8 @@ namespace EcChartDefinition.Plot
 
 
         private bool _showAccumulationIntervalBackup;
+        private double _accumulationIntervalSecondsBackup;
+        private AccumulationIntervalModeType _accumulationIntervalTypeBackup;
 
         [System.ComponentModel.Category("Display")]
         [DisplayName("Show Accumulation Interval")]
@@ -166,6 +168,8 @@ namespace EcChartDefinition.Plot
             _plotShiftSecondsBackup = PlotShiftSeconds;
             _enableBarPaddingBackup = EnableBarPadding;
             _showAccumulationIntervalBackup = ShowAccumulationInterval;
+            _accumulationIntervalSecondsBackup = AccumulationIntervalSeconds;
+            _accumulationIntervalTypeBackup = AccumulationIntervalType;
         }
 
         public override void Rollback()
@@ -177,6 +181,8 @@ namespace EcChartDefinition.Plot
             PlotShiftSeconds = _plotShiftSecondsBackup;
             EnableBarPadding = _enableBarPaddingBackup;
             ShowAccumulationInterval = _showAccumulationIntervalBackup;
+            AccumulationIntervalSeconds = _accumulationIntervalSecondsBackup;
+            AccumulationIntervalType = _accumulationIntervalTypeBackup;
         }
     }
 }
