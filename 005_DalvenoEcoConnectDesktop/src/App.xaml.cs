@@ -91,7 +91,7 @@ namespace Dalveno.EcoConnectDesktop
 			try
 			{
 				var loggingService = ServiceLocator.Current.GetInstance<ILoggingService>();
-				loggingService?.LogError("CurrentDomain Exception: " + e);
+				loggingService?.LogError("CurrentDomain Exception: " + e.ExceptionObject);
 			}
 			catch (Exception)
 			{
