@@ -112,6 +112,8 @@ public partial class MainWindow : Ec3MainWindow
                         return;
                     }
                     await InstallNewVersion(versionInfo);
+                    System.Windows.Application.Current.Shutdown();
+                    return;
                 }
                 else if (versionInfo.IsNewVersionAvailable(currentVersion))
                 {
@@ -433,6 +435,11 @@ public partial class MainWindow : Ec3MainWindow
         catch (Exception e)
         {
             string m = e.Message;
+            ServiceLocator.Current.GetInstance<ILoggingService>().LogException(e, "Error during logout.");
+            IsDbConnected = false;
+            _connectionChecking = false;
+            EnableMainMenu(false);
+            ShowLogin();
         }
     }
 
