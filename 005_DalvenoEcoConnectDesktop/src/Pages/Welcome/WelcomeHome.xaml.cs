@@ -116,6 +116,8 @@ namespace Dalveno.EcoConnectDesktop.Pages.Welcome
 
         protected async void LoadChartView(long eventId)
         {
+            try
+            {
             var parentFrame = FindParentFrame(this);
             if (parentFrame == null)
                 throw new Exception("Could not find parent container.");
@@ -141,6 +143,12 @@ namespace Dalveno.EcoConnectDesktop.Pages.Welcome
 
             // and update the welcome page view
             parentFrame.Content = container;
+            }
+            catch (Exception ex)
+            {
+                ServiceLocator.Current.GetInstance<ILoggingService>().LogException(ex, "Error opening alert.");
+                ModernDialog.ShowMessage("An error occurred opening this alert.  Please see logs.", "Error", MessageBoxButton.OK);
+            }
 
         }
         protected ModernFrame FindParentFrame(DependencyObject child)
