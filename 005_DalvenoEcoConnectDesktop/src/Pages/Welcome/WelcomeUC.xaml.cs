@@ -65,7 +65,18 @@ namespace Dalveno.EcoConnectDesktop.Pages.Welcome
             // Sleeps on the worker rather than the UI thread, so the scrim can render before the
             // layout opens back on the UI scheduler.
             Thread.Sleep(500);
-            Task.Factory.StartNew(() => CallOpenLayout(workspaceId), CancellationToken.None, TaskCreationOptions.None, mainUiScheduler);
+            Task.Factory.StartNew(() =>
+            {
+                try
+                {
+                    CallOpenLayout(workspaceId);
+                }
+                catch (Exception ex)
+                {
+                    Reset();
+                    MessageBox.Show(ex.Message);
+                }
+            }, CancellationToken.None, TaskCreationOptions.None, mainUiScheduler);
         }
 
         private void CallOpenLayout(long workspaceId)
