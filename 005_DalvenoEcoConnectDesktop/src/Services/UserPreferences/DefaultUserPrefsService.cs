@@ -205,10 +205,14 @@ namespace Dalveno.EcoConnectDesktop.Services.UserPreferences
                 {
                     _settings.AppSettingsId = 0;
                 }
+                else
+                {
+                    _settings = result;
+                }
             }
             catch (Exception e)
             {
-                _settings = null;
+                ServiceLocator.Current.GetInstance<ILoggingService>().LogException(e, "Unable to save settings.");
             }
         }
 
@@ -306,7 +310,7 @@ namespace Dalveno.EcoConnectDesktop.Services.UserPreferences
             // name, such as "Dark", yields light.
             get
             {
-                if (_data.DefaultAppTheme.Equals(DarkThemeName))
+                if (DarkThemeName.Equals(_data.DefaultAppTheme))
                 {
                     return new Link { DisplayName = DarkThemeName, Source = DarkThemeSource };
                 }
