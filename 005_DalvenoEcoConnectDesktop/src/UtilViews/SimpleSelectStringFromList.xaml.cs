@@ -3,6 +3,7 @@
  * loads, it preselects InitialSelection, but only if the list contains it.
  */
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Windows.Controls;
 
 namespace Dalveno.EcoConnectDesktop.UtilViews
@@ -10,7 +11,7 @@ namespace Dalveno.EcoConnectDesktop.UtilViews
     /// <summary>
     /// Interaction logic for SimpleSelectStringFromList.xaml
     /// </summary>
-    public partial class SimpleSelectStringFromList : UserControl
+    public partial class SimpleSelectStringFromList : UserControl, INotifyPropertyChanged
   {
 
     public SimpleSelectStringFromList()
@@ -25,7 +26,18 @@ namespace Dalveno.EcoConnectDesktop.UtilViews
 
     public string Prompt { get; set; }
 
-    public string SelectedValue { get; set; }
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    private string _selectedValue;
+    public string SelectedValue
+    {
+      get => _selectedValue;
+      set
+      {
+        _selectedValue = value;
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedValue)));
+      }
+    }
 
     private ObservableCollection<string> _itemsList = new ObservableCollection<string>();
     public ObservableCollection<string> ItemsList
