@@ -4,8 +4,8 @@
  * Initialise must run first; it shows loading placeholders, then either loads each source right
  * away or, for news, workspaces and the catalogue, subscribes to the service's update event until
  * that service reports it is initialised. Alerts are always subscribed, so every alert change
- * rebuilds the feed. Cleanup unsubscribes the news, alert and workspace handlers and the view
- * model's own property listener.
+ * rebuilds the feed. Cleanup unsubscribes the news, alert, workspace and catalogue handlers and the
+ * view model's own property listener.
  */
 using System;
 using System.Collections.Generic;
@@ -154,6 +154,7 @@ namespace Dalveno.EcoConnectDesktop.ViewModel {
       if (_productService != null && !_productService.IsInitialised)
       {
         _productService.CatalogueUpdated += OnCatagueUpdated;
+        EnableSavedWorkspace = _productService.IsInitialised;
       }
 
     }
@@ -169,8 +170,15 @@ namespace Dalveno.EcoConnectDesktop.ViewModel {
       // the service refresh and then rebuilds the alert items.
       if (!SimpleIoc.Default.IsRegistered<IAlertNotificationService>()) return;
 
-      await ServiceLocator.Current.GetInstance<IAlertNotificationService>().Refresh();
-      LoadAlerts();
+      try
+      {
+        await ServiceLocator.Current.GetInstance<IAlertNotificationService>().Refresh();
+        LoadAlerts();
+      }
+      catch (Exception ex)
+      {
+        ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(ex, "Error refreshing alerts in welcome screen.");
+      }
     }
 
     public void Cleanup()
@@ -195,6 +203,7 @@ namespace Dalveno.EcoConnectDesktop.ViewModel {
 
       IWorkspaceManager workspaceManager = ServiceLocator.Current.GetInstance<IWorkspaceManager>();
       if (workspaceManager != null) workspaceManager.LayoutsListUpdated -= OnLayoutsUpdated;
+      if (_productService != null) _productService.CatalogueUpdated -= OnCatagueUpdated;
     }
 
     #region News Items
