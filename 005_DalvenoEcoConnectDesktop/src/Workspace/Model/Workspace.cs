@@ -149,16 +149,17 @@ namespace Dalveno.EcoConnectDesktop.Workspace.Model
         private static Window GetMainWindow() => Application.Current.MainWindow;
 
         /// <summary>
-        /// Captures the main window's rendered size, top-left position and maximised flag into the
-        /// saved data; SerializationData must already be set.
+        /// Captures the main window's normal (restore) size, top-left position and maximised flag
+        /// into the saved data; SerializationData must already be set.
         /// </summary>
         private void UpdateMainWindowProperties()
         {
             var mw = GetMainWindow();
-            var windowSize = new Size(mw.ActualWidth, mw.ActualHeight);
+            var bounds = mw.WindowState == WindowState.Maximized ? mw.RestoreBounds : new Rect(mw.Left, mw.Top, mw.ActualWidth, mw.ActualHeight);
+            var windowSize = bounds.Size;
 
 
-            var windowTopLeft = new Point(mw.Left, mw.Top);
+            var windowTopLeft = bounds.TopLeft;
             var windowMaximised = mw.WindowState == WindowState.Maximized;
             var newEntry = new MainWindowProperties
             {
@@ -508,7 +509,7 @@ namespace Dalveno.EcoConnectDesktop.Workspace.Model
         }
 
         private bool CanRename() {
-            return true;
+            return ActiveDocument != null;
         }
 
         #endregion
