@@ -103,7 +103,11 @@ namespace Dalveno.EcoConnectDesktop.Workspace.View
                 // This check comes after the viewer is built, so a missing model still ends in the
                 // error panel rather than an unhandled exception.
                 if (ContentModel == null)
+                {
+                    ProductViewer.Dispose();
+                    ProductViewer = null;
                     throw new Exception("ContentModel not set.");
+                }
                 ContentModel.ProductModel = productModel;
                 // This subscription is the only route by which closing the pane reaches the viewer
                 // held here.
