@@ -5,6 +5,7 @@
  * ShowDialog returns true.
  */
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Windows;
 
 namespace Dalveno.EcoConnectDesktop.Workspace.View
@@ -12,7 +13,7 @@ namespace Dalveno.EcoConnectDesktop.Workspace.View
     /// <summary>
     /// Interaction logic for PickFromTextListPrompt.xaml
     /// </summary>
-    public partial class PickFromTextListPrompt : Window
+    public partial class PickFromTextListPrompt : Window, INotifyPropertyChanged
     {
         // Title for prompt window
         public string Header { get; set; }
@@ -20,8 +21,19 @@ namespace Dalveno.EcoConnectDesktop.Workspace.View
         //  Prompt for user input
         public string Prompt { get; set; }
 
+        public event PropertyChangedEventHandler PropertyChanged;
+
         // Selected value
-        public string SelectedValue { get; set; }
+        private string _selectedValue;
+        public string SelectedValue
+        {
+            get => _selectedValue;
+            set
+            {
+                _selectedValue = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedValue)));
+            }
+        }
 
         // Collection of items
         private ObservableCollection<string> _itemsList = new ObservableCollection<string>();
