@@ -495,6 +495,7 @@ namespace Dalveno.EcoConnectDesktop.WorkspaceManager
             }
             catch (Exception e)
             {
+                ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(e, "Error occurs when opening product view:");
             }
         }
         
