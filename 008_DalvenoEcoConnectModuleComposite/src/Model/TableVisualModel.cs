@@ -115,7 +115,7 @@ namespace Dalveno.EcoConnect.Module.CompositeTableSys.Model
                         ? new DisplayCell
                         {
                             DisplayValue = productData.ExternalProductId.Contains("visibility_in_air")
-                             ? GetVisibilityValue(converter?.Convert(data.DataValue), productData.ValueFormat)
+                             ? GetVisibilityValue(converter?.Convert(data.DataValue) ?? data.DataValue, productData.ValueFormat)
                              : (converter?.Convert(data.DataValue) ?? data.DataValue).ToString(productData.ValueFormat),
                             RiskLevel = !underAlert ? 0 : indicesData.MinColorValue <= (int)indicesDatum.DataValue ? 3 : 0
                         }
