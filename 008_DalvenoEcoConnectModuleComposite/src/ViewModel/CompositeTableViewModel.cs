@@ -123,6 +123,9 @@ public class
 
             HasError = false;
             _productId = value;
+            ProductSummary = null;
+            _tableDefinition = null;
+            SelectedAnalysisTime = null;
             IsLoading = true;
             ErrorMessage = "";
             Mouse.OverrideCursor = Cursors.Wait;
