@@ -75,6 +75,12 @@ namespace Dalveno.EcoConnect.Module.CompositeTableSys.Viewer
         public event EventHandler ErrorOnLoad;
         public void Dispose()
         {
+            if (_viewModel != null)
+            {
+                _viewModel.ModelLoadCompleted -= ViewModel_ModelLoadCompleted;
+                _viewModel.ErrorOnLoaded -= ViewModel_ErrorOnLoaded;
+                _viewModel.ModelLoadCompleted -= TableViewer.LoadModelCompleted;
+            }
             _viewModel = null;
         }
     }
