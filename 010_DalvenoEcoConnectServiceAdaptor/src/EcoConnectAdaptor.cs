@@ -140,6 +140,8 @@ public class EcoConnectAdaptor
         catch (Exception e)
         {
             _logging?.LogException(e, $"[{templateId}] - Error generating report");
+            reportModel.ReportInString = "Error";
+            reportModel.ErrorMessages = e.Message;
             OnReportCompleted?.Invoke(this, new ReportComplatedEventArgs(reportModel));
         }
     }
