@@ -227,6 +227,7 @@ namespace Dalveno.EcoConnect2.CatalogueService
                 var dataPack = await loader.GetPackFromService(LastUpdate);
                 UpdateAvailable = false;
                 LogMessage("RefreshFromServer: Completed get catalogue pack");
+                if (dataPack != null && !dataPack.Success) dataPack = null;
 
                 if (dataPack != null)
                 {
@@ -235,6 +236,7 @@ namespace Dalveno.EcoConnect2.CatalogueService
                 }
 
                 CompleteModelLoad(dataPack);
+                if (dataPack != null) LastUpdate = dataPack.LastUpdated;
                 LogMessage("RefreshFromServer: Completed loading Model");
             }
             catch (Exception ex)
@@ -635,6 +637,14 @@ namespace Dalveno.EcoConnect2.CatalogueService
                             cSum.DataStart = extent.DataStart;
                             cSum.DataEnd = extent.DataEnd;
                             cSum.LastIngestion = extent.LatestIngestion;
+                            if (extent.DataStart.HasValue && extent.DataStart.Value < dataStart)
+                            {
+                                dataStart = extent.DataStart.Value;
+                            }
+                            if (extent.DataEnd.HasValue && extent.DataEnd.Value > dataEnd)
+                            {
+                                dataEnd = extent.DataEnd.Value;
+                            }
                             if (cSum is ForecastProductSummary)
                             {
                                 var comp_fc = contained.Summary as ForecastProductSummary;
