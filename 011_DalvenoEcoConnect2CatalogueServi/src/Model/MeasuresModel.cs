@@ -50,8 +50,18 @@ namespace Dalveno.EcoConnect2.CatalogueService.Model
         public void Refresh(List<ProductMeasure> measures)
         {
             _measures.Clear();
+            _reverseLookup.Clear();
             foreach (ProductMeasure m in measures)
             {
+                IUnit u = UnitHelper.FindUnitForMeasure(m.PhysicalPropertyName, m.MeasureName);
+                if (u != null)
+                {
+                    m.Units = u;
+                    if (!_reverseLookup.ContainsKey(u))
+                    {
+                        _reverseLookup.Add(u, m);
+                    }
+                }
                 _measures.Add(m);
             }
             NotifyModelChanged();
