@@ -201,8 +201,8 @@ namespace Dalveno.EcoConnect2.CatalogueService.ViewModel
         private string BuildRangeLimitMessage()
         {
             if (_enableRangeLimits)
-                return "Data is available between " + _minDateTime.ToString("dd-MMM-yyyy hh:mm") + " and " +
-                       _maxDateTime.ToString("dd-MMM-yyyy hh:mm") + ".";
+                return "Data is available between " + _minDateTime.ToString("dd-MMM-yyyy HH:mm") + " and " +
+                       _maxDateTime.ToString("dd-MMM-yyyy HH:mm") + ".";
 
             // Gives an empty string when limits are off, so a bound label shows nothing.
             return "";
