@@ -101,6 +101,7 @@ namespace Dalveno.EcoConnect2.CatalogueService.ViewModel
             ShowLaunch = false;
             ShowSelect = true;
             LimitToDataProduct = true;
+            LimitToChartProduct = false;
         }
 
         public void SetBrowseMode()
