@@ -106,12 +106,12 @@ namespace Dalveno.EcoConnect2.ECAlertManager.Notification;
         {
             try
             {
-                var alertEvent = CurrentEvents.FirstOrDefault(c => c.EventId == eventId);
+                var alertEvent = CurrentEvents?.FirstOrDefault(c => c.EventId == eventId);
                 if (alertEvent is not null)
                 {
                     alertEvent.HasAcknowledged = true;
                     await EcoConnectAlertUserService.SaveAlertEvent(alertEvent);
-                    CurrentEvents.Remove(alertEvent);
+                    CurrentEvents?.Remove(alertEvent);
                 }
 
                 this.InvokeAlertsChanged();
@@ -120,7 +120,6 @@ namespace Dalveno.EcoConnect2.ECAlertManager.Notification;
             {
                 var logger = ServiceLocator.Current.GetInstance<ILoggingService>();
                 logger?.LogException(e, "Error acknowledging alert in AlertNotifyService.");
-                throw;
             }
         }
 
