@@ -49,7 +49,7 @@ namespace Dalveno.EcoConnect2.ECCommonProduct.Model
             double lon;
             try
             {
-                lat = Convert.ToDouble(split[0]);
+                lat = Convert.ToDouble(split[0], CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {
@@ -58,7 +58,7 @@ namespace Dalveno.EcoConnect2.ECCommonProduct.Model
 
             try
             {
-                lon = Convert.ToDouble(split[1]);
+                lon = Convert.ToDouble(split[1], CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {
@@ -70,9 +70,9 @@ namespace Dalveno.EcoConnect2.ECCommonProduct.Model
 
         public override string ToString()
         {
-            // Writes the same comma-separated shape that Parse reads, using the current culture's
+            // Writes the same comma-separated shape that Parse reads, using the invariant culture's
             // number format.
-            return $"{Lat},{Lon}";
+            return string.Format(CultureInfo.InvariantCulture, "{0},{1}", Lat, Lon);
         }
 
         public string Format()
