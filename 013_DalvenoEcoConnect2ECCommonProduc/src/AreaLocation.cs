@@ -55,10 +55,10 @@ namespace Dalveno.EcoConnect2.ECCommonProduct.Model
         {
             StringBuilder builder = new StringBuilder();
             // The top-right corner is written first. Each value is rounded to at most three
-            // decimals in the current culture, keeps its sign and drops a zero integer part, so
-            // Lat -33.86789, Lon 0.5 gives "{TR:-33.868, .5}, ".
-            builder.AppendFormat("{{TR:{0:#.###}, {1:#.###}}}, ", TopRightLatLong.Lat, TopRightLatLong.Lon);
-            builder.AppendFormat("{{BL:{0:#.###}, {1:#.###}}}", BottomLeftLatLong.Lat, BottomLeftLatLong.Lon);
+            // decimals in the current culture and keeps its sign, so Lat -33.86789, Lon 0.5 gives
+            // "{TR:-33.868, 0.5}, ".
+            builder.AppendFormat("{{TR:{0:0.###}, {1:0.###}}}, ", TopRightLatLong.Lat, TopRightLatLong.Lon);
+            builder.AppendFormat("{{BL:{0:0.###}, {1:0.###}}}", BottomLeftLatLong.Lat, BottomLeftLatLong.Lon);
             return builder.ToString();
         }
 

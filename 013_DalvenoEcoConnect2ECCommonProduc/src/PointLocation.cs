@@ -25,7 +25,7 @@ namespace Dalveno.EcoConnect2.ECCommonProduct.Model
             StringBuilder builder = new StringBuilder();
             // Reads the field directly and rounds each value to at most three decimals, for
             // example "Lat: -33.868, Lon: 151.2".
-            builder.AppendFormat("Lat: {0:#.###}, Lon: {1:#.###}", _latLong.Lat, _latLong.Lon);
+            builder.AppendFormat("Lat: {0:0.###}, Lon: {1:0.###}", _latLong.Lat, _latLong.Lon);
             return builder.ToString();
         }
     }
