@@ -38,12 +38,17 @@ namespace Dalveno.EcoConnect2.ECCommonServices.Product.Placeholder
         #region IProductViewer
 
         /// <summary>
-        /// Reads productSummary.Name without a check, so a null summary throws
-        /// NullReferenceException. For a summary named Rainfall, the label becomes Placeholder
+        /// When hasError is set, the label shows errorMessage; otherwise productSummary.Name is
+        /// read without a check. For a summary named Rainfall, the label becomes Placeholder
         /// viewer for product: Rainfall.
         /// </summary>
         public void OnProductSummaryUpdated(bool hasError, string errorMessage, ProductSummary productSummary)
         {
+            if (hasError)
+            {
+                textBlock.Text = errorMessage;
+                return;
+            }
             textBlock.Text = "Placeholder viewer for product: " + productSummary.Name;
         }
 
