@@ -128,7 +128,7 @@ namespace Dalveno.EcoConnect2.Module.FwSys
             }
             catch (Exception)
             {
-                throw new Exception("Unknow product class.");
+                throw;
             }
 
             throw new Exception("Unknow product class.");
