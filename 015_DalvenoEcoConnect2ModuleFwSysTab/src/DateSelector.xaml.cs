@@ -77,7 +77,7 @@ namespace Dalveno.EcoConnect2.Module.FwSys.TableViewer
         public DateTime GetSelectedDateTime()
         {
             if (Selector.SelectedDate != null &&
-                Selector.SelectedDate >= MinDate &&
+                Selector.SelectedDate >= MinDate.Date &&
                 Selector.SelectedDate <= MaxDate)
             {
                 var date = Selector.SelectedDate.Value;
