@@ -71,12 +71,13 @@ namespace DALVENO.EcoConnect2.Module.Image.Download
             if (this.SelectedFileRB.IsChecked.GetValueOrDefault(false) == true)
             {
                 this.ProgressSubGrid.Visibility = Visibility.Visible;
+                String s = "Download completed.";
                 try
                 {
                     var itemModel = this.Model.CurrentImageSeries.FirstOrDefault(p => p.IsSelected);
                     byte[] imageData = itemModel.ImageData;
                     if (imageData == null)
-                        return;
+                        throw new InvalidOperationException("The image data is not available yet.");
                     MemoryStream stream = new MemoryStream(imageData);
                     BitmapImage biSrc = new BitmapImage();
                     biSrc.BeginInit();
@@ -86,10 +87,10 @@ namespace DALVENO.EcoConnect2.Module.Image.Download
                 }
                 catch (Exception x)
                 {
-                    String s = "Error: " + x.Message;
+                    s = "Error: " + x.Message;
                 }
                 this.ProgressSubGrid.Visibility = Visibility.Hidden;
-                ModernDialog.ShowMessage("Download completed.", "Download images", MessageBoxButton.OK);
+                ModernDialog.ShowMessage(s, "Download images", MessageBoxButton.OK);
             }
         }
 
@@ -130,6 +131,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Download
 
         ExportHelper helper;
         bool _hasCancelled = false;
+        string _lastExportMessage = null;
 
         private void OnCancelDownload(object sender, RoutedEventArgs e)
         {
@@ -139,6 +141,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Download
         private void BeginExport()
         {
             this._hasCancelled = false;
+            this._lastExportMessage = null;
 
             if (this.SelectedFileRB.IsChecked.GetValueOrDefault(false))
                 this.helper.DownloadMode = ExportHelper.Mode.CurrentImage;
@@ -189,6 +192,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Download
         {
             if ((this._hasCancelled == true) || (exportResponse == null) || (exportResponse.Succeeded == false))
             {
+                this._lastExportMessage = exportResponse != null ? exportResponse.Message : null;
                 ConcludeExportSession();
                 return;
             }
@@ -252,8 +256,14 @@ namespace DALVENO.EcoConnect2.Module.Image.Download
             bool wasComplete = this.helper.IsComplete;
             bool hasCancelled = this._hasCancelled;
 
+            string message = "Download completed.";
+            if (hasCancelled)
+                message = "Download cancelled.";
+            else if (!wasComplete)
+                message = "Error: " + this._lastExportMessage;
+
             this.ProgressSubGrid.Visibility = Visibility.Hidden;
-            ModernDialog.ShowMessage("Download completed.", "Download images", MessageBoxButton.OK);
+            ModernDialog.ShowMessage(message, "Download images", MessageBoxButton.OK);
 
             if (this.helper.IsComplete)
             {
