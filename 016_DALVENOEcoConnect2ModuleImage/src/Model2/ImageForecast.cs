@@ -10,7 +10,7 @@ using System.ComponentModel;
 
 namespace DALVENO.EcoConnect2.Module.Image.Model2
 {
-    public class ImageForecast
+    public class ImageForecast : INotifyPropertyChanged
     {
         private long _forecastID;
         public long ForecastId { 
