@@ -105,7 +105,9 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
             set
             {
                 _validityDateTime = value;
+                _shortDescription = null;
                 OnPropertyChanged("ValidityDateTime");
+                OnPropertyChanged("ShortDescription");
             }
         }
 
@@ -222,7 +224,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
             IsSelected = false;
             
             ImageData = LoadingImageBytes;
-            _thumbnail = _sharedLoadingThumbnail;
+            Thumbnail = _sharedLoadingThumbnail;
         }
     }
 }
