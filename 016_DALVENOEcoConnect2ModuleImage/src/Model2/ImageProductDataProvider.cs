@@ -134,6 +134,7 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
             {
                 var logger = ServiceLocator.Current.GetInstance<ILoggingService>();
                 logger?.LogException(ex, $"Error when loading image {imageModel.ImageId}");
+                imageModel = null;
             }
             finally
             {
