@@ -253,8 +253,8 @@ namespace DALVENO.EcoConnect2.Module.Image.Model2
             if (_currentSlot != null && nextSlot != null && _intervalDivider > 0)
             {
 
-                // The wrap from last to first has a negative gap, so the fallback is used.
-                if (nextSlot.ValidityTime < _currentSlot.ValidityTime)
+                // The wrap from last to first has a negative or zero gap, so the fallback is used.
+                if (nextSlot.ValidityTime <= _currentSlot.ValidityTime)
                     return millis;
 
                 var diff = nextSlot.ValidityTime.Subtract(_currentSlot.ValidityTime);
