@@ -342,7 +342,7 @@ namespace DALVENO.EcoConnect2.Module.Image.ViewModels
         private void ShowAllDataSeries()
         {
             ForecastImageProductModel forecastModel = CurrentModel as ForecastImageProductModel;
-            if (forecastModel == null) return;
+            if (forecastModel == null || SelectedItem == null) return;
 
             IsDefaultView = false;
             forecastModel.GetImages(SelectedItem.ValidityDateTime);
@@ -350,7 +350,7 @@ namespace DALVENO.EcoConnect2.Module.Image.ViewModels
 
         private void DisplayDefaultSeries()
         {
-            var validityDate = SelectedItem.ValidityDateTime;
+            var validityDate = SelectedItem?.ValidityDateTime;
             var forecastModel = CurrentModel as ForecastImageProductModel;
             if (forecastModel == null) return;
 
@@ -487,6 +487,7 @@ namespace DALVENO.EcoConnect2.Module.Image.ViewModels
 
         private void StartAnimation()
         {
+            StopAnimation();
             _dispatcherTimer = new DispatcherTimer();
             _dispatcherTimer.Tick += OnDispatcherTimerTick;
 
@@ -512,6 +513,8 @@ namespace DALVENO.EcoConnect2.Module.Image.ViewModels
         {
             List<ImageItemModel> enabledItems = CurrentModel.CurrentImageSeries.Where(i => i.IsEnabled).OrderBy(i => i.ValidityDateTime).ToList();
 
+            if (enabledItems.Count == 0) return;
+
             int ind = enabledItems.IndexOf(SelectedItem);
             SelectedItem = enabledItems[ind == enabledItems.Count - 1 ? 0 : ind + 1];
         }
@@ -534,6 +537,9 @@ namespace DALVENO.EcoConnect2.Module.Image.ViewModels
         #region Disposable
         public void Dispose()
         {
+            StopAnimation();
+            if (_isAnimating)
+                ImageSynchroniser.Instance.DetachViewer(this);
             CurrentModel = null;
             CurrentView = null;
         }
