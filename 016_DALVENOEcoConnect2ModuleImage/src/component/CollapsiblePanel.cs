@@ -221,6 +221,11 @@ public class CollapsiblePanel : ContentControl
                 if (content != null)
                 {
                     height = content.Height;
+                    if (double.IsNaN(height))
+                    {
+                        content.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                        height = content.DesiredSize.Height;
+                    }
                 }
                 if (this.HideExpanderWhenCollapsed)
                 {
@@ -236,7 +241,8 @@ public class CollapsiblePanel : ContentControl
             {
                 From = 0,
                 To = this.ExpandToHeight,
-                Duration = new Duration(TimeSpan.FromMilliseconds(this.ExpandAnimationDuration))
+                Duration = new Duration(TimeSpan.FromMilliseconds(this.ExpandAnimationDuration)),
+                FillBehavior = FillBehavior.Stop
             };
             Storyboard sb = new Storyboard();
             sb.Completed += this.OnExpandHeightCompleted;
@@ -275,6 +281,11 @@ public class CollapsiblePanel : ContentControl
                 if (content != null)
                 {
                     width = content.Width;
+                    if (double.IsNaN(width))
+                    {
+                        content.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                        width = content.DesiredSize.Width;
+                    }
                 }
                 if (this.HideExpanderWhenCollapsed)
                 {
@@ -290,7 +301,8 @@ public class CollapsiblePanel : ContentControl
             {
                 From = 0,
                 To = this.ExpandToWidth,
-                Duration = new Duration(TimeSpan.FromMilliseconds(this.ExpandAnimationDuration))
+                Duration = new Duration(TimeSpan.FromMilliseconds(this.ExpandAnimationDuration)),
+                FillBehavior = FillBehavior.Stop
             };
             Storyboard sb = new Storyboard();
             sb.Completed += this.OnExpandWidthCompleted;
