@@ -205,6 +205,8 @@ namespace DALVENO.EcoConnect2.Module.Image.component
         private static void OnZoomChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var ic = (ImageControl)d;
+            if (ic._scaleTransform is null)
+                return;
 
             if (ic.Zoom.Equals(0d))
             {
@@ -232,6 +234,8 @@ namespace DALVENO.EcoConnect2.Module.Image.component
         private static void OnLeftOffsetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var ic = (ImageControl)d;
+            if (ic._scrollViewer is null)
+                return;
             if (ic._scrollViewer.HorizontalOffset.Equals(ic.LeftOffset))
                 return;
 
@@ -248,6 +252,8 @@ namespace DALVENO.EcoConnect2.Module.Image.component
         private static void OnTopOffsetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var ic = (ImageControl)d;
+            if (ic._scrollViewer is null)
+                return;
             if (ic._scrollViewer.VerticalOffset.Equals(ic.TopOffset))
                 return;
 
@@ -813,6 +819,7 @@ namespace DALVENO.EcoConnect2.Module.Image.component
             };
 
             var storyboard = new Storyboard();
+            storyboard.FillBehavior = FillBehavior.Stop;
             storyboard.Completed += OnTransitionCompletedAtoB;
 
             storyboard.Children.Add(doubleAnimation0to1);
@@ -843,6 +850,7 @@ namespace DALVENO.EcoConnect2.Module.Image.component
             };
 
             var storyboard = new Storyboard();
+            storyboard.FillBehavior = FillBehavior.Stop;
             storyboard.Completed += OnTransitionCompletedBtoA;
 
             storyboard.Children.Add(doubleAnimation0to1);
