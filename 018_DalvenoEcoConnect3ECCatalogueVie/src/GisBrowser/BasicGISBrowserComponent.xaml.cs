@@ -46,6 +46,14 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
                 InitialiseMap();
             };
 
+            Unloaded += (object sender, RoutedEventArgs args) =>
+            {
+                if (_prodCatSvc != null)
+                {
+                    _prodCatSvc.CatalogueUpdated -= CatalogueServiceUpdated;
+                }
+            };
+
             var mvm = new MapViewModel();
             DataContext = mvm;
         }
@@ -90,6 +98,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
 
         private void InitializeGraphicLayer()
         {
+            if (_prodCatSvc == null) return;
             var allUserLocations = _prodCatSvc.AllUserLocations();
             AddGraphicLayer(allUserLocations);
         }
@@ -138,6 +147,8 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
 
         List<ProductSummary> _searchResults = new List<ProductSummary>();
 
+        int _searchVersion;
+
         private async void DoSearch(string term)
         {
             if (_prodCatSvc == null)
@@ -145,7 +156,14 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
                 return;
             }
 
+            var searchVersion = ++_searchVersion;
+
             List<ProductSummary> results = NeedFilter ? await Task.Factory.StartNew(() => _prodCatSvc.SearchDataStreamProducts(term, IncludeObs, IncludeForecasts, IncludeObsConstants)) : await Task.Factory.StartNew(() => _prodCatSvc.SearchProducts(term));
+
+            if (searchVersion != _searchVersion)
+            {
+                return;
+            }
 
             if (NeedFilter == false)
             {
@@ -261,6 +279,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
                     }
                     else
                     {
+                        _prodCatSvc.CatalogueUpdated -= CatalogueServiceUpdated;
                         _prodCatSvc.CatalogueUpdated += CatalogueServiceUpdated;
                     }
                 }
@@ -276,6 +295,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
         {
             if (_prodCatSvc.IsInitialised)
             {
+                _prodCatSvc.CatalogueUpdated -= CatalogueServiceUpdated;
                 InitMapFilter();
             }
         }
@@ -524,6 +544,11 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
             {
                 if (Map.Layers["FlagsGraphicsLayer"] is GraphicsLayer identLayer)
                 {
+                    foreach (var graphic in _identGraphics)
+                    {
+                        identLayer.Graphics.Remove(graphic);
+                    }
+                    _identGraphics.Clear();
                     identLayer.Graphics.Remove(_identGraphic);
                     _identGraphic = null;
                 }
@@ -536,6 +561,8 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
         }
 
         Graphic _identGraphic;
+
+        private readonly List<Graphic> _identGraphics = new List<Graphic>();
 
         private void ShowPinBeginFind(string epid)
         {
@@ -577,6 +604,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
                     _identGraphic.Attributes.Add("Location", loc);
 
                     identLayer.Graphics.Add(_identGraphic);
+                    _identGraphics.Add(_identGraphic);
                 }
                 catch (Exception ex)
                 {
