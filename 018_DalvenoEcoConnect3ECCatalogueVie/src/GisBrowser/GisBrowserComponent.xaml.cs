@@ -54,6 +54,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
         private Graphic _identGraphic;
         private MapUIContainer _mapIOToolContainer;
         private bool rmbEnabled;
+        private bool _alertsChangedAttached;
 
         public GisBrowserComponent()
         {
@@ -222,7 +223,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
                     {
                         if (loc.Key is PointLocation location)
                         {
-                            if (location.Name != "Regional")
+                            if (location.Name != "Regional" && location.LatLong != null)
                             {
                                 var g = new Graphic
                                 {
@@ -240,7 +241,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex);
+                ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(ex, "Error loading alerts:");
             }
         }
 
@@ -332,6 +333,9 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
             if (service.IsInitialised)
                 LoadAlerts();
 
+            if (_alertsChangedAttached)
+                return;
+            _alertsChangedAttached = true;
             service.AlertsChanged += (sender, e) => LoadAlerts();
         }
 
@@ -348,6 +352,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
                 return;
             }
 
+            _prodCatSvc.CatalogueUpdated -= CatalogueServiceUpdated;
             _prodCatSvc.CatalogueUpdated += CatalogueServiceUpdated;
         }
 
