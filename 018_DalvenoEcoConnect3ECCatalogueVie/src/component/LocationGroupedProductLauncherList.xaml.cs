@@ -82,7 +82,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.component
                 // Runs before filtering, so LimitToDataProduct reflects the browser model's
                 // current setting for this list.
                 RefreshModesFromBrowserModel();
-                if (LimitToDataProduct)
+                if (LimitToDataProduct && value != null)
                 {
                     AddDataStreamProducts(value);
                 }
@@ -318,7 +318,20 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.component
             OpenInfoPane();
             // Replaces the row's summary with the one the service returns for its ProductId. That
             // result, not the list item, is shown and passed to listeners.
-            prod = await pcs.GetLiveProductSummary(prod.ProductId);
+            try
+            {
+                prod = await pcs.GetLiveProductSummary(prod.ProductId);
+            }
+            catch (Exception ex)
+            {
+                CloseInfoPane();
+                ILoggingService iLog = ServiceLocator.Current.GetInstance<ILoggingService>();
+                if (iLog != null)
+                {
+                    iLog.LogException(ex, "Error occurs:");
+                }
+                return;
+            }
             InfoViewer.SetProductSummary(prod);
             RaiseViewProductInfoEvent(prod);
         }

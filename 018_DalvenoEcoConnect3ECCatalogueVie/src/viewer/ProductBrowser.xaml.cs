@@ -4,6 +4,7 @@
  * summary beside the list. Open, select and add-to-MyEc go from the list to the shared
  * ProductBrowserProperties, whose mode the host sets.
  */
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -12,6 +13,7 @@ using Dalveno.EcoConnect2.CatalogueService.Model;
 using Dalveno.EcoConnect2.CatalogueService.VisualComponents;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using Dalveno.EcoConnect2.ECCommonServices.Catalogue;
+using Dalveno.EcoConnect2.ECCommonServices.Logging;
 using Microsoft.Practices.ServiceLocation;
 
 namespace Dalveno.EcoConnect3.ECCatalogueViewer.viewer
@@ -77,7 +79,15 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.viewer
         {
             InfoViewer.Visibility = Visibility.Visible;
             InfoViewer.ClearData();
-            InfoViewer.SetProductSummary(await _prodCatSvc.GetLiveProductSummary(e.ProductSummary.ProductId));
+            try
+            {
+                InfoViewer.SetProductSummary(await _prodCatSvc.GetLiveProductSummary(e.ProductSummary.ProductId));
+            }
+            catch (Exception ex)
+            {
+                InfoViewer.Visibility = Visibility.Collapsed;
+                ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(ex, "Error showing product info:");
+            }
         }
     }
 }
