@@ -71,6 +71,11 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.View
 
         private void OnCancelSelector(object sender, RoutedEventArgs e)
         {
+            ProductBrowserProperties properties = ProductBrowserProperties.GetProductBrowserProperties();
+            if (null != properties)
+            {
+                properties.ExecProduct -= ProductSelected;
+            }
             CloseInfoPane(ProductSelectorGrid);
             _viewModel.SetSelectedProduct(null);
         }
