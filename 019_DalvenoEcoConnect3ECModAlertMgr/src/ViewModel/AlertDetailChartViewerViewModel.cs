@@ -138,7 +138,7 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
         /// <summary>
         /// Every failure in fetching, spec building or chart building lands in the single catch
         /// below. Message fields that were already assigned keep their values, and
-        /// ChartSpecAvailable is left unchanged.
+        /// ChartSpecAvailable is set to false.
         /// </summary>
         public async Task LoadEventData(long eventId)
         {
@@ -158,12 +158,15 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
 
                 BandedChart chartSpec = BuildChartDef(specs);
                 ChartSpec = chartSpec;
+                HasError = false;
+                ErrorMessage = null;
                 ChartSpecAvailable = true;
                 NotifyChartSpecUpdated();
             }
             catch (Exception ex)
             {
                 ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(ex, "Error getting alert detail.");
+                ChartSpecAvailable = false;
                 HasError = true;
                 ErrorMessage = ex.Message;
                 NotifyChartSpecUpdated();
