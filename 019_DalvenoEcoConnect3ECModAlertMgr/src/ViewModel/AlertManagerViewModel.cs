@@ -31,6 +31,7 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
         private static AlertManagerViewModel _instance;
         private bool _isLoadingDefinition;
         private bool _productServiceInitialized;
+        private IProductCatalogueService _productCat;
 
         public static AlertManagerViewModel Instance => _instance ?? ReInstance();
 
@@ -188,10 +189,9 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
 
                 if (productCat != null && !productCat.IsInitialised)
                 {
-                    productCat.CatalogueUpdated += (sender, e) =>
-                    {
-                        ProductCatInitialised = productCat.IsInitialised;
-                    };
+                    _productCat = productCat;
+                    productCat.CatalogueUpdated -= OnCatalogueUpdated;
+                    productCat.CatalogueUpdated += OnCatalogueUpdated;
                 }
                 
                 OnPropertyChanged("ProductCatInitialised");
@@ -208,6 +208,11 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
                 var loggingService = ServiceLocator.Current.GetInstance<ILoggingService>();
                 loggingService?.LogException(exception, "Alerts list invalid.");
             }
+        }
+
+        private void OnCatalogueUpdated(object sender, EventArgs e)
+        {
+            ProductCatInitialised = _productCat?.IsInitialised ?? false;
         }
 
         public ObservableCollection<AlertEvent> AlertEvents
@@ -363,8 +368,16 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
             if (ModernDialog.ShowMessage(msg, "Delete confirmation", MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 return;
 
-            await AlertServiceAdapter.GetInstance().DeleteDefinitionById(def.Definition.AlertDefinitionId);
-            LoadAlertDefinitions();
+            try
+            {
+                await AlertServiceAdapter.GetInstance().DeleteDefinitionById(def.Definition.AlertDefinitionId);
+                await LoadAlertDefinitions();
+            }
+            catch (Exception e)
+            {
+                ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(e, "Unable to delete alert.");
+                ModernDialog.ShowMessage("An error occurred deleting this alert.", "Delete alert", MessageBoxButton.OK);
+            }
         }
 
         private void CopyDefinition(object item)
@@ -434,9 +447,17 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
 
 
 
-            CurrentAlert.Definition.AlertDefinitionId = await adapter.SaveDefinition(CurrentAlert) ?? 0;
-            LoadAlertDefinitions();
-            NavigateToSettingHome();
+            try
+            {
+                CurrentAlert.Definition.AlertDefinitionId = await adapter.SaveDefinition(CurrentAlert) ?? 0;
+                await LoadAlertDefinitions();
+                NavigateToSettingHome();
+            }
+            catch (Exception e)
+            {
+                ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(e, "Unable to save alert.");
+                ModernDialog.ShowMessage("An error occurred saving this alert.", "Save alert", MessageBoxButton.OK);
+            }
         }
 
         private bool CanSave()
@@ -473,6 +494,8 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
 
 
             CurrentConditions.Remove(cond);
+            for (var i = 0; i < CurrentConditions.Count; i++)
+                CurrentConditions[i].Index = i;
             OnPropertyChanged("CurrentConditions");
 
 
@@ -489,15 +512,23 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
         private async Task LoadAlertDefinitions()
         {
             IsLoadingDefinition = true;
-            var adapter = AlertServiceAdapter.GetInstance();
-            var definitions = await adapter.LoadAlerts();
-            Alerts = new ObservableCollection<Alert>(definitions);
-            OnPropertyChanged("Alerts");
-            IsLoadingDefinition = false;
+            try
+            {
+                var adapter = AlertServiceAdapter.GetInstance();
+                var definitions = await adapter.LoadAlerts();
+                Alerts = new ObservableCollection<Alert>(definitions);
+                OnPropertyChanged("Alerts");
+            }
+            finally
+            {
+                IsLoadingDefinition = false;
+            }
         }
 
         public void Dispose()
         {
+            if (_productCat != null)
+                _productCat.CatalogueUpdated -= OnCatalogueUpdated;
             AlertServiceAdapter.GetInstance().Dispose();
             RecipientsViewModel.Instance.Dispose();
             _instance = null;
