@@ -393,7 +393,7 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
                 String desc = ThresholdDirection.Equals("U") ? "Greater than " : "Less than ";
 
                 desc += ((double) ThresholdValue).ToString("G");
-                desc = desc + " " + ThresholdUnit.DisplayString + " for at least ";
+                desc = desc + " " + ThresholdUnit?.DisplayString + " " + DelayDescription + " ";
                 desc = desc + ThresholdDelayInHour.ToString("G") + " hours.";
 
                 ThresholdDescription = desc;
