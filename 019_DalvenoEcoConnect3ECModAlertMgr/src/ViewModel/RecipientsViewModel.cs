@@ -108,7 +108,7 @@ namespace Dalveno.EcoConnect3.ECModAlertMgr.ViewModel
                 OnPropertyChanged("Filter");
 
                 // Runs CustomFilter again over every system user.
-                _allSystemRecipients.Refresh();
+                _allSystemRecipients?.Refresh();
             }
         }
 
