@@ -70,8 +70,15 @@ namespace Dalveno.EcoConnect3.ECModBulkDownload.View
 				{
 					// Load live summary from service
 					var summary = e.ProductSummary;
-					summary = await catalogueSvc.GetLiveProductSummary(summary.ProductId);
-					_viewModel.SelectedProduct = summary;
+					try
+					{
+						summary = await catalogueSvc.GetLiveProductSummary(summary.ProductId);
+						_viewModel.SelectedProduct = summary;
+					}
+					catch (Exception ex)
+					{
+						MessageBox.Show(ex.Message);
+					}
 				}
 			}
 			
