@@ -165,12 +165,12 @@ namespace Dalveno.EcoConnect3.ECModBulkDownload.ViewModel
         {
             // A product with no DataStart counts as DateTime.MinValue, which then becomes the
             // earliest date in the range.
-            get => SelectedProducts?.Select(p => p.DataStart ?? default).MinBy(v => v.ToLocalTime());
+            get => SelectedProducts?.Select(p => (DateTime?)(p.DataStart ?? default)).MinBy(v => v?.ToLocalTime());
         }
 
         public DateTime? AvailableEndDate
         {
-            get => SelectedProducts?.Select(p => p.DataEnd ?? default).MaxBy(v => v.ToLocalTime());
+            get => SelectedProducts?.Select(p => (DateTime?)(p.DataEnd ?? default)).MaxBy(v => v?.ToLocalTime());
         }
 
         public ObservableCollection<BulkTaskInfoModel> CurrentBulkTasks { get; set; }
@@ -219,6 +219,7 @@ namespace Dalveno.EcoConnect3.ECModBulkDownload.ViewModel
             GetBulkTaskInfoById(id.Value);
 
             SelectedProducts.Clear();
+            SelectedProduct = null;
             OnPropertyChanged(nameof(SelectedProducts));
             OnPropertyChanged(nameof(HasProducts));
         }
@@ -313,6 +314,7 @@ namespace Dalveno.EcoConnect3.ECModBulkDownload.ViewModel
         public void DeleteSelectedProduct(ProductSummary selectedProduct)
         {
             SelectedProducts.Remove(selectedProduct);
+            SelectedProduct = null;
             OnPropertyChanged(nameof(SelectedProducts));
             OnPropertyChanged(nameof(HasProducts));
             OnPropertyChanged(nameof(AvailableEndDate));
