@@ -21,8 +21,32 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
         {
             InitializeComponent();
 
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyUpEvent,
-                                              new KeyEventHandler(keyUp), true);
+            Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
+        }
+
+        Window _hostWindow;
+
+        void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (_hostWindow != null)
+            {
+                return;
+            }
+            _hostWindow = Window.GetWindow(this);
+            if (_hostWindow != null)
+            {
+                _hostWindow.AddHandler(Keyboard.KeyUpEvent, new KeyEventHandler(keyUp), true);
+            }
+        }
+
+        void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (_hostWindow != null)
+            {
+                _hostWindow.RemoveHandler(Keyboard.KeyUpEvent, new KeyEventHandler(keyUp));
+                _hostWindow = null;
+            }
         }
 
         void keyUp(object sender, KeyEventArgs e)
@@ -91,6 +115,11 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
 
         void OnXmlMasterViewClicked(object sender, RoutedEventArgs e)
         {
+            if (!CheckForXmlSave())
+            {
+                return;
+            }
+
             mvEditorBtn.SetResourceReference(Control.BackgroundProperty, "ButtonBackground");
             mvPreviewBtn.SetResourceReference(Control.BackgroundProperty, "ButtonBackground");
             mvXmlBtn.SetResourceReference(Control.BackgroundProperty, "Accent");
