@@ -13,6 +13,13 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
         {
             InitializeComponent();
             this.Loaded += OnPageLoaded;
+            this.Unloaded += OnPageUnloaded;
+        }
+
+        private void OnPageUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (Model != null)
+                Model.ModelUpdated -= HandleModelUpdated;
         }
 
         /// <summary>

@@ -14,7 +14,14 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
         {
             InitializeComponent();
             Loaded += OnPageLoaded;
+            Unloaded += OnPageUnloaded;
             ConfigureCoreLayout();
+        }
+
+        private void OnPageUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (Model != null)
+                Model.ModelUpdated -= HandleModelUpdated;
         }
 
         /// <summary>

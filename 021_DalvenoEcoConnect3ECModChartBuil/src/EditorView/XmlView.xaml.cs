@@ -14,6 +14,13 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
         {
             InitializeComponent();
             Loaded += OnPageLoaded;
+            Unloaded += OnPageUnloaded;
+        }
+
+        private void OnPageUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (Model != null)
+                Model.ModelUpdated -= HandleModelUpdated;
         }
 
         /// <summary>
@@ -25,6 +32,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
         private void OnPageLoaded(object sender, RoutedEventArgs e)
         {
             DataContext = Model;
+            Model.ModelUpdated -= HandleModelUpdated;
             Model.ModelUpdated += HandleModelUpdated;
             HandleModelUpdated(sender,e);
             if (Model.CanCreateTemplate)
@@ -33,6 +41,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.EditorView
 
         void HandleModelUpdated(object sender, EventArgs e)
         {
+            XmlText.TextChanged -= XmlTextChanged;
             XmlText.Text = Model.CurrentXml;
             XmlText.TextChanged += XmlTextChanged;
         }
