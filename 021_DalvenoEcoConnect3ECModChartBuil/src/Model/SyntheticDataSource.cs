@@ -328,11 +328,16 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.Model
 
             var max1 = 1.0 + (steepness * offset) + shift;
 
-            var max2 = max1 + steepness + shift;
+            var max2 = max1 + steepness;
 
             if (max2 > 100)
             {
                 max2 = 100;
+            }
+
+            if (max1 > max2)
+            {
+                max1 = max2;
             }
 
             this._allSeries.Add(BuildSingleSeries(max1, max2, 0, true));
@@ -373,7 +378,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.Model
 
             newSeries.Tuples = new List<Tuple>();
 
-            var currentTime = CurrentExtent.Start.AddHours(1.0);
+            var currentTime = CurrentExtent.Start;
             var magnitude = (max - min);
             
             for (int i = 0; i < 49; i++)           // 2 days at 60 minute cadence, 49 items inclusive of first and last
