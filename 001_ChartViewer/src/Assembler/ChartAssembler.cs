@@ -214,10 +214,17 @@ namespace ChartViewer.Assembler
         {
             Color resultColour = defaultColor;
 
-            var tempColourBrush = ColorConverter.ConvertFromString(input);
-            if (tempColourBrush is Color)
+            try
             {
-                resultColour = (Color)tempColourBrush;
+                var tempColourBrush = ColorConverter.ConvertFromString(input);
+                if (tempColourBrush is Color)
+                {
+                    resultColour = (Color)tempColourBrush;
+                }
+            }
+            catch (FormatException)
+            {
+                // Unparseable colour text keeps the default
             }
             return resultColour;
         }

@@ -233,10 +233,17 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.PropsPalette.ViewModel
             Color result = defaultColor;
             
             //try decode what we have
-            var theResult = ColorConverter.ConvertFromString(input);
-            if (theResult is not null && theResult is Color castResult)
+            try
             {
-                result = (Color)castResult;
+                var theResult = ColorConverter.ConvertFromString(input);
+                if (theResult is not null && theResult is Color castResult)
+                {
+                    result = (Color)castResult;
+                }
+            }
+            catch (System.FormatException)
+            {
+                result = defaultColor;
             }
             return result;
         }
