@@ -91,6 +91,8 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
             {
                 _useOpacity = value;
                 OnPropertyChanged("UseOpacity");
+
+                UpdateDataProductSelected();
             }
         }
 
@@ -138,6 +140,8 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
             {
                 _useWhiskers = value;
                 OnPropertyChanged("UseWhiskers");
+
+                UpdateDataProductSelected();
             }
         }
 
