@@ -577,6 +577,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
         public string ConvertChartToTemplate()
         {
             BandedChart definition=  CloneChartDefinition();
+            if (definition == null) return null;
             definition.ChartHeader.Caption = "";
             string templateXml=null;
             try
@@ -819,7 +820,6 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
                 var sourceBand =
                     ChartDefinition.PlotBands.FirstOrDefault(p => p.Axes.Contains(sourceAxis));
                 if (sourceBand == null) throw new Exception("Unable to complete move.");
-                sourceBand.Axes.Remove(sourceAxis);
 
                 //Now let's add it to the new target...
                 var targetAxisControl = targetAxisIvm.ProxyElement as DependentAxisProxy;
@@ -861,6 +861,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
 
                
 
+                sourceBand.Axes.Remove(sourceAxis);
                 targetPlotBand.Axes.Add(sourceAxis);
 
                 TriggerUpdatedEvent();
@@ -1094,6 +1095,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
         private void ConstructTableColumns()
         {
             if(SelectedItem is not Plot plot) return;
+            plot.TableColumnChanged -= Plot_TableColumnChanged;
             plot.TableColumnChanged += Plot_TableColumnChanged;         
         }
 
@@ -1168,7 +1170,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
                             plot.GetType().GetProperties().Where(p => p.Name.Contains("DataSourceKey"));
                         foreach (var dataSourceKeyProperty in dataSourceKeyProperties)
                         {
-                            if (dataSourceKeyProperty.GetValue(plot).ToString() == dataSourceKey)
+                            if (dataSourceKeyProperty.GetValue(plot)?.ToString() == dataSourceKey)
                             {
                                 return plot;
                             }
