@@ -58,7 +58,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
         private void OnDelete()
         {
             MessageBoxResult res = ModernDialog.ShowMessage("Are you sure?", "Delete plot", MessageBoxButton.YesNo, null);
-            if (res == MessageBoxResult.No)
+            if (res != MessageBoxResult.Yes)
             {
                 return;
             }
