@@ -36,8 +36,8 @@ namespace Dalveno.EcoConnect3.ECModReportManager.Components
                     consideringOffsetTop = Canvas.GetTop(control) + deltaVertical;
                     if (consideringOffsetTop < marginOffset.Top)
                     {
+                        deltaVertical = marginOffset.Top - Canvas.GetTop(control);
                         consideringOffsetTop = marginOffset.Top;
-                        deltaVertical = 0.0;
                     }
 
                     SetHeight(control, deltaVertical, container, marginOffset);
@@ -59,8 +59,8 @@ namespace Dalveno.EcoConnect3.ECModReportManager.Components
                     var left = Canvas.GetLeft(control) + deltaHorizontal;
                     if (left < marginOffset.Left)
                     {
+                        deltaHorizontal = marginOffset.Left - Canvas.GetLeft(control);
                         left = marginOffset.Left;
-                        deltaHorizontal = 0.0;
                     }
 
                     Canvas.SetLeft(control, left);
@@ -105,7 +105,7 @@ namespace Dalveno.EcoConnect3.ECModReportManager.Components
             }
             if ( Canvas.GetLeft(control) + control.Width > (container.MaxWidth - marginOffset.Right))
             {
-                control.Width = Math.Max( container.MinWidth, (container.MaxWidth - marginOffset.Right - Canvas.GetLeft(control)));
+                control.Width = Math.Max( control.MinWidth, (container.MaxWidth - marginOffset.Right - Canvas.GetLeft(control)));
             }
         }
     }
