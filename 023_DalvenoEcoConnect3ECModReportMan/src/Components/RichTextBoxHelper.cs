@@ -1,6 +1,6 @@
 /*
  * Attaches a string property to a RichTextBox so that a binding can push RTF into the document and
- * receive the document's text back. Setting the property loads the string into the whole document.
+ * receive the document's RTF back. Setting the property loads the string into the whole document.
  * Edits then write the text back through SetDocumentText, which marks the current thread so that
  * the change callback skips reloading the value it has just received.
  */
@@ -38,17 +38,20 @@ public class RichTextBoxHelper : DependencyObject
                 richTextBox.Document = new FlowDocument();
             }
 
-            richTextBox.TextChanged += (sender, ee) =>
-            {
-                if (sender is RichTextBox box)
-                {
-                    MemoryStream stream = new ();
-                    var textRange = new TextRange(box.Document.ContentStart, box.Document.ContentEnd);
-                    textRange.Save(stream, DataFormats.Rtf);
-                    SetDocumentText(box, textRange.Text);
-                }
-            };
+            richTextBox.TextChanged -= OnTextChanged;
+            richTextBox.TextChanged += OnTextChanged;
         }));
+
+    private static void OnTextChanged(object sender, TextChangedEventArgs ee)
+    {
+        if (sender is RichTextBox box)
+        {
+            MemoryStream stream = new ();
+            var textRange = new TextRange(box.Document.ContentStart, box.Document.ContentEnd);
+            textRange.Save(stream, DataFormats.Rtf);
+            SetDocumentText(box, Encoding.UTF8.GetString(stream.ToArray()));
+        }
+    }
 
 
     public static string GetDocumentText(DependencyObject obj)
