@@ -230,7 +230,7 @@ namespace Dalveno.EcoConnect3.ECModReportManager.Model
         public IEnumerable GetErrors(string propertyName)
         {
             if (string.IsNullOrEmpty(propertyName))
-                return _errors.Values;
+                return _errors.Values.SelectMany(e => e).ToList();
 
             List<string> errors;
             _errors.TryGetValue(propertyName, out errors);
@@ -266,9 +266,9 @@ namespace Dalveno.EcoConnect3.ECModReportManager.Model
         public void RemoveError(string propertyName, string error)
         {
             if (!_errors.TryGetValue(propertyName, out var errorList)) return;
-            errorList.Remove(error);
-            if (errorList.Any()) return;
-            _errors.Remove(propertyName);
+            if (!errorList.Remove(error)) return;
+            if (!errorList.Any())
+                _errors.Remove(propertyName);
             OnErrorsChangeds(propertyName);
         }
 
