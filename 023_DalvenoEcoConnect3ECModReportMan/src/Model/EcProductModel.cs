@@ -70,7 +70,7 @@ namespace Dalveno.EcoConnect3.ECModReportManager.Model
                 ExternalProductId = _productSummary?.ExternalProductId;
                 Name = _productSummary?.Name;
                 HasProduct = _productSummary != null;
-                ProductId = _productSummary?.ProductId ?? 0;
+                ProductId = _productSummary?.ProductId ?? _productId;
 
                 if (_productSummary == null)
                     return;
