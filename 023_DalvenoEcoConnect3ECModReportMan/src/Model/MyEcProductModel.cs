@@ -75,10 +75,10 @@ namespace Dalveno.EcoConnect3.ECModReportManager.Model
                         {
                             MyEcProduct = Task.Run(() =>  EcoConnectMyEcService.GetMyEcProductById(_myEcProductId)).Result;
                         }
-                        catch (Exception)
+                        catch (Exception ownerException)
                         {
                             message = $"Error to get MyEcoconnect product by owner {_myEcProductId}";
-                            LogError($"{message}:{e}");
+                            LogError($"{message}:{ownerException}");
                             ErrorMessages.Add(message);
                         }
                     }
