@@ -200,12 +200,20 @@ public class ReportDocument : NotifyPropertyChanged
 
     public void Rollback()
     {
-        _margin = _marginRollback;
+        Margin = _marginRollback ?? Margin;
         _orientation = _orientationRollback;
         _sizeSelection = _sizeSelectionRollback;
+        SelectedDocumentSize = _availableDocumentSizes.SingleOrDefault(n => n.Name.Equals(_sizeSelection));
 
-        Width = _widthRollback ?? 0;
-        Height = _heightRollback ?? 0;
+        if (_widthRollback.HasValue && _heightRollback.HasValue)
+        {
+            Width = _widthRollback.Value;
+            Height = _heightRollback.Value;
+        }
+        else
+        {
+            SetSize();
+        }
     }
     
     private void ConstructDocumentSizes()
