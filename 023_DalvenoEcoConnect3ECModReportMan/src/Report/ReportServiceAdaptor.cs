@@ -120,7 +120,7 @@ namespace Dalveno.EcoConnect3.ECModReportManager.Report
           return  await EcoConnectReportService.SaveReportTemplate(name, template, description, templateId, publishDateTime, shareListId);
         }
 
-        public async void DeleteTemplate(long templateId)
+        public async Task DeleteTemplate(long templateId)
         {
             await EcoConnectReportService.DeleteTemplate(templateId);
         }

@@ -140,12 +140,12 @@ public class ReportTemplateViewModel : NotifyPropertyChanged
         _ = engine.GenerateReportAsync(new ReportDocumentTemplate { ReportDocuments = Documents.ToList() });
     }
 
-    public void DeleteCurrentTemplate()
+    public async void DeleteCurrentTemplate()
     {
         if (CurrentTemplateId is not > 0) return;
         if (ModernDialog.ShowMessage($"Do you want to delete the template {TemplateName}?", "Delete Template",
                 MessageBoxButton.YesNo) != MessageBoxResult.Yes) return;
-        ReportServiceAdaptor.GetInstance().DeleteTemplate(CurrentTemplateId.Value);
+        await ReportServiceAdaptor.GetInstance().DeleteTemplate(CurrentTemplateId.Value);
         LoadTemplate(null, null);
     }
 
