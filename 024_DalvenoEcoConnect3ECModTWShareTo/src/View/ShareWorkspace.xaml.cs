@@ -2,6 +2,7 @@ using Microsoft.Practices.ServiceLocation;
 using Dalveno.EcoConnect2.ECCommonServices.Identity;
 using Dalveno.EcoConnect3.ECModTWShareTools.ViewModel;
 using FirstFloor.ModernUI.Windows.Controls;
+using System;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -37,13 +38,20 @@ namespace Dalveno.EcoConnect3.ECModTWShareTools.View
             _model.UpdateCanPublish();
         }
 
-        private void OnShareWs(object sender, RoutedEventArgs e)
+        private async void OnShareWs(object sender, RoutedEventArgs e)
         {
             var res = ModernDialog.ShowMessage("Are you sure you want to send this workspace?",
                 "Publish workspace", MessageBoxButton.YesNo);
             if (res.Equals(MessageBoxResult.Yes))
             {
-                _model.Publish();
+                try
+                {
+                    await _model.Publish();
+                }
+                catch (Exception ex)
+                {
+                    ModernDialog.ShowMessage(ex.Message, "Publish workspace", MessageBoxButton.OK);
+                }
             }
         }
     }
