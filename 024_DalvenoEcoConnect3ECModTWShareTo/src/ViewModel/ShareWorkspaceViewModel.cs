@@ -186,7 +186,7 @@ namespace Dalveno.EcoConnect3.ECModTWShareTools.ViewModel
 
             // Get up the list of selected recipients
             var selRecipients = Recipients.Where(p => p.IsSelected).ToList();
-            var recipients = selRecipients.Select(p => p.PartyId ?? 0).ToList();
+            var recipients = selRecipients.Where(p => p.PartyId.HasValue).Select(p => p.PartyId.Value).ToList();
 
             // Call the publish method on the service
             var res = await EcoConnectWorkspaceService.PublishWorkspace(workspaceId, recipients, SendNews);
