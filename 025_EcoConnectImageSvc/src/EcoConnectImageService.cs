@@ -41,7 +41,7 @@ namespace EcoConnectImageSvc
 
                 await response.EnsureSuccessWithDetailAsync();
 
-                string? validityTime = response.Headers.GetValues("Validity-Time").FirstOrDefault();
+                string? validityTime = response.Headers.TryGetValues("Validity-Time", out var validityValues) ? validityValues.FirstOrDefault() : null;
 
                 var stream = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 
