@@ -488,7 +488,7 @@ namespace EcoConnectProductSvc
                     }
                     else
                     {
-                        loggingService?.LogError($"Reset cached visualization template {templateId} failed: {responseFromServer.StatusCode} {responseFromServer.Content}");
+                        loggingService?.LogError($"Reset cached visualization template {templateId} failed: {responseFromServer.StatusCode} {await responseFromServer.Content.ReadAsStringAsync()}");
                     }
                 }
             }

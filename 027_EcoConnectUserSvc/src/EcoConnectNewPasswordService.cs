@@ -52,7 +52,7 @@ namespace EcoConnectUserSvc
                 }
                 if (!response.IsSuccessStatusCode)
                 {
-                    throw new Exception($"Error to reset the password for {userName}: {response.StatusCode}, {response.Content}");
+                    throw new Exception($"Error to reset the password for {userName}: {response.StatusCode}, {await response.Content.ReadAsStringAsync()}");
                 }
             }
             catch (CommunicationException cex)
