@@ -123,8 +123,9 @@ namespace Dalveno.EcoConnect3.MyEcSys3.Components
                     }
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                ModernDialog.ShowMessage(ex.Message, "Folder", MessageBoxButton.OK);
             }
 
         }
@@ -243,6 +244,7 @@ namespace Dalveno.EcoConnect3.MyEcSys3.Components
             categoriesView.IsEnabled = true;
             if (parentTvi == null)
             {
+                ResetCategoryModel();
                 return;
             }
             parentTvi.IsSelected = true;
@@ -321,6 +323,10 @@ namespace Dalveno.EcoConnect3.MyEcSys3.Components
 
             categoryToMove.ParentCategoryId = newParent.CategoryId;
             CategoryTreeModel.UpdateCategory(categoryToMove);
+            if (nodeToMove.Parent is ItemsControl oldParentNode)
+            {
+                oldParentNode.Items.Remove(nodeToMove);
+            }
             if (!newParentNode.IsExpanded)
             {
                 newParentNode.IsExpanded = true;
