@@ -17,6 +17,7 @@ namespace Dalveno.EcoConnect3.MyEcSys3.Components
         }
         public bool RequestString()
         {
+            textBox = new TextBox();
             textBox.Text = Value;
             textBox.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch; 
             textBox.Height = 28;
