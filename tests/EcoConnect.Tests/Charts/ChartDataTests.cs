@@ -66,6 +66,19 @@ public class ChartDataTests
     }
 
     [Fact]
+    public void GetPrimaryDataSeries_SkipsARunWithoutValuesWhenExtendedDataIsShown()
+    {
+        var forecast = Source("fc", 1, DataSourceType.Forecast);
+        forecast.Manager = new DataSourcesManager { IsDefaultViewPort = false };
+        forecast.ShowExtendedData = true;
+        forecast.MergeData(new List<TupleSeries> { Run(11, 0, (0, 1.0), (6, 2.0)), new TupleSeries { SeriesId = 12, AnalysisTime = At(6), Tuples = new List<Tuple>() } });
+
+        var series = forecast.GetPrimaryDataSeries(new DateRange(At(0), At(12)));
+
+        Assert.Equal(new[] { 1.0, 2.0 }, series.Tuples.Select(t => t.Value));
+    }
+
+    [Fact]
     public void MergeData_AddsEachObservationOnce()
     {
         var observed = Source("obs", 2, DataSourceType.Observation);
@@ -88,6 +101,19 @@ public class ChartDataTests
         ratio.UpdateRange(new DateRange(At(0), At(6)));
 
         Assert.Equal(new[] { 2.0, double.NaN }, ratio.AllDataSeries[0].Tuples.Select(t => t.Value));
+    }
+
+    [Fact]
+    public void UpdateRange_DerivesNoObservationWhileASourceHasNoData()
+    {
+        var first = Source("a", 2, DataSourceType.Observation);
+        var second = Source("b", 3, DataSourceType.Observation);
+        first.MergeData(new List<TupleSeries> { Run(0, 0, (0, 4.0), (6, 6.0)) });
+        var sum = new BasicArithmeticDataSource { DataSource1 = first, DataSource2 = second, ArithmeticOp = ArithemeticOpType.Addition };
+
+        sum.UpdateRange(new DateRange(At(0), At(6)));
+
+        Assert.Empty(sum.AllDataSeries);
     }
 
     [Fact]
