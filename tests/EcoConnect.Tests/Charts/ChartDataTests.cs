@@ -143,6 +143,24 @@ public class ChartDataTests
         Assert.Equal(5.0, elements[1].MaxVal);
     }
 
+    [Fact]
+    public void PointForXPos_SkipsThinnedElementsUnlessAskedToIncludeThem()
+    {
+        var multi = new MultiSeriesElementCollection();
+        multi.AddSeries(Elements((0, 1.0), (1, 2.0)));
+        multi.PrepareXValData();
+        var single = new SingleSeriesRenderElementCollection { Series = Elements((0, 1.0), (1, 2.0)) };
+
+        foreach (var collection in new IRenderElementCollection[] { single, multi })
+        {
+            collection.AllSeries()[0].Elements[1].ValidForDisplay = false;
+            collection.AllSeries()[0].Elements.ForEach(e => e.RenderXPos = (e.DisplayTime - Start).TotalHours);
+
+            Assert.Equal(At(1), collection.PointForXPos(1, 0, true).RenderTime);
+            Assert.Equal(At(0), collection.PointForXPos(1, 3, false).RenderTime);
+        }
+    }
+
     private static TupleSeries Run(long id, int analysisHour, params (int Hour, double Value)[] values) => new TupleSeries
     {
         SeriesId = id,

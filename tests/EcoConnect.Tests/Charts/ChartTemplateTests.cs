@@ -1,3 +1,4 @@
+using System.Xml.Linq;
 using ChartViewer.Preprocessor;
 using Dalveno.EcoConnect2.ECCommonProduct.Model;
 using EcoConnect.Tests.Support;
@@ -90,5 +91,18 @@ public class ChartTemplateTests
         const string template = "<BandedChart><ChartHeader Caption=\"Rain\" /></BandedChart>";
 
         Assert.Equal(template, new EcoConnectXmlPreprocessor().PreprocessTemplate(template, new ParameterPackage(), new ProductSummary()));
+    }
+
+    [Fact]
+    public void PreprocessTemplate_EscapesAValueThatHoldsXmlCharacters()
+    {
+        const string template = "<BandedChart><ChartHeader Caption=\"{ProductName}\" />" +
+                                "<InputParams><InputParam Key=\"ProductName\" Optional=\"false\" /></InputParams></BandedChart>";
+        var parameters = new ParameterPackage();
+        parameters.AddParameter("ProductName", "Rain & <snow>");
+
+        var xml = new EcoConnectXmlPreprocessor().PreprocessTemplate(template, parameters, new ProductSummary());
+
+        Assert.Equal("Rain & <snow>", XElement.Parse(xml).Element("ChartHeader").Attribute("Caption").Value);
     }
 }
