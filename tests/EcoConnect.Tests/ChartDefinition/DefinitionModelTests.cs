@@ -35,4 +35,21 @@ public class DefinitionModelTests
         source.UseDefault = true;
         Assert.False(start.IsBrowsable);
     }
+
+    // Switching year calculation off drops the offset, and a stored offset is not written back
+    // while the flag is off.
+    [Fact]
+    public void YearOffsetIsDroppedWhileYearCalculationIsOff()
+    {
+        var source = new MintakaDataSource { UseDefault = false, NeedYearCalculation = true, ClimatologyYearOffset = "-1" };
+        source.NeedYearCalculation = false;
+        Assert.Null(source.ClimatologyYearOffset);
+
+        var serializer = new XmlSerializer(typeof(MintakaDataSource));
+        var read = serializer.Deserialize(new StringReader(
+            "<MintakaDataSource UseDefault=\"false\" NeedYearCalculation=\"false\" ClimatologyYearOffset=\"-1\" />"));
+        var writer = new StringWriter();
+        serializer.Serialize(writer, read);
+        Assert.DoesNotContain("ClimatologyYearOffset", writer.ToString());
+    }
 }

@@ -42,4 +42,12 @@ public class UnitConversionTests
         Assert.Equal(5, members.Count);
         Assert.Equal("Extreme", members.Single(m => m.DataValue == 5).DisplayValue);
     }
+
+    [Fact]
+    public void RelativeHeightMeasureFindsTheRelativeHeightUnit()
+    {
+        var unit = UnitHelper.FindUnitForMeasure("Relative Height", "Metre, Relative");
+
+        Assert.Equal("RelativeHeightMetre", UnitHelper.XmlNameForUnit(unit));
+    }
 }
