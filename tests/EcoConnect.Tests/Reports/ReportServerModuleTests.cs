@@ -2,12 +2,14 @@ using System.Configuration;
 using System.Reflection;
 using Dalveno.EcoConnect.EcoConnectMyEcSvc;
 using Dalveno.EcoConnect.Module.CompositeTableSys;
+using Dalveno.EcoConnect.ReportServiceCommon;
 using Dalveno.EcoConnect.ServiceAdaptor;
 using Dalveno.EcoConnect2.ECCommonServices.Catalogue;
 using Dalveno.EcoConnect2.ECCommonServices.Identity;
 using Dalveno.EcoConnect2.ECCommonServices.ProductAction;
 using Dalveno.EcoConnect2.ECWebServiceLocator;
 using Dalveno.EcoConnect2.Module.FwSys;
+using Dalveno.EcoConnect3.EcoConnectReportSvc;
 using DALVENO.EcoConnect2.Module.Image;
 using DALVENO.EcoConnect3.Module.Chart;
 using EcoConnect.Tests.Support;
@@ -59,6 +61,32 @@ public class ReportServerModuleTests
             SimpleIoc.Default.Unregister<Microsoft.Practices.Prism.Modularity.IModuleCatalog>();
             ConfigurationManager.AppSettings["CacheFileLocation"] = savedCacheLocation;
             if (Directory.Exists(cacheRoot)) Directory.Delete(cacheRoot, true);
+        }
+    }
+
+    [Fact]
+    public async Task GenerateReport_OfATemplateThatCannotBeRead_RepliesWithTheErrorMarkerAndMessage()
+    {
+        _fixture.Connect<EcoConnectReportService>();
+        var adaptor = EcoConnectAdaptor.GetInstance();
+        var initialised = typeof(EcoConnectAdaptor).GetProperty("IsInitialised", BindingFlags.NonPublic | BindingFlags.Instance)!;
+        var wasInitialised = initialised.GetValue(adaptor);
+        var completed = new TaskCompletionSource<ReportModel>();
+        EventHandler<ReportComplatedEventArgs> onCompleted = (_, e) => completed.TrySetResult(e.ReportModel);
+        initialised.SetValue(adaptor, true);
+        adaptor.OnReportCompleted += onCompleted;
+        try
+        {
+            adaptor.GenerateReport(987654);
+            var report = await completed.Task.WaitAsync(TimeSpan.FromSeconds(20));
+
+            Assert.Equal("Error", report.ReportInString);
+            Assert.False(string.IsNullOrEmpty(report.ErrorMessages));
+        }
+        finally
+        {
+            adaptor.OnReportCompleted -= onCompleted;
+            initialised.SetValue(adaptor, wasInitialised);
         }
     }
 }
