@@ -77,6 +77,13 @@ public class AlertTests
         }
     }
 
+    [Fact]
+    public void NotificationService_AcknowledgeBeforeTheEventsHaveLoaded_DoesNotThrow()
+    {
+        // The events are still loading; xunit fails the test on an exception escaping an async void method.
+        new AlertNotificationServiceImpl().AcknowledgeAlert(1);
+    }
+
     /// <summary>An active event of a definition that the viewer owns and the tester receives.</summary>
     private IDisposable ForeignAlert()
     {
