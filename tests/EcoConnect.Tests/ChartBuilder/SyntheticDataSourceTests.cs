@@ -17,8 +17,8 @@ public class SyntheticDataSourceTests
         Assert.All(source.AllDataSeries, series =>
         {
             Assert.Equal(49, series.Tuples.Count);
-            Assert.Equal(new DateTime(2010, 5, 1, 1, 0, 0), series.Tuples[0].ValidityTime);
-            Assert.Equal(new DateTime(2010, 5, 3, 1, 0, 0), series.Tuples[48].ValidityTime);
+            Assert.Equal(new DateTime(2010, 5, 1), series.Tuples[0].ValidityTime);
+            Assert.Equal(new DateTime(2010, 5, 3), series.Tuples[48].ValidityTime);
             Assert.All(series.Tuples, t => Assert.InRange(t.Value, 25.0, 75.0));
         });
     }

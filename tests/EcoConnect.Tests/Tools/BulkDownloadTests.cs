@@ -73,4 +73,19 @@ public class BulkDownloadTests
         Assert.False(vm.HasProducts);
         Assert.False(vm.CanRequest);
     }
+
+    [Fact]
+    public void DeletedProduct_CanBePickedAgain_AndNoProductsGiveNoDateRange()
+    {
+        var vm = BulkDownloadViewModel.GetInstance();
+        var product = new ProductSummary { ProductId = 1, DataStart = new DateTime(2024, 1, 1), DataEnd = new DateTime(2024, 1, 5) };
+        vm.SelectedProduct = product;
+        vm.DeleteSelectedProduct(product);
+        Assert.Null(vm.AvailableStartDate);
+        Assert.Null(vm.AvailableEndDate);
+
+        vm.SelectedProduct = product;
+        Assert.True(vm.HasProducts);
+        vm.DeleteSelectedProduct(product);
+    }
 }
