@@ -16,8 +16,11 @@ namespace EcoConnect.Tests.Reports;
 [Collection(MintakaServerCollection.Name)]
 public class ReportServiceTests
 {
+    private readonly MintakaServerFixture _fixture;
+
     public ReportServiceTests(MintakaServerFixture fixture)
     {
+        _fixture = fixture;
         // The adaptors register their service modules with the locator, which points them at this server.
         MintakaServerFixture.Register<ICredentialManager>(new CredentialManager
         {
@@ -81,6 +84,31 @@ public class ReportServiceTests
         Assert.Equal((SchedulingViewModel.SelectType.Betweens, "09", "17"), (read.HourType, read.StartHour, read.EndHour));
         Assert.Equal((SchedulingViewModel.SelectType.Specific, SchedulingViewModel.SelectType.LastWeekDay), (read.MinuteType, read.DayType));
         Assert.Equal(built.CronString, read.CronString);
+    }
+
+    [Fact]
+    public void ModelErrors_ListTheirMessages_AndRemovingOneOfTwoIsAnnounced()
+    {
+        var model = new BaseModel();
+        model.AddError("Width", "Too wide");
+        model.AddError("Width", "Off the page");
+        var changed = new List<string>();
+        model.ErrorsChanged += (sender, e) => changed.Add(e.PropertyName);
+
+        model.RemoveError("Width", "Too wide");
+
+        Assert.Equal(new object[] { "Off the page" }, model.GetErrors(null).Cast<object>());
+        Assert.Equal(new[] { "Width" }, changed);
+    }
+
+    [Fact]
+    public async Task ProductModel_WhoseProductTheCatalogueLacks_KeepsTheTemplatesProductId()
+    {
+        await LiveCatalogue.LoadAsync(_fixture);
+        var model = new EcProductModel { ProductId = 987654 };
+
+        Assert.Equal(987654, model.ProductId);
+        Assert.DoesNotContain("Invalid product id 0", model.ErrorMessages);
     }
 
     [Theory]
