@@ -10,10 +10,8 @@ namespace ChartViewer.Components.DependentAxis
         /// <returns></returns>
         public static double RoundDown(double number, double interval)
         {
-            var intInterval = interval;
-            var intNum = number;
-            var diff = ((intNum % intInterval) + intInterval) % intInterval;
-            var result = intNum - diff;
+            var diff = ((number % interval) + interval) % interval;
+            var result = number - diff;
             return result;
         }
 
@@ -25,12 +23,10 @@ namespace ChartViewer.Components.DependentAxis
         /// <returns></returns>
         public static double RoundUp(double number, double interval)
         {
-            var intInterval = interval;
-            var intNum = number;
-            var remainder = ((intNum % intInterval) + intInterval) % intInterval;
+            var remainder = ((number % interval) + interval) % interval;
             if (remainder == 0)
             {
-                return intNum;
+                return number;
             }
             else
             {
