@@ -114,20 +114,20 @@ public class HighLowBandPlotCtrl : BaseNumericPlotCtrl
         {
             return null;
         }
-        var hiMin = HiRenderData.AllXPosElements().Min(p => p.MinVal);
+        var min = HiRenderData.AllXPosElements().Min(p => p.MinVal);
         foreach (var data in new[] { LoRenderData, MedianRenderData, OuterHighRenderData, OuterLowRenderData })
         {
             if (data == null || data.AllXPosElements().Count <= 0)
             {
                 continue;
             }
-            var loMin = data.AllXPosElements().Min(p => p.MinVal);
-            if(loMin < hiMin)
+            var dataMin = data.AllXPosElements().Min(p => p.MinVal);
+            if(dataMin < min)
             {
-                hiMin = loMin;
+                min = dataMin;
             }
         }
-        return hiMin;
+        return min;
 
     }
     protected override double? GetDataMax()
