@@ -337,7 +337,7 @@ namespace Dalveno.EcoConnect2.CatalogueService.VisualComponents
 
     }
 
-    #region  EventHandlingClasses (kept from the older ProductLauncherList.2.xaml.cs, which is left out of the build)
+    #region  EventHandlingClasses (kept from the older ProductLauncherListOlderCopy.cs, which is left out of the build)
     /// <summary>
     /// For events from the CatalogueList
     /// </summary>
