@@ -549,8 +549,6 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
                         identLayer.Graphics.Remove(graphic);
                     }
                     _identGraphics.Clear();
-                    identLayer.Graphics.Remove(_identGraphic);
-                    _identGraphic = null;
                 }
             }
             catch (Exception ex)
@@ -559,8 +557,6 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
                 ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(ex, "Error hiding identify pin:");
             }
         }
-
-        Graphic _identGraphic;
 
         private readonly List<Graphic> _identGraphics = new List<Graphic>();
 
@@ -595,16 +591,16 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
                     var loc = _prodCatSvc.GetLocationByEpid(epid);
                     tt.DisplayName = loc.Name;
 
-                    _identGraphic = new Graphic
+                    var identGraphic = new Graphic
                     {
                         Geometry = result.Feature.Geometry,
                         Symbol = flag as Symbol
                         , MapTip = tt  // Let's provide some MapTips for the find results!
                     };
-                    _identGraphic.Attributes.Add("Location", loc);
+                    identGraphic.Attributes.Add("Location", loc);
 
-                    identLayer.Graphics.Add(_identGraphic);
-                    _identGraphics.Add(_identGraphic);
+                    identLayer.Graphics.Add(identGraphic);
+                    _identGraphics.Add(identGraphic);
                 }
                 catch (Exception ex)
                 {
