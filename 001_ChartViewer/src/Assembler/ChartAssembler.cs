@@ -177,7 +177,7 @@ namespace ChartViewer.Assembler
             foreach (var key in Model.ChartDefinition.PlotKeys)
             {
                 if (key.OverlayOnChart)
-                    return;
+                    continue;
 
                 PlotKeyVisual visual = new PlotKeyVisual();
                 if (key.SimpleKeyPostion == SimpleKeyPostion.Top)
