@@ -166,12 +166,11 @@ namespace ChartViewer.Components.Plot
 			else if (MarkerStyle == MarkerStyleType.DownPointingTriangle)
 			{
 				//Create a figure
-				var start = new Point(markerCentre.X, markerCentre.Y - MarkerSize / 2.0);
+				var start = new Point(markerCentre.X - MarkerSize / 2.0, markerCentre.Y - MarkerSize / 2.0);
 				var segments = new LineSegment[]
 				{
-					new LineSegment(new Point(markerCentre.X + MarkerSize / 2.0, markerCentre.Y), true),
-					new LineSegment(new Point(markerCentre.X, markerCentre.Y + MarkerSize / 2.0), true),
-					new LineSegment(new Point(markerCentre.X - MarkerSize / 2.0, markerCentre.Y), true)
+					new LineSegment(new Point(markerCentre.X + MarkerSize / 2.0, markerCentre.Y - MarkerSize / 2.0), true),
+					new LineSegment(new Point(markerCentre.X, markerCentre.Y + MarkerSize / 2.0), true)
 				};
 				var aFigure = new PathFigure(start, segments, true);
 
@@ -188,11 +187,11 @@ namespace ChartViewer.Components.Plot
 			else if (MarkerStyle == MarkerStyleType.UpPointingTriangle)
 			{
 				//Create a figure
-				var start = new Point(markerCentre.X - MarkerSize / 2.0, markerCentre.Y - MarkerSize / 2.0);
+				var start = new Point(markerCentre.X, markerCentre.Y - MarkerSize / 2.0);
 				var segments = new LineSegment[]
 				{
-					new LineSegment(new Point(markerCentre.X + MarkerSize / 2.0, markerCentre.Y - MarkerSize / 2.0), true),
-					new LineSegment(new Point(markerCentre.X, markerCentre.Y + MarkerSize / 2.0), true)
+					new LineSegment(new Point(markerCentre.X + MarkerSize / 2.0, markerCentre.Y + MarkerSize / 2.0), true),
+					new LineSegment(new Point(markerCentre.X - MarkerSize / 2.0, markerCentre.Y + MarkerSize / 2.0), true)
 				};
 				var aFigure = new PathFigure(start, segments, true);
 
