@@ -493,7 +493,8 @@ namespace ChartViewer
             var paperSize = new Size(w11, h11);
 
             var chartSize = new Size(element.ActualWidth, element.ActualHeight);
-            var legendHeight = legend.ActualHeight;
+            legend.Measure(paperSize);
+            var legendHeight = legend.DesiredSize.Height;
             var areaSize = new Size(w11 - 10, h11 - (10 + legendHeight));
 
             var t = element.LayoutTransform;
