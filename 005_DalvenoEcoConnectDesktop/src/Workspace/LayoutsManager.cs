@@ -460,8 +460,9 @@ namespace Dalveno.EcoConnectDesktop.Workspace
         }
         /// <summary>
         /// OK with a blank or taken name asks again, with the reason as the prompt, and keeps the
-        /// follow-on waiting. OK with a new name persists it, and any other button persists
-        /// nothing. In both of these last cases the follow-on then runs with false and is cleared.
+        /// follow-on waiting. OK with a new name persists it and the follow-on runs with false;
+        /// any other button persists nothing and the follow-on runs with true, to abort. Either
+        /// way it is then cleared.
         /// </summary>
         internal void CompleteSaveWorkspaceAs(MessageBoxResult buttonPressed, string resultString)
         {
@@ -507,7 +508,7 @@ namespace Dalveno.EcoConnectDesktop.Workspace
             if (_workspaceAsFollowOn == null)
                 return;
 
-            _workspaceAsFollowOn.Invoke(false);
+            _workspaceAsFollowOn.Invoke(buttonPressed != MessageBoxResult.OK);
             _workspaceAsFollowOn = null;
         }
         #endregion
@@ -642,6 +643,11 @@ namespace Dalveno.EcoConnectDesktop.Workspace
             var wsInstance = await EcoConnectWorkspaceService.GetWorkspaceById(summary.Id);
             
             SerializableWorkspaceData wsData = GetSerializedWorkspace(wsInstance);
+            if (wsData == null)
+            {
+                ModernDialog.ShowMessage("The workspace \"" + summary.Description + "\" could not be opened.", "Open workspace", MessageBoxButton.OK);
+                return;
+            }
             CurrentWorkspace.Preload(wsData);
 
             var layoutSerializer = new XmlLayoutSerializer(_dockingManager);
@@ -673,7 +679,8 @@ namespace Dalveno.EcoConnectDesktop.Workspace
 
         /// <summary>
         /// Returns null for a null instance, for empty definition data, or for any decoding
-        /// failure, since the catch swallows the exception and leaves wsData null.
+        /// failure, since the catch swallows the exception and leaves wsData null; OpenWorkspace
+        /// then reports that the workspace could not be opened.
         /// </summary>
         private SerializableWorkspaceData GetSerializedWorkspace(EcoConnect.EcoConnectWorkspaceSvc.Models.Workspace wsInstance)
         {
