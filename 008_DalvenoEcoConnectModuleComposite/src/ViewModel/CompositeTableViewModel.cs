@@ -31,6 +31,7 @@ public class
     private string _selectedDate;
     private DateTime? _selectedAnalysisTime;
     private Dictionary<string, TableVisualModel> _visualModels;
+    private DateTime? _dataStartDate;
     
     public List<DateTime> AvailableAllAnalysisTime { get; set; }
     public List<DateTime> AvailableCommonAnalysisTime { get; set; }
@@ -233,7 +234,7 @@ public class
 
         var endDate = (startDate).AddDays(apiDurationInDay);
 
-        if (SelectedAnalysisTime == null ||
+        if (SelectedAnalysisTime == null || startDate != _dataStartDate ||
             !AvailableCommonAnalysisTime.Contains((DateTime)SelectedAnalysisTime))
         {
             var compositeProductModel =
@@ -242,6 +243,7 @@ public class
                         startDate,
                         endDate, "multiple");
             MergeDataWithDataSource(compositeProductModel);
+            _dataStartDate = startDate;
         }
 
         _visualModels = new();

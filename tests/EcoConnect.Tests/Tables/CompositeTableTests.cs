@@ -44,6 +44,26 @@ public class CompositeTableTests
     }
 
     [Fact]
+    public async Task PickingTheShownRunWithAnEarlierStart_FetchesTheDataForTheNewDays()
+    {
+        await LiveCatalogue.LoadAsync(_fixture);
+        var day = MintakaServerFixture.Day.ToLocalTime();
+        var vm = new CompositeTableViewModel { ProductClass = "ForecastCompositeValueTable", RequireDate = day.AddDays(1) };
+        typeof(CompositeTableViewModel).GetField("_productId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, 8L);
+        await (Task)Call(vm, "GetProductSummaryAndTableDef");
+        await Assert.ThrowsAsync<FileNotFoundException>(() => (Task)Call(vm, "ProcessData"));
+
+        // The forecast selector pins the run already shown (the 12:00 run) and its data start.
+        vm.RequireDate = day.AddHours(12);
+        await Assert.ThrowsAsync<FileNotFoundException>(() => (Task)Call(vm, "ProcessData"));
+
+        var model = ((Dictionary<string, TableVisualModel>)typeof(CompositeTableViewModel)
+            .GetField("_visualModels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vm)).Values.Single();
+        Assert.Equal(day.Date, model.ValidityDate);
+        Assert.Equal(new object[] { "Temperature (°C)#0", " - #0", " - #0", "21.0#0", "16.5#0" }, model.Data.Rows[1].ItemArray);
+    }
+
+    [Fact]
     public void Settings_StepHourlyWithoutTheIntervalAttribute()
     {
         var xml = "<CompositeTable><DefaultSettings StartTime=\"0\" EndTime=\"23\" /></CompositeTable>";
