@@ -78,9 +78,10 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
             _newChartDef = processor.ChartFromTemplate(xml);
             // Rejects a template with more than one band, or more than one axis across all bands.
             // For example, one band with two axes gives a count of 2 and is refused. In that case
-            // _existAxis keeps whatever value it held before.
+            // _existAxis is cleared, so no plot is dropped.
             if(_newChartDef.PlotBands.Count > 1 || _newChartDef.PlotBands.SelectMany(p=>p.Axes).Count() > 1)
             {
+                _existAxis = null;
                 ErrorMessageDisplay("You selected a composite plot, this function only for non-composite chart");
                 return;
             }
@@ -347,7 +348,8 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
 
         /// <summary>
         /// Runs when the user confirms a product in the selector. The product must be stored first
-        /// because GetChartDefinition reads it through GetProductSummary.
+        /// because GetChartDefinition reads it through GetProductSummary. A template without a
+        /// usable axis has already been reported there, and nothing is dropped.
         /// </summary>
         protected override async void SelectDataSourceComplete(object sender, EventArgs e)
         {
@@ -356,6 +358,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
             var loading = GetChartDefinition();
             ResetSelector();
             await loading;
+            if (_existAxis == null) return;
             Model.DropPlot(this);
         }
         protected override void ResetSelector()
