@@ -377,7 +377,7 @@ namespace Dalveno.EcoConnect3.ECModTWGrassCuring.ViewModel
             var dlgRes = ModernDialog.ShowMessage(
     "Your account allows GC value commit.  This update will be committed immediately.",
     "Grass curing update", MessageBoxButton.OKCancel);
-    if (dlgRes == MessageBoxResult.Cancel) return;
+    if (dlgRes != MessageBoxResult.OK) return;
 
             // TryParse uses the current culture, so "45.5" gives 45.5 in most English locales and
             // "abc" fails; no range check is applied to the parsed value.
