@@ -25,7 +25,7 @@ public class RichTextBoxHelper : DependencyObject
             if (_recursionProtection.Contains(Thread.CurrentThread))
                 return;
             var richTextBox = (RichTextBox)obj;
-            // If the string is not valid RTF, Load throws and the catch leaves an empty document.
+            // If the string is not valid RTF, Load throws and the catch shows it as plain text.
             try
             {
                 var stream = new MemoryStream(Encoding.UTF8.GetBytes(GetDocumentText(richTextBox)));
@@ -35,7 +35,7 @@ public class RichTextBoxHelper : DependencyObject
             }
             catch
             {
-                richTextBox.Document = new FlowDocument();
+                richTextBox.Document = new FlowDocument(new Paragraph(new Run(GetDocumentText(richTextBox))));
             }
 
             richTextBox.TextChanged -= OnTextChanged;
