@@ -48,7 +48,8 @@ namespace Dalveno.EcoConnect2.Module.FwSys.TableViewer
         {
             Model = model;
 
-            if (Model.ModelState == ForecastGroupedTableProductModel.State.Loaded)
+            if (Model.ModelState == ForecastGroupedTableProductModel.State.Loaded ||
+                Model.ModelState == ForecastGroupedTableProductModel.State.Error)
             {
                 OnLoadModelCompleted(null, null);
                 return;
@@ -66,7 +67,9 @@ namespace Dalveno.EcoConnect2.Module.FwSys.TableViewer
             {
                 ErrorMessage.Text = "Error loading product.";
                 ErrorBox.Visibility = Visibility.Visible;
+                LoadingScrim.Visibility = Visibility.Collapsed;
                 Mouse.OverrideCursor = null;
+                ErrorOnLoad?.Invoke(this, EventArgs.Empty);
 
                 return;
             }
@@ -99,6 +102,10 @@ namespace Dalveno.EcoConnect2.Module.FwSys.TableViewer
             }
             catch (Exception)
             {
+                ErrorMessage.Text = "Error loading product.";
+                ErrorBox.Visibility = Visibility.Visible;
+                LoadingScrim.Visibility = Visibility.Collapsed;
+                ErrorOnLoad?.Invoke(this, EventArgs.Empty);
             }
         }
 

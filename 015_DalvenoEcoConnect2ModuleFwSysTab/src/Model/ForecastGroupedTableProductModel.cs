@@ -172,16 +172,26 @@ public class ForecastGroupedTableProductModel : DependencyObject, IProductModel
 
     private async Task InitModel()
     {
-        var productCatalogService = ServiceLocator.Current.GetInstance<IProductCatalogueService>();
-        if (productCatalogService != null)
+        try
         {
-            var summary = await productCatalogService.GetLiveProductSummary(ProductId);
-            ProductSummary = summary as ForecastProductSummary;
-        }
+            var productCatalogService = ServiceLocator.Current.GetInstance<IProductCatalogueService>();
+            if (productCatalogService != null)
+            {
+                var summary = await productCatalogService.GetLiveProductSummary(ProductId);
+                ProductSummary = summary as ForecastProductSummary;
+            }
 
-        if (ProductSummary == null)
+            if (ProductSummary == null)
+            {
+                throw new Exception("Could not retreive product summary.");
+            }
+        }
+        catch (Exception ex)
         {
-            throw new Exception("Could not retreive product summary.");
+            ModelState = State.Error;
+            TryLogError($"Error initialising grouped table product for PID={ProductId}:\r\n{ex.Message}");
+            NotifyLoadComplete();
+            return;
         }
 
         if (_props.TemporalInfo.DefaultSettings ||

@@ -154,7 +154,17 @@ public class GroupedTableProductModel : DependencyObject, IProductModel
         var productCatalogService = ServiceLocator.Current.GetInstance<IProductCatalogueService>();
         if (productCatalogService != null)
         {
-            ProductSummary = await productCatalogService.GetLiveProductSummary(ProductId);
+            try
+            {
+                ProductSummary = await productCatalogService.GetLiveProductSummary(ProductId);
+            }
+            catch (Exception ex)
+            {
+                ModelState = State.Error;
+                TryLogException(ex, $"Error initiating grouped table product load for PID={ProductId}");
+                NotifyLoadComplete();
+                return;
+            }
         }
 
         if (_props.TemporalInfo.DefaultSettings ||
