@@ -65,16 +65,21 @@ namespace Dalveno.EcoConnect2.Module.FwSys.TableViewer
 
             if (Model.ModelState == ForecastGroupedTableProductModel.State.Error)
             {
-                ErrorMessage.Text = "Error loading product.";
-                ErrorBox.Visibility = Visibility.Visible;
-                LoadingScrim.Visibility = Visibility.Collapsed;
                 Mouse.OverrideCursor = null;
-                ErrorOnLoad?.Invoke(this, EventArgs.Empty);
+                ShowLoadError();
 
                 return;
             }
 
             LoadViewer();
+        }
+
+        void ShowLoadError()
+        {
+            ErrorMessage.Text = "Error loading product.";
+            ErrorBox.Visibility = Visibility.Visible;
+            LoadingScrim.Visibility = Visibility.Collapsed;
+            ErrorOnLoad?.Invoke(this, EventArgs.Empty);
         }
 
         void LoadViewer()
@@ -102,10 +107,7 @@ namespace Dalveno.EcoConnect2.Module.FwSys.TableViewer
             }
             catch (Exception)
             {
-                ErrorMessage.Text = "Error loading product.";
-                ErrorBox.Visibility = Visibility.Visible;
-                LoadingScrim.Visibility = Visibility.Collapsed;
-                ErrorOnLoad?.Invoke(this, EventArgs.Empty);
+                ShowLoadError();
             }
         }
 
