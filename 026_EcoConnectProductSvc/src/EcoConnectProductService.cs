@@ -358,7 +358,7 @@ namespace EcoConnectProductSvc
                 return null;
             }
         }
-        public static async Task SaveVisualizationTemplate(string description, string template, long? templateId)
+        public static async Task<bool> SaveVisualizationTemplate(string description, string template, long? templateId)
         {
             try
             {
@@ -377,15 +377,18 @@ namespace EcoConnectProductSvc
                         responseFromServer = await client.PutAsync(_visualTemplateUri, content).ConfigureAwait(false);
                     }
                     await responseFromServer.EnsureSuccessWithDetailAsync();
+                    return true;
                 }
             }
             catch (CommunicationException cEx)
             {
                 HandleCommonCommsException<EcoConnectProductService>(cEx);
+                return false;
             }
             catch (Exception e)
             {
                 ServiceLocator.Current.GetInstance<ILoggingService>()?.LogException(e, "Error when saving visualization template " + description);
+                return false;
             }
         }
 

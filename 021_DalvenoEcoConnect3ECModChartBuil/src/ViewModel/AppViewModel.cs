@@ -352,7 +352,10 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
 
             _currentTemplateId = templateIdAndDescriptions.Where(v => v.Value == saveViewModel.Name).Select(v => v.Key).SingleOrDefault();
 
-            await EcoConnectProductService.SaveVisualizationTemplate(saveViewModel.Name, xmlTemplate,_currentTemplateId);
+            if (!await EcoConnectProductService.SaveVisualizationTemplate(saveViewModel.Name, xmlTemplate,_currentTemplateId))
+            {
+                ModernDialog.ShowMessage("An error occurred saving this template - please see the logs for details.", "Save Visualisation Template Error", MessageBoxButton.OK);
+            }
         }
         
         private bool HandleSave()

@@ -75,8 +75,9 @@ public class ProductServiceTests
         Assert.StartsWith("<BandedChart Background=", await EcoConnectProductService.GetVisualizationTemplateById(1));
         await EcoConnectProductService.SaveVisualizationTemplate("Rain bars", "<BandedChart Name=\"Rain\" />", null);
         long id = (await EcoConnectProductService.GetTemplateIdAndDescriptions()).Single(t => t.Value == "Rain bars").Key;
-        await EcoConnectProductService.SaveVisualizationTemplate("Rain bars", "<BandedChart Name=\"Rain 2\" />", id);
+        Assert.True(await EcoConnectProductService.SaveVisualizationTemplate("Rain bars", "<BandedChart Name=\"Rain 2\" />", id));
         Assert.Equal("<BandedChart Name=\"Rain 2\" />", await EcoConnectProductService.GetVisualizationTemplateById(id));
+        Assert.False(await EcoConnectProductService.SaveVisualizationTemplate("Rain bars", "<BandedChart Name=\"Rain 3\" />", id + 1000));
     }
 
     [Fact]
