@@ -441,7 +441,7 @@ namespace Dalveno.EcoConnect3.ECCatalogueViewer.GisBrowser
         private void DoIdentify(MapPoint mapPoint, ClickMode clickMode)
         {
             _mapCenterPoint = mapPoint;
-            IdentifyTask identifyTask = new IdentifyTask() { Token = DalvenoLayersToken };
+            IdentifyTask identifyTask = new IdentifyTask("https://ecogis.example/arcgis/rest/services/StationLocations/MapServer") { Token = DalvenoLayersToken };
             var identifyParams = new IdentifyParameters
             {
                 LayerOption = LayerOption.all,
