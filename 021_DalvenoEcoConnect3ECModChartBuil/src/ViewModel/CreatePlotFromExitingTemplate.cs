@@ -110,7 +110,7 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
             //Change the key in the template in the way to ignore the different request dataset changing
             foreach (ChartDataSource source in _newChartDef.DataSources)
             {
-                // The old key is kept so that the plot referring to it can be found and given the
+                // The old key is kept so that the plots referring to it can be found and given the
                 // new key.
                 string originalKey = source.Key;
                 key = Guid.NewGuid().ToString();
@@ -124,13 +124,12 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
         }
         
         /// <summary>
-        /// Rewrites only the first reference to originalKey it finds, scanning bands, then axes,
-        /// then plots in order. If two plots, or two fields of one plot, share a key, the later
-        /// ones keep the old key. Axis types other than the three handled here are skipped.
+        /// Rewrites every reference to originalKey in every band, axis and plot, so plots, or
+        /// fields of one plot, that share a key all get the new one. Axis types other than the
+        /// three handled here are skipped.
         /// </summary>
         private void SetPlotKey(string originalKey, string newKey)
         {
-            bool flag = false;
             foreach (PlotBand plotBand in _newChartDef.PlotBands)
             {
                 foreach (DependentAxis source in plotBand.Axes)
@@ -138,31 +137,24 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
                     switch (source)
                     {
                         case NumericPlotDependentAxis axis:
-                            flag = SetPlotNumericPlotKey(axis.Plots, originalKey, newKey);
+                            SetPlotNumericPlotKey(axis.Plots, originalKey, newKey);
                             break;
                         case VectorPlotDependentAxis axis:
-                            flag = SetVectorPlotKey(axis.Plots, originalKey, newKey);
+                            SetVectorPlotKey(axis.Plots, originalKey, newKey);
                             break;
                         case SwatchPlotAxis axis:
-                            flag = SetSwatchPlotKey(axis.Plots, originalKey, newKey);
+                            SetSwatchPlotKey(axis.Plots, originalKey, newKey);
                             break;
-                    }
-
-                    // The helpers return true only after replacing a key, so the search stops at
-                    // the first match.
-                    if (flag)
-                    {
-                        return;
                     }
                 }
             }
         }
 
         /// <summary>
-        /// Checks key fields in a fixed order and returns after the first replacement. For example,
-        /// a box plot whose median and outer-high both use key "A" gets only its median rewritten.
+        /// Rewrites every key field of every plot that uses originalKey. For example, a box plot
+        /// whose median and outer-high both use key "A" gets both rewritten.
         /// </summary>
-        private bool SetPlotNumericPlotKey(List<NumericPlot> plots, string originalKey, string newKey)
+        private void SetPlotNumericPlotKey(List<NumericPlot> plots, string originalKey, string newKey)
         {
             foreach (NumericPlot plot in plots)
             {
@@ -174,7 +166,6 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
                         if (simplePlot.DataSourceKey == originalKey)
                         {
                             simplePlot.DataSourceKey = newKey;
-                            return true;
                         }
                     }
                         break;
@@ -184,95 +175,79 @@ namespace Dalveno.EcoConnect3.ECModChartBuilder.ViewModel
                         if (highLowBand.HighDataSourceKey == originalKey)
                         {
                             highLowBand.HighDataSourceKey = newKey;
-                            return true;
                         }
                         if (highLowBand.LowDataSourceKey == originalKey)
                         {
                             highLowBand.LowDataSourceKey = newKey;
-                            return true;
                         }
                     }
                         break;
-                    // Fields are tested in this order: InnerHigh, InnerLow, Median, Opacity,
-                    // OuterLow, OuterHigh.
+                    // Each of InnerHigh, InnerLow, Median, Opacity, OuterLow and OuterHigh is tested.
                     case VerticalBoxPlot:
                     {
                         VerticalBoxPlot verticalBox = (VerticalBoxPlot)plot;
                         if (verticalBox.InnerHighDataSourceKey == originalKey)
                         {
                             verticalBox.InnerHighDataSourceKey = newKey;
-                            return true;
                         }
                         if (verticalBox.InnerLowDataSourceKey == originalKey)
                         {
                             verticalBox.InnerLowDataSourceKey = newKey;
-                            return true;
                         }
                         if (verticalBox.MedianDataSourceKey == originalKey)
                         {
                             verticalBox.MedianDataSourceKey = newKey;
-                            return true;
                         }
                         if (verticalBox.OpacityDataSourceKey == originalKey)
                         {
                             verticalBox.OpacityDataSourceKey = newKey;
-                            return true;
                         }
                         if (verticalBox.OuterLowDataSourceKey == originalKey)
                         {
                             verticalBox.OuterLowDataSourceKey = newKey;
-                            return true;
                         }
                         if (verticalBox.OuterHighDataSourceKey == originalKey)
                         {
                             verticalBox.OuterHighDataSourceKey = newKey;
-                            return true;
                         }
                     }
                         break;
                     
                 }
             }
-            return false;
         }
 
         /// <summary>
-        /// Direction is checked before magnitude. If both use the same key, only the direction is
-        /// rewritten.
+        /// Rewrites the direction and the magnitude key of every vector plot that uses originalKey.
         /// </summary>
-        private bool SetVectorPlotKey(List<VectorPlot> plots, string originalKey, string newKey)
+        private void SetVectorPlotKey(List<VectorPlot> plots, string originalKey, string newKey)
         {
             foreach (VectorPlot vectorPlot in plots)
             {
                 if (vectorPlot.DirectionDataSourceKey == originalKey)
                 {
                     vectorPlot.DirectionDataSourceKey = newKey;
-                    return true;
                 }
 
                 if (vectorPlot.MagnitudeDataSourceKey == originalKey)
                 {
                     vectorPlot.MagnitudeDataSourceKey = newKey;
-                    return true;
                 }
             }
-            return false;
         }
 
         /// <summary>
-        /// Replaces the key on the first swatch plot that uses originalKey.
+        /// Replaces the key on every swatch plot that uses originalKey.
         /// </summary>
-        private bool SetSwatchPlotKey(List<SwatchPlot> plots, string originalKey, string newKey)
+        private void SetSwatchPlotKey(List<SwatchPlot> plots, string originalKey, string newKey)
         {
             foreach (SwatchPlot swatchPlot in plots)
             {
                 if (swatchPlot.DataSourceKey == originalKey)
                 {
                     swatchPlot.DataSourceKey = newKey;
-                    return true;
                 }
             }
-            return false;
         }
         /// <summary>
         /// Appends the template axis's plot objects to the existing axis's list, so the template's
